@@ -1,0 +1,754 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace City.Common
+{
+	public partial class DynamicLabelInfo : System.IDisposable
+	{
+		/// <summary>
+		/// Address of the native label settings record. The text, region, line and point records
+		/// are reached through TextInfo, RegLabelInfo, LinLabelInfo and PntLabelInfo, and every
+		/// property below reads or writes one field of them.
+		/// </summary>
+		unsafe global::ILabelInfo *m_pILabelInfo;
+
+		/// <summary>
+		/// The finalizer runs only when Dispose was not called, because Dispose suppresses
+		/// finalization. In that case it still frees the native record.
+		/// </summary>
+		~DynamicLabelInfo()
+		{
+			this.Dispose(false);
+		}
+
+		private void Destroy()
+		{
+			FreeLabelInfo();
+		}
+
+		unsafe public string LabelExpression
+		{
+			get
+			{
+				string labelExpression;
+
+				// The label text is copied into a new managed string up to its terminating zero.
+				// The property is read-only, so the expression is never written from here.
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {labelExpression = "";}
+				else {labelExpression = new string(tmp->mSzLabel);}
+
+				return labelExpression;
+			}
+		}
+
+		/// <summary>
+		/// Width is held in the mNWidth field of the text record.
+		/// </summary>
+		unsafe public float Width
+		{
+			get
+			{
+				float width;
+
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				// Without a text record every getter returns a default: 0 for numbers, false for
+				// flags and an empty string for the expression. A zero value cannot tell "unset"
+				// apart from "no record".
+				if (tmp == null) {width = 0.0f;}
+				else {width = tmp->mNWidth;}
+
+				return width;
+			}
+
+			set
+			{
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				// With no text record the assignment is dropped with no error, so a later read
+				// returns the default and not the value just set. The same holds for every setter
+				// in this class.
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mNWidth = value;
+					IntPtr pointer = new IntPtr(tmp);
+					// Hands the edited record back through the TextInfo setter, which is the
+					// write-back step for this value. Every setter in this class ends with the
+					// same step for its record.
+					TextInfo = pointer;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Height is held in the mNLength field, not in a field named for height.
+		/// </summary>
+		unsafe public float Height
+		{
+			get
+			{
+				float height;
+
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {height = 0.0f;}
+				else {height = tmp->mNLength;}
+
+				return height;
+			}
+
+			set
+			{
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mNLength = value;
+					IntPtr pointer = new IntPtr(tmp);
+					TextInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public float Space
+		{
+			get
+			{
+				float space;
+
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {space = 0.0f;}
+				else {space = tmp->mNSpace;}
+
+				return space;
+			}
+
+			set
+			{
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mNSpace = value;
+					IntPtr pointer = new IntPtr(tmp);
+					TextInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public float Fontang
+		{
+			get
+			{
+				float fontang;
+
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {fontang = 0.0f;}
+				else {fontang = tmp->mNFontang;}
+
+				return fontang;
+			}
+
+			set
+			{
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mNFontang = value;
+					IntPtr pointer = new IntPtr(tmp);
+					TextInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public float Strang
+		{
+			get
+			{
+				float strang;
+
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {strang = 0.0f;}
+				else {strang = tmp->mNStrang;}
+
+				return strang;
+			}
+
+			set
+			{
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mNStrang = value;
+					IntPtr pointer = new IntPtr(tmp);
+					TextInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public float Backexp
+		{
+			get
+			{
+				float backexp;
+
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {backexp = 0.0f;}
+				else {backexp = tmp->mNBackexp;}
+
+				return backexp;
+			}
+
+			set
+			{
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mNBackexp = value;
+					IntPtr pointer = new IntPtr(tmp);
+					TextInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public System.Int16 TextAlignment
+		{
+			get
+			{
+				Int16 textAlignment;
+
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {textAlignment = 0;}
+				else {textAlignment = tmp->mShortZt;}
+
+				return textAlignment;
+			}
+
+			set
+			{
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mShortZt = value;
+					IntPtr pointer = new IntPtr(tmp);
+					TextInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public int Iclr
+		{
+			get
+			{
+				int iclr;
+
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {iclr = 0;}
+				else {iclr = tmp->mNIclr;}
+
+				return iclr;
+			}
+
+			set
+			{
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mNIclr = value;
+					IntPtr pointer = new IntPtr(tmp);
+					TextInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public int Backclr
+		{
+			get
+			{
+				int backclr;
+
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {backclr = 0;}
+				else {backclr = tmp->mNBackclr;}
+
+				return backclr;
+			}
+
+			set
+			{
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mNBackclr = value;
+					IntPtr pointer = new IntPtr(tmp);
+					TextInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public System.Int16 ItalicFlag
+		{
+			get
+			{
+				System.Int16 italicFlag;
+
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {italicFlag = 0;}
+				else {italicFlag = tmp->mCIfnx;}
+
+				return italicFlag;
+			}
+
+			set
+			{
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					// The value is narrowed to sbyte, so only -128 to 127 keep their value. For
+					// example, 200 is stored as -56 and reads back as -56.
+					tmp->mCIfnx = (sbyte)value;
+					IntPtr pointer = new IntPtr(tmp);
+					TextInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public System.Int16 HorizontalPlacement
+		{
+			get
+			{
+				System.Int16 horizontalPlacement;
+
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {horizontalPlacement = 0;}
+				else {horizontalPlacement = tmp->mCHvpl;}
+
+				return horizontalPlacement;
+			}
+
+			set
+			{
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					// Narrowed to sbyte like ItalicFlag, so values outside -128 to 127 wrap.
+					tmp->mCHvpl = (sbyte)value;
+					IntPtr pointer = new IntPtr(tmp);
+					TextInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public System.Int16 Ovprnt
+		{
+			get
+			{
+				System.Int16 ovprnt;
+
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {ovprnt = 0;}
+				else {ovprnt = tmp->mCAllow;}
+
+				return ovprnt;
+			}
+
+			set
+			{
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					// Narrowed to sbyte, so values outside -128 to 127 wrap.
+					tmp->mCAllow = (sbyte)value;
+					IntPtr pointer = new IntPtr(tmp);
+					TextInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public System.Int16 Fillflg
+		{
+			get
+			{
+				Int16 fillflg;
+
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {fillflg = 0;}
+				else {fillflg = tmp->mCFill;}
+
+				return fillflg;
+			}
+
+			set
+			{
+				LABEL_STR_INFO *tmp = (LABEL_STR_INFO *)TextInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					// Narrowed to sbyte, so values outside -128 to 127 wrap.
+					tmp->mCFill = (sbyte)value;
+					IntPtr pointer = new IntPtr(tmp);
+					TextInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public bool RegTryLabelOutside
+		{
+			[return:MarshalAs(UnmanagedType.U1)]get
+			{
+				bool regTryLabelOutside;
+
+				REG_LABEL_INFO *tmp = (REG_LABEL_INFO *)RegLabelInfo.ToPointer();
+				if (tmp == null) {regTryLabelOutside = false;}
+				else {if (tmp->mBTryLabelOutside != 0) {regTryLabelOutside = true;} else {regTryLabelOutside = false;}}
+
+				return regTryLabelOutside;
+			}
+
+			[param:MarshalAs(UnmanagedType.U1)]set
+			{
+				REG_LABEL_INFO *tmp = (REG_LABEL_INFO *)RegLabelInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					// Stored as 1 or 0 so the native side sees a one-byte flag. U1 marshalling
+					// above keeps the bool at one byte across the boundary.
+					if (value){tmp->mBTryLabelOutside = 1;} else {tmp->mBTryLabelOutside = 0;}
+					IntPtr pointer = new IntPtr(tmp);
+					RegLabelInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public bool RegLabelLimitRegion
+		{
+			[return:MarshalAs(UnmanagedType.U1)]get
+			{
+				bool regLabelLimitRegion;
+
+				REG_LABEL_INFO *tmp = (REG_LABEL_INFO *)RegLabelInfo.ToPointer();
+				if (tmp == null) {regLabelLimitRegion = false;}
+				else {if (tmp->mBLimitRegion != 0) {regLabelLimitRegion = true;} else { regLabelLimitRegion = false;}}
+
+				return regLabelLimitRegion;
+			}
+
+			[param:MarshalAs(UnmanagedType.U1)]set
+			{
+				REG_LABEL_INFO *tmp = (REG_LABEL_INFO *)RegLabelInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					if (value){tmp->mBLimitRegion = 1;} else {tmp->mBLimitRegion = 0;}
+					IntPtr pointer = new IntPtr(tmp);
+					RegLabelInfo = pointer;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The area limit is held in mNKeepRegion.
+		/// </summary>
+		unsafe public int RegLabelLimitRegionArea
+		{
+			get
+			{
+				int regLabelLimitRegionArea;
+
+				REG_LABEL_INFO *tmp = (REG_LABEL_INFO *)RegLabelInfo.ToPointer();
+				if (tmp == null) {regLabelLimitRegionArea = 0;}
+				else {regLabelLimitRegionArea = tmp->mNKeepRegion;}
+
+				return regLabelLimitRegionArea;
+			}
+
+			set
+			{
+				REG_LABEL_INFO *tmp = (REG_LABEL_INFO *)RegLabelInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mNKeepRegion = value;
+					IntPtr pointer = new IntPtr(tmp);
+					RegLabelInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public System.Int16 RegLabelRepeatType
+		{
+			get
+			{
+				System.Int16 regLabelRepeatType;
+
+				REG_LABEL_INFO *tmp = (REG_LABEL_INFO *)RegLabelInfo.ToPointer();
+				// The signed field is read as a byte, so the result is always 0 to 255. A stored
+				// -1 reads as 255, and setting 255 round-trips as 255.
+				if (tmp == null) {regLabelRepeatType = 0;}
+				else {regLabelRepeatType = (byte)tmp->mCSection;}
+
+				return regLabelRepeatType;
+			}
+
+			set
+			{
+				REG_LABEL_INFO *tmp = (REG_LABEL_INFO *)RegLabelInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					// The value is narrowed to sbyte. Values from 128 to 255 are stored as
+					// negatives, and the getter turns them back into 128 to 255. Values above 255
+					// lose their high bits.
+					tmp->mCSection = (sbyte)value;
+					IntPtr pointer = new IntPtr(tmp);
+					RegLabelInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public double LinLabelOffset
+		{
+			get
+			{
+				double linLabelOffset;
+
+				LIN_LABEL_INFO *tmp = (LIN_LABEL_INFO *)LinLabelInfo.ToPointer();
+				if (tmp == null) {linLabelOffset = 0.0d;}
+				else {linLabelOffset = tmp->mDOffset;}
+
+				return linLabelOffset;
+			}
+
+			set
+			{
+				LIN_LABEL_INFO *tmp = (LIN_LABEL_INFO *)LinLabelInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mDOffset = value;
+					IntPtr pointer = new IntPtr(tmp);
+					LinLabelInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public System.Int16 LinLabelRestrictType
+		{
+			get
+			{
+				System.Int16 linLabelRestrictType;
+
+				LIN_LABEL_INFO *tmp = (LIN_LABEL_INFO *)LinLabelInfo.ToPointer();
+				if (tmp == null) {linLabelRestrictType = 0;}
+				else {linLabelRestrictType = tmp->mCRestrict;}
+
+				return linLabelRestrictType;
+			}
+
+			set
+			{
+				LIN_LABEL_INFO *tmp = (LIN_LABEL_INFO *)LinLabelInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mCRestrict = value;
+					IntPtr pointer = new IntPtr(tmp);
+					LinLabelInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public System.Int16 LinLabelSpreadType
+		{
+			get
+			{
+				System.Int16 linLabelSpreadType;
+
+				LIN_LABEL_INFO *tmp = (LIN_LABEL_INFO *)LinLabelInfo.ToPointer();
+				if (tmp == null) {linLabelSpreadType = 0;}
+				else {linLabelSpreadType = tmp->mCSpread;}
+
+				return linLabelSpreadType;
+			}
+
+			set
+			{
+				LIN_LABEL_INFO *tmp = (LIN_LABEL_INFO *)LinLabelInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mCSpread = value;
+					IntPtr pointer = new IntPtr(tmp);
+					LinLabelInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public System.Int16 LinLabelRepeatType
+		{
+			get
+			{
+				System.Int16 linLabelRepeatType;
+
+				LIN_LABEL_INFO *tmp = (LIN_LABEL_INFO *)LinLabelInfo.ToPointer();
+				if (tmp == null) {linLabelRepeatType = 0;}
+				else {linLabelRepeatType = tmp->mCRepeat;}
+
+				return linLabelRepeatType;
+			}
+
+			set
+			{
+				LIN_LABEL_INFO *tmp = (LIN_LABEL_INFO *)LinLabelInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mCRepeat = value;
+					IntPtr pointer = new IntPtr(tmp);
+					LinLabelInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public double LinLabelInterval
+		{
+			get
+			{
+				double linLabelInterval;
+
+				LIN_LABEL_INFO *tmp = (LIN_LABEL_INFO *)LinLabelInfo.ToPointer();
+				if (tmp == null) {linLabelInterval = 0.0d;}
+				else {linLabelInterval = tmp->mDInterval;}
+
+				return linLabelInterval;
+			}
+
+			set
+			{
+				LIN_LABEL_INFO *tmp = (LIN_LABEL_INFO *)LinLabelInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mDInterval = value;
+					IntPtr pointer = new IntPtr(tmp);
+					LinLabelInfo = pointer;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The point offset is held in mDLength.
+		/// </summary>
+		unsafe public double PntLabelOffset
+		{
+			get
+			{
+				double pntLabelOffset;
+
+				PNT_LABEL_INFO *tmp = (PNT_LABEL_INFO *)PntLabelInfo.ToPointer();
+				if (tmp == null) {pntLabelOffset = 0.0d;}
+				else {pntLabelOffset = tmp->mDLength;}
+
+				return pntLabelOffset;
+			}
+
+			set
+			{
+				PNT_LABEL_INFO *tmp = (PNT_LABEL_INFO *)PntLabelInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mDLength = value;
+					IntPtr pointer = new IntPtr(tmp);
+					PntLabelInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public bool PntLabelAvoidPoint
+		{
+			[return:MarshalAs(UnmanagedType.U1)]get
+			{
+				bool pntLabelAvoidPoint;
+
+				PNT_LABEL_INFO *tmp = (PNT_LABEL_INFO *)PntLabelInfo.ToPointer();
+				if (tmp == null) {pntLabelAvoidPoint = false;}
+				else {pntLabelAvoidPoint = (tmp->mBAvoidPoint == 0)? false:true;}
+
+				return pntLabelAvoidPoint;
+			}
+
+			[param:MarshalAs(UnmanagedType.U1)]set
+			{
+				PNT_LABEL_INFO *tmp = (PNT_LABEL_INFO *)PntLabelInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mBAvoidPoint = value ? (byte)1 : (byte)0;
+					IntPtr pointer = new IntPtr(tmp);
+					PntLabelInfo = pointer;
+				}
+			}
+		}
+
+		unsafe public bool PntLabelFollowPoint
+		{
+			[return:MarshalAs(UnmanagedType.U1)]get
+			{
+				bool pntLabelFollowPoint;
+
+				PNT_LABEL_INFO *tmp = (PNT_LABEL_INFO *)PntLabelInfo.ToPointer();
+				if (tmp == null) {pntLabelFollowPoint = false;}
+				else {pntLabelFollowPoint = (tmp->mBFollowPoint == 0)? false:true;}
+
+				return pntLabelFollowPoint;
+			}
+
+			[param:MarshalAs(UnmanagedType.U1)]set
+			{
+				PNT_LABEL_INFO *tmp = (PNT_LABEL_INFO *)PntLabelInfo.ToPointer();
+				if (tmp == null) {}
+				else 
+				{
+					tmp->mBFollowPoint = value ? (byte)1 : (byte)0;
+					IntPtr pointer = new IntPtr(tmp);
+					PntLabelInfo = pointer;
+				}
+			}
+		}
+		
+		
+		/// <summary>
+		/// Both branches end in FreeLabelInfo, so the native record is freed whether disposal is
+		/// explicit or comes from the finalizer.
+		/// </summary>
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		{
+			if (disposing)
+			{
+				Destroy();
+			}
+			else
+			{
+				FreeLabelInfo();
+			}
+		}
+
+		public void Dispose()
+		{
+			Dispose(true);
+			// Suppressing finalization stops the finalizer from calling FreeLabelInfo a second
+			// time on a record that has already been freed.
+			GC.SuppressFinalize(this);
+		}
+
+	}
+}

@@ -1,0 +1,5 @@
+namespace City.Common;
+
+public class GarnebexMetaDataSetTool
+{
+}

@@ -1,0 +1,82 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace City.Common
+{
+	unsafe public partial class GdbShellDialog : IDisposable
+	{
+		protected CGDBShellDlgEx* handle;
+
+		protected bool handleNeedFree;
+
+		protected bool multiselect;
+
+		protected bool disposed;
+
+		/// <summary>
+		/// DisposeManaged and DisposeUnmanaged both go through DisposeFinalize, with false and
+		/// true.
+		/// </summary>
+		private void DisposeManaged()
+		{
+			this.DisposeFinalize(false);
+		}
+
+		private void DisposeUnmanaged()
+		{
+			this.DisposeFinalize(true);
+			GC.SuppressFinalize(this);
+		}
+
+		public unsafe int Open()
+		{
+			int num;
+
+			num = Module1.GdbShellDlg_Open(this.handle);
+			return num;
+		}
+
+		public unsafe bool MultiSelect
+		{
+			[return: MarshalAs(UnmanagedType.U1)]
+			get
+			{
+				bool flag;
+
+				flag = this.multiselect;
+				return flag;
+			}
+			// The cached flag changes only when the native call returns a positive result, so
+			// after a failure the getter still reports the previous value.
+			[param: MarshalAs(UnmanagedType.U1)]
+			set
+			{
+				if (Module1.GdbShellDlg_SetMultiSelect(this.handle, (value ? 1 : 0)) > 0)
+				{
+					this.multiselect = value;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The non-disposing branch also calls GC.SuppressFinalize inside DisposeUnmanaged.
+		/// </summary>
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		{
+			if (disposing)
+			{
+				this.DisposeManaged();
+			}
+			else
+			{
+				this.DisposeUnmanaged();
+			}
+		}
+
+		public void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+	}
+}

@@ -1,0 +1,585 @@
+namespace City.Common
+{
+    
+    public partial class MapLayer : System.IEquatable<MapLayer>, System.IDisposable
+    {
+        public delegate void EventChanged(MapLayer layer);
+        
+        private MapLayer.EventChanged m_changed;
+        
+        public unsafe delegate void EventHandleChanged(MapLayer layer, global::IMapLayer* orig);
+        
+        private MapLayer.EventHandleChanged m_handleChanged;
+        
+        public delegate void EventNameChanged(MapLayer layer, string orig);
+        
+        private MapLayer.EventNameChanged m_nameChanged;
+        
+        public delegate void EventUrlChanged(MapLayer layer, string orig);
+        
+        private MapLayer.EventUrlChanged m_urlChanged;
+        
+        public delegate void EventStateChanged(MapLayer layer, MapLayerState orig);
+        
+        private MapLayer.EventStateChanged m_stateChanged;
+        
+        private string m_name;
+        
+        private string m_url;
+        
+        private System.IntPtr m_xClsHandle;
+        
+        private MapLayerState m_state;
+        
+        private bool m_dynamicLabel;
+        
+        private double m_minScale;
+        
+        private double m_maxScale;
+        
+        private double m_symbolScale;
+        
+        private bool m_noSymbolDrawEnabled;
+        
+        private double m_noSymbolDrawScale;
+        
+        private bool m_constSymbolSizeEnabled;
+        
+        private double m_constSymbolSizeScale;
+        
+        private bool m_suspentRaisingEvent;
+        
+        private DynamicLabelInfo m_dynamicLabelInfo;
+        
+        internal GroupLayer m_parent;
+        
+        internal unsafe global::IMapLayer* m_pIMapLayer;
+        
+        /// <summary>
+        /// Clears the native handle before InteralRelease so the reset starts from no engine layer.
+        /// The Url is set last, so its setter runs on a fully reset object.
+        /// </summary>
+        public unsafe MapLayer(string url)
+        {
+            // Must stay null before InteralRelease runs; code reading m_pIMapLayer then takes the
+            // managed fallback paths.
+            this.m_pIMapLayer = null;
+            this.InteralRelease();
+            this.Url = url;
+        }
+        
+        public unsafe MapLayer()
+        {
+            this.m_pIMapLayer = null;
+            this.InteralRelease();
+        }
+        
+        public virtual bool IsGroupLayer
+        {
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+            get
+            {
+                bool result = false;
+                return result;
+            }
+        }
+        
+        public virtual bool IsMap
+        {
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+            get
+            {
+                bool result = false;
+                return result;
+            }
+        }
+        
+        public unsafe global::IMapLayer* Handle
+        {
+            get
+            {
+                global::IMapLayer* result = this.m_pIMapLayer;
+                return result;
+            }
+        }
+        
+        /// <summary>
+        /// With a native handle the engine owns the state and m_state is only a cached copy.
+        /// Without a handle m_state is the only store.
+        /// </summary>
+        public unsafe MapLayerState State
+        {
+            get
+            {
+                MapLayerState result;
+                if (this.m_pIMapLayer != null)
+                {
+                    result = LayerStateToEnum(global::Module1.GetLayerState(this.m_pIMapLayer));
+                }
+                else
+                {
+                    result = this.m_state;
+                }
+                return result;
+            }
+            set
+            {
+                // The old value is captured before writing so RaiseStateChanged can compare
+                // against it and skip the event when nothing changed.
+                MapLayerState orig = this.State;
+                if (this.m_pIMapLayer != null)
+                {
+                    global::Module1.SetLayerState(this.m_pIMapLayer, EnumToLayerState(value));
+                    // Reads back from the engine rather than storing value. A state the engine
+                    // adjusted or rejected is cached as the engine reports it.
+                    this.m_state = this.State;
+                }
+                else
+                {
+                    this.m_state = value;
+                }
+                // StateChanged is raised before the general Changed, so specific handlers see the
+                // new state first.
+                this.RaiseStateChanged(this, orig);
+                this.RaiseChanged(this);
+            }
+        }
+        
+        public bool Visible
+        {
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+            get
+            {
+                bool visible;
+                // Bit 0 of the engine state word means visible. Visible (1), Editable (7) and
+                // Active (15) all set it, so all three count as visible.
+                if ((EnumToLayerState(this.State) & 1U) != 0U)
+                {
+                    visible = true;
+                }
+                else
+                {
+                    visible = false;
+                }
+                bool result = visible;
+                return result;
+            }
+        }
+        
+        public bool IsEditable
+        {
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+            get
+            {
+                bool editable;
+                // All of bits 0 to 2 must be set, so Editable (7) and Active (15) qualify. Visible
+                // (1) and the raw value 3 do not.
+                if ((EnumToLayerState(this.State) & 7U) == 7U)
+                {
+                    editable = true;
+                }
+                else
+                {
+                    editable = false;
+                }
+                bool result = editable;
+                return result;
+            }
+        }
+        
+        public bool IsActive
+        {
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+            get
+            {
+                bool active;
+                // Only the full value 15 (Active) passes. Unknown and Unvisible both map to 0 and
+                // fail.
+                if ((EnumToLayerState(this.State) & 15U) == 15U)
+                {
+                    active = true;
+                }
+                else
+                {
+                    active = false;
+                }
+                bool result = active;
+                return result;
+            }
+        }
+        
+        public GroupLayer Parent
+        {
+            get
+            {
+                GroupLayer result = this.m_parent;
+                return result;
+            }
+        }
+        
+        public override string ToString()
+        {
+            string result = ("Layer: " + this.Name);
+            return result;
+        }
+        
+        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+        public override bool Equals(object obj)
+        {
+            bool result;
+            if ((obj == null))
+            {
+                result = false;
+            }
+            else
+            {
+                if ((obj.GetType() != this.GetType()))
+                {
+                    result = false;
+                }
+                else
+                {
+                    result = this.Equals(((MapLayer)(obj)));
+                }
+            }
+            return result;
+        }
+        
+        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+        public virtual unsafe bool Equals(MapLayer other)
+        {
+            int same;
+            if ((this.Handle == other.Handle))
+            {
+                same = 1;
+            }
+            else
+            {
+                same = 0;
+            }
+            bool result = (same != 0);
+            return result;
+        }
+        
+        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+        public static bool operator ==(MapLayer left, MapLayer right)
+        {
+            // object.Equals handles the null cases before the virtual Equals runs, so == with a
+            // null side never throws.
+            bool result = object.Equals(left, right);
+            return result;
+        }
+        
+        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+        public static bool operator !=(MapLayer left, MapLayer right)
+        {
+            int different;
+            if (!(left == right))
+            {
+                different = 1;
+            }
+            else
+            {
+                different = 0;
+            }
+            bool result = (different != 0);
+            return result;
+        }
+        
+        public event MapLayer.EventChanged Changed
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            add
+            {
+                // The Synchronized accessors lock the instance, so adding and removing handlers
+                // from several threads does not lose subscriptions.
+                this.m_changed = ((MapLayer.EventChanged)(System.Delegate.Combine(this.m_changed, value)));
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            remove
+            {
+                this.m_changed = ((MapLayer.EventChanged)(System.Delegate.Remove(this.m_changed, value)));
+            }
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName()]
+        protected void raise_Changed(MapLayer layer)
+        {
+            MapLayer.EventChanged handler = null;
+            // Copying the delegate to a local first keeps a handler that unsubscribes on another
+            // thread from nulling the field between the check and the call.
+            handler = this.m_changed;
+            if ((handler != null))
+            {
+                handler(layer);
+            }
+        }
+        
+        public event MapLayer.EventHandleChanged HandleChanged
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            add
+            {
+                this.m_handleChanged = ((MapLayer.EventHandleChanged)(System.Delegate.Combine(this.m_handleChanged, value)));
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            remove
+            {
+                this.m_handleChanged = ((MapLayer.EventHandleChanged)(System.Delegate.Remove(this.m_handleChanged, value)));
+            }
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName()]
+        protected unsafe void raise_HandleChanged(MapLayer layer, global::IMapLayer* orig)
+        {
+            MapLayer.EventHandleChanged handler = null;
+            handler = this.m_handleChanged;
+            if ((handler != null))
+            {
+                handler(layer, orig);
+            }
+        }
+        
+        public event MapLayer.EventNameChanged NameChanged
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            add
+            {
+                this.m_nameChanged = ((MapLayer.EventNameChanged)(System.Delegate.Combine(this.m_nameChanged, value)));
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            remove
+            {
+                this.m_nameChanged = ((MapLayer.EventNameChanged)(System.Delegate.Remove(this.m_nameChanged, value)));
+            }
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName()]
+        protected void raise_NameChanged(MapLayer layer, string orig)
+        {
+            MapLayer.EventNameChanged handler = null;
+            handler = this.m_nameChanged;
+            if ((handler != null))
+            {
+                handler(layer, orig);
+            }
+        }
+        
+        public event MapLayer.EventUrlChanged UrlChanged
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            add
+            {
+                this.m_urlChanged = ((MapLayer.EventUrlChanged)(System.Delegate.Combine(this.m_urlChanged, value)));
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            remove
+            {
+                this.m_urlChanged = ((MapLayer.EventUrlChanged)(System.Delegate.Remove(this.m_urlChanged, value)));
+            }
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName()]
+        protected void raise_UrlChanged(MapLayer layer, string orig)
+        {
+            MapLayer.EventUrlChanged handler = null;
+            handler = this.m_urlChanged;
+            if ((handler != null))
+            {
+                handler(layer, orig);
+            }
+        }
+        
+        public event MapLayer.EventStateChanged StateChanged
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            add
+            {
+                this.m_stateChanged = ((MapLayer.EventStateChanged)(System.Delegate.Combine(this.m_stateChanged, value)));
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            remove
+            {
+                this.m_stateChanged = ((MapLayer.EventStateChanged)(System.Delegate.Remove(this.m_stateChanged, value)));
+            }
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName()]
+        protected void raise_StateChanged(MapLayer layer, MapLayerState orig)
+        {
+            MapLayer.EventStateChanged handler = null;
+            handler = this.m_stateChanged;
+            if ((handler != null))
+            {
+                handler(layer, orig);
+            }
+        }
+        
+        private void DisposeLayer()
+        {
+            if ((this.m_dynamicLabelInfo != null))
+            {
+                System.IDisposable labelInfo = this.m_dynamicLabelInfo;
+                if ((labelInfo != null))
+                {
+                    labelInfo.Dispose();
+                }
+            }
+            this.FinalizeLayer();
+        }
+        
+        /// <summary>
+        /// Maps the engine's bit-mask state to the enum. 3 and 7 both become Editable. Any other
+        /// unlisted value becomes Unknown, which maps back to 0.
+        /// </summary>
+        internal static MapLayerState LayerStateToEnum(uint dwLayerState)
+        {
+            MapLayerState result;
+            switch (dwLayerState)
+            {
+                case 0:
+                    result = MapLayerState.Unvisible;
+                    break;
+                case 1:
+                    result = MapLayerState.Visible;
+                    break;
+                // This mapping is one-way: 3 reads back as Editable, but Editable is always
+                // written as 7.
+                case 3:
+                case 7:
+                    result = MapLayerState.Editable;
+                    break;
+                case 15:
+                    result = MapLayerState.Active;
+                    break;
+                default:
+                    result = MapLayerState.Unknown;
+                    break;
+            }
+            return result;
+        }
+        
+        internal static uint EnumToLayerState(MapLayerState layerState)
+        {
+            uint result;
+            switch (layerState)
+            {
+                case MapLayerState.Unvisible:
+                    result = 0U;
+                    break;
+                case MapLayerState.Visible:
+                    result = 1U;
+                    break;
+                case MapLayerState.Editable:
+                    result = 7U;
+                    break;
+                case MapLayerState.Active:
+                    result = 15U;
+                    break;
+                // Unknown and any unlisted value are written as 0. Setting State to Unknown
+                // therefore hides the layer.
+                default:
+                    result = 0U;
+                    break;
+            }
+            return result;
+        }
+        
+        internal void RaiseChanged(MapLayer layer)
+        {
+            // While m_suspentRaisingEvent is set, every Raise* method drops its event entirely;
+            // nothing is queued for later.
+            if (this.m_suspentRaisingEvent)
+            {
+            }
+            else
+            {
+                this.raise_Changed(layer);
+            }
+        }
+        
+        internal unsafe void RaiseHandleChanged(MapLayer layer, global::IMapLayer* orig)
+        {
+            if (this.m_suspentRaisingEvent)
+            {
+            }
+            else
+            {
+                // Fires only on a real change. Raising with an orig equal to the current handle is
+                // a no-op.
+                if ((this.Handle != orig))
+                {
+                    this.raise_HandleChanged(layer, orig);
+                }
+            }
+        }
+        
+        internal void RaiseNameChanged(MapLayer layer, string orig)
+        {
+            if (this.m_suspentRaisingEvent)
+            {
+            }
+            else
+            {
+                if ((this.Name != orig))
+                {
+                    this.raise_NameChanged(layer, orig);
+                }
+            }
+        }
+        
+        internal void RaiseUrlChanged(MapLayer layer, string orig)
+        {
+            if (this.m_suspentRaisingEvent)
+            {
+            }
+            else
+            {
+                if ((this.Url != orig))
+                {
+                    this.raise_UrlChanged(layer, orig);
+                }
+            }
+        }
+        
+        internal void RaiseStateChanged(MapLayer layer, MapLayerState orig)
+        {
+            if (this.m_suspentRaisingEvent)
+            {
+            }
+            else
+            {
+                // This compares against this.State, not the sender's. When a group forwards a
+                // child's change, the group's own state is what gets compared with orig.
+                if ((this.State != orig))
+                {
+                    this.raise_StateChanged(layer, orig);
+                }
+            }
+        }
+        
+        /// <summary>
+        /// disposing is true when called through Dispose(). It is false on the finalizer path,
+        /// where the managed label info must not be touched and only the native side is released.
+        /// </summary>
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                this.DisposeLayer();
+            }
+            else
+            {
+                this.FinalizeLayer();
+            }
+        }
+        
+        public void Dispose()
+        {
+            this.Dispose(true);
+            // The layer is fully released at this point, so finalization is suppressed to avoid
+            // releasing the native side a second time.
+            System.GC.SuppressFinalize(this);
+        }
+    }
+}

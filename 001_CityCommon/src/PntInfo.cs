@@ -1,0 +1,120 @@
+namespace City.Common;
+
+/// <summary>
+/// Point symbol settings, copied byte by byte to and from a packed native structure. The field
+/// offsets are unaligned, for example symID at 2.
+/// </summary>
+public class PntInfo : SymbolInfo, System.IDisposable
+{
+	public short libID;
+
+	public int symID;
+
+	public float height;
+
+	public float width;
+
+	public float angle;
+
+	/// <summary>
+	/// Must hold at least three entries; offsets 18, 22 and 26 are read and written.
+	/// </summary>
+	public float[] outpenw;
+
+	/// <summary>
+	/// Must hold at least three entries; offsets 30, 34 and 38 are read and written.
+	/// </summary>
+	public int[] outclr;
+
+	public byte ovprnt;
+
+	public byte fillflg;
+
+	public float backexp;
+
+	public int backclr;
+
+	private unsafe PNTSYMBOL_INFOstruct* handle;
+
+	/// <summary>
+	/// ptr is the native structure address as a 32-bit int. The last field, backclr, ends at byte
+	/// 52 (48 + 4).
+	/// </summary>
+	public static unsafe PntInfo FromHandle(int ptr)
+	{
+		PntInfo pntInfo = null;
+		pntInfo = new PntInfo();
+		PNTSYMBOL_INFOstruct* ptr2 = (PNTSYMBOL_INFOstruct*)ptr;
+		pntInfo.libID = (*(short*)ptr2);
+		pntInfo.symID = ((int*)((byte*)ptr2 + 2))[0];
+		pntInfo.height = ((float*)((byte*)ptr2 + 6))[0];
+		pntInfo.width = ((float*)((byte*)ptr2 + 10))[0];
+		pntInfo.angle = ((float*)((byte*)ptr2 + 14))[0];
+		pntInfo.outpenw[0] = ((float*)((byte*)ptr2 + 18))[0];
+		pntInfo.outpenw[1] = ((float*)((byte*)ptr2 + 22))[0];
+		pntInfo.outpenw[2] = ((float*)((byte*)ptr2 + 26))[0];
+		pntInfo.outclr[0] = ((int*)((byte*)ptr2 + 30))[0];
+		pntInfo.outclr[1] = ((int*)((byte*)ptr2 + 34))[0];
+		pntInfo.outclr[2] = ((int*)((byte*)ptr2 + 38))[0];
+		pntInfo.ovprnt = ((byte*)ptr2)[42];
+		pntInfo.fillflg = ((byte*)ptr2)[43];
+		pntInfo.backexp = ((float*)((byte*)ptr2 + 44))[0];
+		pntInfo.backclr = ((int*)((byte*)ptr2 + 48))[0];
+		return pntInfo;
+	}
+
+	/// <summary>
+	/// Writes every field into the native buffer held by this instance and returns its address as
+	/// an int; the buffer is owned by this instance.
+	/// </summary>
+	public override unsafe int ToHandle()
+	{
+		*(short*)(void*)handle = libID;
+		*(int*)((byte*)handle + 2) = symID;
+		*(float*)((byte*)handle + 6) = height;
+		*(float*)((byte*)handle + 10) = width;
+		*(float*)((byte*)handle + 14) = angle;
+		*(float*)((byte*)handle + 18) = outpenw[0];
+		*(float*)((byte*)handle + 22) = outpenw[1];
+		*(float*)((byte*)handle + 26) = outpenw[2];
+		*(int*)((byte*)handle + 30) = outclr[0];
+		*(int*)((byte*)handle + 34) = outclr[1];
+		*(int*)((byte*)handle + 38) = outclr[2];
+		*((byte*)handle + 42) = ovprnt;
+		*((byte*)handle + 43) = fillflg;
+		*(float*)((byte*)handle + 44) = backexp;
+		*(int*)((byte*)handle + 48) = backclr;
+		int result = (int)handle;
+		return result;
+	}
+
+	/// <summary>
+	/// Both paths free the native buffer, so it is freed whether or not disposing is true.
+	/// </summary>
+	protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+	{
+		if (disposing)
+		{
+			Destroy();
+			return;
+		}
+
+		FreeNativeHandle();
+	}
+
+	private void Destroy()
+	{
+		FreeNativeHandle();
+	}
+
+	private unsafe void FreeNativeHandle()
+	{
+		Module1.delete((void*)handle);
+	}
+
+	public void Dispose()
+	{
+		Dispose(true);
+		System.GC.SuppressFinalize(this);
+	}
+}

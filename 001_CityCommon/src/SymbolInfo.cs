@@ -1,0 +1,22 @@
+namespace City.Common;
+
+/// <summary>
+/// Base for symbol settings that can be copied into native memory.
+/// </summary>
+public class SymbolInfo
+{
+	public readonly SymbolType SymbolType;
+
+	protected SymbolInfo()
+	{
+	}
+
+	/// <summary>
+	/// The base class has no native buffer and returns 0.
+	/// </summary>
+	public virtual int ToHandle()
+	{
+		int result = 0;
+		return result;
+	}
+}

@@ -1,0 +1,201 @@
+namespace City.Common;
+
+public partial class Utilties
+{
+	public unsafe static int CSGetXClsIDByPtr(int pXCls)
+	{
+		void* cls = (void*)pXCls;
+		int result = Module1.CSGetXClsIDByPtr(cls);
+		return result;
+	}
+
+	public static int AllocAfxManagedState()
+	{
+		int result = Module1._uiAllocAfxManagedState();
+		return result;
+	}
+
+	public static void FreeAfxManagedState(int state)
+	{
+		Module1._uiFreeAfxManagedState(state);
+	}
+
+	/// <summary>
+	/// Passes zeros for the three remaining native arguments.
+	/// </summary>
+	public unsafe static int UIShowColorPicker(int initColor)
+	{
+		int result = Module1._uiShowColorPicker(initColor, 0, 0, 0);
+		return result;
+	}
+
+	/// <summary>
+	/// Only R, G and B are used; alpha is ignored.
+	/// </summary>
+	public static int GetColorNoByColor(System.Drawing.Color color)
+	{
+		int result = GetColorNoByCOLORREF(color.R, color.G, color.B);
+		return result;
+	}
+
+	/// <summary>
+	/// The resulting colour is always fully opaque.
+	/// </summary>
+	public static System.Drawing.Color GetColorByColorNo(int colorNo)
+	{
+		int g;
+		int b;
+		int r;
+		GetCOLORREFByColorNo(colorNo, out r, out g, out b);
+		return System.Drawing.Color.FromArgb(r, g, b);
+	}
+
+	/// <summary>
+	/// Returns null for a null symbol. The HDC is released before the Graphics is disposed, since a
+	/// Graphics must not be disposed while its HDC is held.
+	/// </summary>
+	public unsafe static System.Drawing.Bitmap BitmapFromPointSymbol(City.Data.PointSymbol pntSymbol, System.Drawing.Size size)
+	{
+		System.Drawing.Graphics graphics = null;
+		System.Drawing.Bitmap bitmap = null;
+		graphics = null;
+		if (pntSymbol != null)
+		{
+			bitmap = new System.Drawing.Bitmap(size.Width, size.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+			graphics = System.Drawing.Graphics.FromImage(bitmap);
+			System.IntPtr hdc = graphics.GetHdc();
+			// The HDC is passed to the native side as a 32-bit int.
+			int hmem = hdc.ToInt32();
+			System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, size.Width, size.Height);
+			DrawPointSymbol(hmem, pntSymbol, rect);
+			// Runs before ReleaseHdc, while the HDC is still valid.
+			Module1._uiFreeKerdrv(hmem);
+			graphics.ReleaseHdc();
+			if (graphics != null)
+			{
+				graphics.Dispose();
+				return bitmap;
+			}
+
+			return bitmap;
+		}
+
+		return null;
+	}
+
+	/// <summary>
+	/// Same HDC sequence as BitmapFromPointSymbol: draw, free, release, dispose.
+	/// </summary>
+	public unsafe static System.Drawing.Bitmap BitmapFromLineSymbol(City.Data.LineSymbol linSymbol, System.Drawing.Size size)
+	{
+		System.Drawing.Graphics graphics = null;
+		System.Drawing.Bitmap bitmap = null;
+		graphics = null;
+		if (linSymbol != null)
+		{
+			bitmap = new System.Drawing.Bitmap(size.Width, size.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+			graphics = System.Drawing.Graphics.FromImage(bitmap);
+			System.IntPtr hdc = graphics.GetHdc();
+			int hmem = hdc.ToInt32();
+			System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, size.Width, size.Height);
+			DrawLineSymbol(hmem, linSymbol, rect);
+			Module1._uiFreeKerdrv(hmem);
+			graphics.ReleaseHdc();
+			if (graphics != null)
+			{
+				graphics.Dispose();
+				return bitmap;
+			}
+
+			return bitmap;
+		}
+
+		return null;
+	}
+
+	/// <summary>
+	/// Same HDC sequence as the point and line variants.
+	/// </summary>
+	public unsafe static System.Drawing.Bitmap BitmapFromRegionSymbol(City.Data.PolygonSymbol regSymbol, System.Drawing.Size size)
+	{
+		System.Drawing.Graphics graphics = null;
+		System.Drawing.Bitmap bitmap = null;
+		graphics = null;
+		if (regSymbol != null)
+		{
+			bitmap = new System.Drawing.Bitmap(size.Width, size.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+			graphics = System.Drawing.Graphics.FromImage(bitmap);
+			System.IntPtr hdc = graphics.GetHdc();
+			int hmem = hdc.ToInt32();
+			System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, size.Width, size.Height);
+			DrawRegionSymbol(hmem, regSymbol, rect);
+			Module1._uiFreeKerdrv(hmem);
+			graphics.ReleaseHdc();
+			if (graphics != null)
+			{
+				graphics.Dispose();
+				return bitmap;
+			}
+
+			return bitmap;
+		}
+
+		return null;
+	}
+
+	/// <summary>
+	/// Matches exact type names, so a subclass of any of the three symbol types yields null.
+	/// </summary>
+	public static System.Drawing.Bitmap BitmapFromSymbol(City.Data.IGeometrySymbol symbol, System.Drawing.Size size)
+	{
+		City.Data.PolygonSymbol polygonSymbol;
+		City.Data.LineSymbol linSymbol;
+		City.Data.PointSymbol pntSymbol = null;
+		linSymbol = null;
+		polygonSymbol = null;
+		if (symbol != null)
+		{
+			if (symbol.GetType().FullName == "City.Data.PointSymbol")
+			{
+				pntSymbol = (City.Data.PointSymbol)symbol;
+				return BitmapFromPointSymbol(pntSymbol, size);
+			}
+
+			if (symbol.GetType().FullName == "City.Data.LineSymbol")
+			{
+				linSymbol = (City.Data.LineSymbol)symbol;
+				return BitmapFromLineSymbol(linSymbol, size);
+			}
+
+			if (symbol.GetType().FullName == "City.Data.PolygonSymbol")
+			{
+				polygonSymbol = (City.Data.PolygonSymbol)symbol;
+				return BitmapFromRegionSymbol(polygonSymbol, size);
+			}
+
+			return null;
+		}
+
+		return null;
+	}
+
+	/// <summary>
+	/// Returns true when CSFreeXClsPtr returns a nonzero value.
+	/// </summary>
+	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+	public unsafe static bool FreeXClsByUrl(int handleCls, int nXClsType)
+	{
+		void* cls = (void*)handleCls;
+		int type = nXClsType;
+		bool result;
+		if (Module1.CSFreeXClsPtr(cls, type) != 0)
+		{
+			result = true;
+		}
+		else
+		{
+			result = false;
+		}
+		return result;
+	}
+}

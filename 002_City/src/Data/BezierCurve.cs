@@ -1,0 +1,194 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace City.Data
+{
+  public partial class BezierCurve : IBezierCurve,IGeometry,ICurve,IDisposable
+  {
+    /// <summary>
+    /// Always exactly four control points: 0 and 3 are the endpoints, 1 and 2 the inner handles.
+    /// </summary>
+    protected Point2D[] _ctrlPntsPtr;
+
+    public BezierCurve()
+    {
+      _ctrlPntsPtr = new Point2D[4];
+      _ctrlPntsPtr[0] = new Point2D(0,0);
+      _ctrlPntsPtr[1] = new Point2D(0, 0);
+      _ctrlPntsPtr[2] = new Point2D(0, 0);
+      _ctrlPntsPtr[3] = new Point2D(0, 0);
+    }
+
+    private void DisposeManaged()
+    {
+        FreeNative();
+    }
+
+    private void FreeNative()
+    {
+    }
+
+    public virtual Dimension Dimension
+    {
+        get
+        {
+            Dimension dimension = Dimension.M2Dimension;
+            return dimension;
+        }
+    }
+    public virtual Envelope Envelope
+    {
+        get
+        {
+            throw new Exception("no implement");
+        }
+    }
+    public virtual GeometryType GeometryType
+    {
+        get
+        {
+            GeometryType type = GeometryType.BezierCurve;
+            return type;
+        }
+    }
+    public virtual bool IsEmpty
+    {
+        [return: MarshalAs(UnmanagedType.U1)]
+        get
+        {
+            int isEmpty;
+            // A curve whose control points all sit at the origin counts as empty, so a real
+            // degenerate curve at (0,0) also reports empty.
+            if ((_ctrlPntsPtr[0].X == 0d) && (_ctrlPntsPtr[0].Y == 0d) && (_ctrlPntsPtr[1].X == 0d) && (_ctrlPntsPtr[1].Y == 0d) && (_ctrlPntsPtr[2].X == 0d) && (_ctrlPntsPtr[2].Y == 0d) && (_ctrlPntsPtr[3].X == 0d) && (_ctrlPntsPtr[3].Y == 0d))
+            {
+                isEmpty = 1;
+            }
+            else
+            {
+                isEmpty = 0;
+            }
+            bool flag = isEmpty != 0;
+            return flag;
+        }
+    }
+    /// <summary>
+    /// Zeroes coordinates in place rather than replacing the points, so references handed out
+    /// earlier see the change.
+    /// </summary>
+    public virtual void SetEmpty()
+    {
+        _ctrlPntsPtr[0].X = 0;
+        _ctrlPntsPtr[0].Y = 0;
+        _ctrlPntsPtr[1].X = 0;
+        _ctrlPntsPtr[1].Y = 0;
+        _ctrlPntsPtr[2].X = 0;
+        _ctrlPntsPtr[2].Y = 0;
+        _ctrlPntsPtr[3].X = 0;
+        _ctrlPntsPtr[3].Y = 0;
+    }
+    public virtual Point2D FromPoint
+    {
+        get
+        {
+            // Returns the stored point itself, not a copy; changing its coordinates changes the
+            // curve.
+            Point2D point = _ctrlPntsPtr[0];
+            return point;
+        }
+    }
+    public virtual Point2D ToPoint
+    {
+        get
+        {
+            Point2D point = _ctrlPntsPtr[3];
+            return point;
+        }
+    }
+    public virtual bool IsClosed
+    {
+        [return: MarshalAs(UnmanagedType.U1)]
+        get
+        {
+            bool flag;
+            // Compares the two endpoints with Point2D's == operator; whether that is value or
+            // reference equality depends on Point2D.
+            if (_ctrlPntsPtr[0] == _ctrlPntsPtr[3])
+            {
+                flag = true;
+            }
+            else
+            {
+                flag = false;
+            }
+            return flag;
+        }
+    }
+    /// <summary>
+    /// Swaps 0 with 3 and 1 with 2 by copying coordinates, keeping the same Point2D objects in each
+    /// slot; the curve shape stays the same, only direction flips.
+    /// </summary>
+    public virtual void ReverseOrientation()
+    {
+        Point2D point2d2 = null;
+        point2d2 = new Point2D();
+        point2d2.X = _ctrlPntsPtr[0].X;
+        point2d2.Y = _ctrlPntsPtr[0].Y;
+        _ctrlPntsPtr[0].X = _ctrlPntsPtr[3].X;
+        _ctrlPntsPtr[0].Y = _ctrlPntsPtr[3].Y;
+        _ctrlPntsPtr[3].X = point2d2.X;
+        _ctrlPntsPtr[3].Y = point2d2.Y;
+        point2d2.X = _ctrlPntsPtr[1].X;
+        point2d2.Y = _ctrlPntsPtr[1].Y;
+        _ctrlPntsPtr[1].X = _ctrlPntsPtr[2].X;
+        _ctrlPntsPtr[1].Y = _ctrlPntsPtr[2].Y;
+        _ctrlPntsPtr[2].X = point2d2.X;
+        _ctrlPntsPtr[2].Y = point2d2.Y;
+    }
+    public virtual VarLine ToVarLine()
+    {
+        // Uses 256 as the default argument to the overload.
+        VarLine line = ToVarLine(256);
+        return line;
+    }
+    /// <summary>
+    /// Copies the coordinates into the existing point, so the caller's point is not kept.
+    /// </summary>
+    public virtual void SetCoord(int index, Point2D point)
+    {
+        // Valid indices are 0 to 3; anything else throws before touching the array.
+        if ((index < 0) || (index > 3))
+        {
+            throw new Exception("index must be 0-3");
+        }
+        _ctrlPntsPtr[index].X = point.X;
+        _ctrlPntsPtr[index].Y = point.Y;
+    }
+    public virtual Point2D GetCoord(int index)
+    {
+        if ((index < 0) || (index > 3))
+        {
+            throw new Exception("index must be 0-3");
+        }
+        Point2D point = _ctrlPntsPtr[index];
+        return point;
+    }
+
+    protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+      {
+          if (disposing)
+          {
+              DisposeManaged();
+          }
+          else
+          {
+              FreeNative();
+          }
+      }
+
+      public void Dispose()
+      {
+          Dispose(true);
+          System.GC.SuppressFinalize(this);
+      }
+  }
+}

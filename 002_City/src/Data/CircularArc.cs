@@ -1,0 +1,247 @@
+namespace City.Data
+{
+    using System;
+    using System.Runtime.InteropServices;
+
+    public partial class CircularArc : IGeometry, ICircularArc, ICurve
+    {
+        /// <summary>
+        /// Angles are reduced modulo 2π. For example, 7.0 is stored as about 0.7168, and a negative
+        /// angle stays negative.
+        /// </summary>
+        public CircularArc(Point2D center, double radius, double startAngle, double endAngle)
+        {
+            this._center = new Point2D(center.X, center.Y);
+            this._radius = radius;
+            this._startAngle = CModule.fmod(startAngle, 6.2831853071795862);
+            this._endAngle = CModule.fmod(endAngle, 6.2831853071795862);
+            this._reverse = false;
+        }
+
+        public CircularArc(Point2D center, double radius)
+        {
+            this._center = new Point2D(center.X, center.Y);
+            this._radius = radius;
+            this._startAngle = 0.0;
+            this._endAngle = 0.0;
+            this._reverse = false;
+        }
+
+        public CircularArc()
+        {
+            this._center = new Point2D(0.0, 0.0);
+            this._radius = 0.0;
+            this._startAngle = 0.0;
+            this._endAngle = 0.0;
+            this._reverse = false;
+        }
+
+        public virtual void ReverseOrientation()
+        {
+            this._reverse = !this._reverse ? true : false;
+        }
+
+        /// <summary>
+        /// Samples the arc with 16 steps over its span. When start is greater than end, start is
+        /// moved back by 2π, and equal angles are treated as a full circle, so 0 to 0 gives steps
+        /// of π/8.
+        /// </summary>
+        public virtual VarLine ToVarLine()
+        {
+            double stepOfVertexAngle = this._startAngle;
+            double endAngle = this._endAngle;
+            if (stepOfVertexAngle > endAngle)
+            {
+                stepOfVertexAngle -= 6.2831853071795862;
+            }
+            double num3 = (CModule.abs(endAngle - stepOfVertexAngle) < double.Epsilon) ? 6.2831853071795862 : (endAngle - stepOfVertexAngle);
+            double num4 = num3 / 16.0;
+            return this.ToVarLine(num4);
+        }
+
+        public virtual Dimension Dimension
+        {
+            get
+            {
+                return Dimension.M2Dimension;
+            }
+        }
+
+        /// <summary>
+        /// This always throws, so callers such as GeometryFeature.Extent fail for circular arcs.
+        /// </summary>
+        public virtual Envelope Envelope
+        {
+            get
+            {
+                throw new Exception("no implement");
+            }
+        }
+
+        /// <summary>
+        /// Uses the end angle when the orientation is reversed; otherwise it uses the start angle.
+        /// </summary>
+        public virtual Point2D FromPoint
+        {
+            get
+            {
+                double startAngle;
+                double num3;
+                if (this._reverse)
+                {
+                    num3 = this._endAngle;
+                }
+                else
+                {
+                    num3 = this._startAngle;
+                }
+                if (this._reverse)
+                {
+                    startAngle = this._endAngle;
+                }
+                else
+                {
+                    startAngle = this._startAngle;
+                }
+                return new Point2D(this._center.X + (this._radius * CModule.cos(num3)), this._center.Y + (this._radius * CModule.sin(startAngle)));
+            }
+        }
+
+        public virtual double FromAngle
+        {
+            get
+            {
+                return this._startAngle;
+            }
+            set
+            {
+                this._startAngle = CModule.fmod(value, 6.2831853071795862);
+            }
+        }
+
+        public virtual GeometryType GeometryType
+        {
+            get
+            {
+                return GeometryType.CircularArc;
+            }
+        }
+
+        /// <summary>
+        /// Closed when the fmod of end minus start is below epsilon; any negative difference also
+        /// counts, since fmod keeps the sign.
+        /// </summary>
+        public virtual bool IsClosed
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                if (CModule.fmod(this._endAngle - this._startAngle, 6.2831853071795862) < double.Epsilon)
+                {
+                    return true;
+                }
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Empty when the radius is not above double.Epsilon, and angles are ignored.
+        /// </summary>
+        public virtual bool IsEmpty
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                if (this.Radius > double.Epsilon)
+                {
+                    return false;
+                }
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Mirrors FromPoint: the start angle is used when reversed and the end angle otherwise.
+        /// </summary>
+        public virtual Point2D ToPoint
+        {
+            get
+            {
+                double endAngle;
+                double num3;
+                if (this._reverse)
+                {
+                    num3 = this._startAngle;
+                }
+                else
+                {
+                    num3 = this._endAngle;
+                }
+                if (this._reverse)
+                {
+                    endAngle = this._startAngle;
+                }
+                else
+                {
+                    endAngle = this._endAngle;
+                }
+                return new Point2D(this._center.X + (this._radius * CModule.cos(num3)), this._center.Y + (this._radius * CModule.sin(endAngle)));
+            }
+        }
+
+        public virtual Point2D Center
+        {
+            get
+            {
+                return this._center;
+            }
+            set
+            {
+                this._center.X = value.X;
+                this._center.Y = value.Y;
+            }
+        }
+
+        public virtual double Radius
+        {
+            get
+            {
+                return this._radius;
+            }
+            set
+            {
+                this._radius = value;
+            }
+        }
+
+        public virtual double ToAngle
+        {
+            get
+            {
+                return this._endAngle;
+            }
+            set
+            {
+                this._endAngle = CModule.fmod(value, 6.2831853071795862);
+            }
+        }
+
+        /// <summary>
+        /// The orientation flag is not reset.
+        /// </summary>
+        public virtual void SetEmpty()
+        {
+            this._center.X = 0.0;
+            this._center.Y = 0.0;
+            this._startAngle = 0.0;
+            this._endAngle = 0.0;
+            this._radius = 0.0;
+        }
+
+        public Point2D _center;
+        public double _radius;
+        public double _startAngle;
+        public double _endAngle;
+        public bool _reverse;
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+
+
+namespace City.Data
+{
+    public partial class GeometryNetClass : IHandleWrapper, IDisposable
+    {
+
+        #region Manage对象构造，我有什么用？
+        /// <summary>
+        /// Convenience overload that passes a fixed tolerance of 0.0015 to the full Create
+        /// overload.
+        /// </summary>
+        public static GeometryNetClass Create(GDataBase database, string name, int dsId, SpaceClass[] arrCls)
+        {
+             GeometryNetClass pGeomNet = GeometryNetClass.Create(database, name, dsId, arrCls, 0.0015);
+            return pGeomNet;
+        }
+        #endregion
+
+        public unsafe CGeomNetCls* _pCGeomNetCls;
+        public bool _needFree;
+        
+        #region IHandleWrapper 成员
+        /// <summary>
+        /// Exposes the raw native pointer; the value is only meaningful while the native object has
+        /// not been released.
+        /// </summary>
+        public virtual unsafe IntPtr Handle
+        {
+            get
+            {
+                return new IntPtr((void*)_pCGeomNetCls);
+            }
+        }
+
+        #endregion
+        #region 构造函数，大约有什么操作符重载？
+        public GeometryNetClass(IntPtr pCGeomNetCls)
+        {
+            AttachHandle(pCGeomNetCls);
+        }
+        #endregion
+
+        #region IDisposable 成员
+
+        protected virtual void Dispose(bool disposing)
+        {
+            ReleaseUnmanaged();
+        }
+        public void Dispose()
+        {
+            Dispose(true);
+            // Take yourself off the Finalization queue 
+            // to prevent finalization code for this object
+            // from executing a second time.
+            GC.SuppressFinalize(this);
+        }
+        #endregion
+        /// <summary>
+        /// Native call results are treated as true when nonzero and false when zero.
+        /// </summary>
+        public unsafe bool HasOpend { get { return Module1.cxi(_pCGeomNetCls) != 0 ? true : false; } }
+        public unsafe bool Open(GDataBase database,int id)
+        {
+            return Module1.cxm(_pCGeomNetCls, database._pCGDataBase, id, 1) != 0 ? true : false;
+        }
+        public unsafe bool Close()
+        {
+            return Module1.cxl(_pCGeomNetCls) != 0 ? true : false;
+        }
+
+        public unsafe bool AddSpaceClass(int clsId)
+        {
+            return Module1.cxk(_pCGeomNetCls, clsId, 0) != 0 ? true : false;
+        }
+        public unsafe bool RemoveSpaceClass(int clsId)
+        {
+            return Module1.cxj(_pCGeomNetCls, clsId) != 0 ? true : false;
+        }
+        public SpaceType Type { get { return SpaceType.GeometryNetCls; } }
+        /// <summary>
+        /// Returns a new collection view on every access, each wrapping this same network.
+        /// </summary>
+        public SpaceClassCollection Items { get { return new SpaceClassCollection(this); } }
+        public override string ToString()
+        {
+            return this.Name;
+        }
+    }
+}

@@ -1,0 +1,65 @@
+using System;
+
+namespace City.Data
+{
+    public partial class PipeNet : ClassCollection, IDisposable
+    {
+        /// <summary>
+        /// Builds a second wrapper over the same native pointer; both objects then refer to one
+        /// native network.
+        /// </summary>
+        public static explicit operator GeometryNetClass(PipeNet pipeNet)
+        {
+            return new GeometryNetClass(pipeNet.Handle);
+        }
+
+        public string NetClsUrl { get { return _netClsUrl; } }
+
+        public unsafe IntPtr Handle
+        {
+            get
+            {
+                return new IntPtr((void*)_pCGeomNetCls);
+            }
+        }
+
+        /// <summary>
+        /// Re-initialises from the current native pointer rather than from the Url.
+        /// </summary>
+        public override unsafe void Reload()
+        {
+            Initalize(_pCGeomNetCls);
+        }
+
+
+        #region IDisposable 成员
+
+        /// <summary>
+        /// Frees the native pointer whenever it is non-null; the field is not reset to null
+        /// afterwards.
+        /// </summary>
+        protected virtual unsafe void Dispose(bool disposing)
+        {
+            if (_pCGeomNetCls != null)
+                Module1.CSFreeXClsPtr(_pCGeomNetCls, 22);
+        }
+        public void Dispose()
+        {
+            Dispose(true);
+            // Take yourself off the Finalization queue 
+            // to prevent finalization code for this object
+            // from executing a second time.
+            GC.SuppressFinalize(this);
+        }
+        #endregion
+
+        protected unsafe CGeomNetCls* _pCGeomNetCls;
+        protected string _netClsUrl;
+
+        #region Events
+        public event AppendLogEventHandler AppendLogEvent;// 日志
+        public event StepEventHandler StepEvent;  // 批量处理的时，进度条
+        #endregion
+    }
+
+}

@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using City;
+namespace City.Data
+{
+    public partial class PipeTemplate : FeatureClassCollection
+    {
+        #region Special process
+        /// <summary>
+        /// All templates live as datasets under this database; template names are appended after
+        /// "/ds/".
+        /// </summary>
+        protected static string _templateGdbUrl = "GDBP://MapGISLocal/CIVTEMPLATES";
+
+        public static PipeTemplate GetInstance(string templateName)
+        {
+            string url = null;
+            // The cache key is the full URL, so names that differ in case get separate instances.
+            url = _templateGdbUrl+"/ds/"+ templateName;
+            if (ClassCollection._dicDatabase == null)
+
+                ClassCollection._dicDatabase = new Dictionary<string, ClassCollection>();
+
+            PipeTemplate tmpTopographicMap = null;
+            ClassCollection tmpClassCollection = null;
+            ClassCollection._dicDatabase.TryGetValue(url, out tmpClassCollection);
+            tmpTopographicMap = (PipeTemplate)tmpClassCollection;
+            if (tmpTopographicMap == null)
+            {
+                tmpTopographicMap = new PipeTemplate();
+                tmpTopographicMap.Initalize(url);
+                ClassCollection._dicDatabase.Add(url, tmpTopographicMap);
+            }
+            return tmpTopographicMap;
+        }
+        #endregion
+
+        protected List<Device> _devices;
+
+        public List<Device> Devices
+        {
+            get { return _devices; }
+        }
+
+        /// <summary>
+        /// Network URL built from the dataset URL and the template's name.
+        /// </summary>
+        public string NetUrl
+        { get { return _dsUrl + "/ncls/" + _name; } }
+
+        public PipeTemplate()
+        {
+            _devices = new List<Device>();
+        }
+
+        public override void Reload()
+        {
+            if (string.IsNullOrEmpty(_dsUrl))
+                return;
+            Initalize(_dsUrl);
+        }
+        /// <summary>
+        /// Matches on the name without its suffix; returns the first match, or null.
+        /// </summary>
+        public Device GetDevice(string name)
+        {
+            Device dev = null;
+            foreach (Device dev_loopVariable in this.Devices)
+            {
+                dev = dev_loopVariable;
+                if ((name == dev.NameWithoutSuffix))
+                {
+                    return dev;
+                }
+            } return null;
+
+            
+        }
+            /// <summary>
+            /// Creates a new device in this template from dev's name, geometry type and fields; dev
+            /// itself is not added.
+            /// </summary>
+            public Device AddDevice(Device dev)
+        {
+            Device newDevice = this.NewDevice(dev.Name, dev.GeomType, dev.GetFields());
+            return newDevice;
+        }
+    }
+}

@@ -1,0 +1,162 @@
+namespace City.Data
+{
+    using System;
+    using System.Runtime.InteropServices;
+
+    public partial class Point : IHandleWrapper, IGeometry, IPoint, IDisposable
+    {
+        /// <summary>
+        /// Attaches to an existing native point buffer instead of allocating a new one.
+        /// </summary>
+        public Point(IntPtr pCPoints)
+        {
+            this.AttachHandle(pCPoints);
+        }
+
+        private void ReleaseManaged()
+        {
+            this.dhj();
+        }
+
+        ~Point()
+        {
+            this.Dispose(false);
+        }
+
+        /// <summary>
+        /// Both branches call dhj, so the native release happens on explicit disposal and during
+        /// finalization alike.
+        /// </summary>
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                this.ReleaseManaged();
+            }
+            else
+            {
+                this.dhj();
+            }
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        /// <summary>
+        /// Guards every coordinate access, so reads and writes need a buffer that holds at least
+        /// one point.
+        /// </summary>
+        protected unsafe void SafeValidate()
+        {
+            if (this._points == null)
+            {
+                throw new Exception("_point is null");
+            }
+            if (CModule.cyz(this._points) < 1)
+            {
+                throw new Exception("count num of _point is 0");
+            }
+        }
+
+        /// <summary>
+        /// Exposes the native buffer pointer, which is zero when no buffer is attached.
+        /// </summary>
+        public virtual unsafe IntPtr Handle
+        {
+            get
+            {
+                return new IntPtr((void*) this._points);
+            }
+        }
+
+        /// <summary>
+        /// Reported as three-dimensional because each stored point holds X, Y and Z.
+        /// </summary>
+        public virtual Dimension Dimension
+        {
+            get
+            {
+                return Dimension.M3Dimension;
+            }
+        }
+
+        public virtual GeometryType GeometryType
+        {
+            get
+            {
+                return GeometryType.Point;
+            }
+        }
+
+        public virtual unsafe bool IsEmpty
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                if ((this._points != null) && (CModule.cyz(this._points) >= 1))
+                {
+                    return false;
+                }
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// The coordinates are the first point's doubles at offsets 0, 8 and 16, written in place
+        /// into the native buffer.
+        /// </summary>
+        public virtual unsafe double X
+        {
+            get
+            {
+                this.SafeValidate();
+                double num = *((double*) CModule.cza(this._points));
+                return num;
+            }
+            set
+            {
+                this.SafeValidate();
+                double num = value;
+                *((double*) CModule.cza(this._points)) = num;
+            }
+        }
+
+        public virtual unsafe double Y
+        {
+            get
+            {
+                this.SafeValidate();
+                double num = *((double*) ((byte*) CModule.cza(this._points) + 8));
+                return num;
+            }
+            set
+            {
+                this.SafeValidate();
+                double num = value;
+                *((double*) ((byte*) CModule.cza(this._points) + 8)) = num;
+            }
+        }
+
+        public virtual unsafe double Z
+        {
+            get
+            {
+                this.SafeValidate();
+                double num = *((double*) ((byte*) CModule.cza(this._points) + 0x10));
+                return num;
+            }
+            set
+            {
+                this.SafeValidate();
+                double num = value;
+                *((double*) ((byte*) CModule.cza(this._points) + 0x10)) = num;
+            }
+        }
+
+        public unsafe CPoints* _points;
+        public bool _needFree;
+    }
+}

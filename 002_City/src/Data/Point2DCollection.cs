@@ -1,0 +1,352 @@
+using System;
+using System.Collections.Generic;
+using City.Data;
+
+namespace City.Data
+{
+    public unsafe partial class Point2DCollection : IList<Point2D>, IHandleWrapper, IDisposable
+    {
+        /// <summary>
+        /// A live view over a native CVarLine of 16-byte D_DOT records. Every read goes straight to
+        /// native memory, so nothing is cached.
+        /// </summary>
+        protected bool _needFree;
+        protected CVarLine* _pCVarLine;
+
+        public Point2DCollection(IntPtr pCVarLine)
+        {
+            // AttachHandle lives in another part of this class.
+            AttachHandle(pCVarLine);
+        }
+
+        public virtual IntPtr Handle
+        {
+            get
+            {
+                IntPtr result;
+                result = new IntPtr(_pCVarLine);
+                return result;
+            }
+        }
+
+        public virtual int Count
+        {
+            get
+            {
+                int result = Module1.cxa(_pCVarLine);
+                return result;
+            }
+        }
+
+        public virtual bool IsReadOnly
+        {
+            get
+            {
+                bool result = false;
+                return result;
+            }
+        }
+
+        public virtual void Add(Point2D item)
+        {
+            // The native call receives the point's own memory. The 1 is the point count and the 2
+            // the dimension, matching the 3 used by Point3DCollection.
+            Module1.ctr(_pCVarLine, item.Handle.ToPointer(), 1, 2, 0);
+        }
+
+        public virtual bool Contains(Point2D item)
+        {
+            // This is exact coordinate equality, as in Point2D ==. Only the first match counts.
+            D_DOT* dotPtr = (D_DOT*)Module1.cxb(_pCVarLine);
+            int i;
+            for (i = 0; i < Module1.cxa(_pCVarLine); i++)
+                if (Math.Abs(dotPtr[i].dX - item.X) < 4.94065645841247E-324 && Math.Abs(dotPtr[i].dY - item.Y) < 4.94065645841247E-324)
+                    return true;
+            return false;
+        }
+
+        public virtual void CopyTo(Point2D[] arr, int arrayIndex)
+        {
+            Point2D pt = null;
+            // This starts at arrayIndex in both the collection and arr, and runs to arr.Length. It
+            // writes into existing elements instead of storing new ones, so every slot must
+            // already hold a Point2D.
+            for (int i = arrayIndex; i < arr.Length; i++)
+            {
+                // The element handed out borrows the native record. Writes through it change the
+                // line directly.
+                pt = this[i];
+                arr[i].X = pt.X;
+                arr[i].Y = pt.Y;
+            }
+        }
+
+        public virtual bool Remove(Point2D item)
+        {
+            bool result6;
+            int index = IndexOf(item);
+            if (index < 0)
+                result6 = false;
+            else
+            {
+                RemoveAt(index);
+                result6 = true;
+            }
+            return result6;
+        }
+
+        public virtual IEnumerator<Point2D> GetEnumerator()
+        {
+            IEnumerator<Point2D> result = new Point2DCollectionEnumerator(Handle);
+            return result;
+        }
+
+        public virtual System.Collections.IEnumerator GetObjectEnumerator()
+        {
+            System.Collections.IEnumerator result = GetEnumerator();
+            return result;
+        }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+        {
+            return GetObjectEnumerator();
+        }
+
+        public virtual Point2D this[int index]
+        {
+            get
+            {
+                // Only the upper bound is checked. A negative index is not rejected.
+                if (index > Count - 1)
+                    throw (new Exception("out of array"));
+                Point2D result4;
+                D_DOT* dotPtr = (D_DOT*)Module1.cxb(_pCVarLine);
+                Point2D result3;
+                // The wrapper points into the line's buffer. The buffer can move after Insert,
+                // RemoveAt or Add, which would leave the wrapper pointing at stale memory.
+                result3 = new Point2D(new IntPtr(dotPtr + index));
+                result4 = result3;
+                return result4;
+            }
+
+            set
+            {
+                if (index > Count - 1)
+                    throw (new Exception("out of array"));
+                D_DOT* dotPtr = (D_DOT*)Module1.cxb(_pCVarLine);
+                dotPtr[index].dX = value.X;
+                dotPtr[index].dY = value.Y;
+            }
+        }
+
+        public virtual int IndexOf(Point2D item)
+        {
+            int result;
+            int i;
+            D_DOT* dotPtr = (D_DOT*)Module1.cxb(_pCVarLine);
+            for (i = 0; i < Module1.cxa(_pCVarLine); i++)
+                if (Math.Abs(dotPtr[i].dX - item.X) < 4.94065645841247E-324 && Math.Abs(dotPtr[i].dY - item.Y) < 4.94065645841247E-324)
+                {
+                    result = i;
+                    return result;
+                }
+            result = -1;
+            return result;
+        }
+
+        public virtual void Insert(int index, Point2D item)
+        {
+            int i;
+            D_DOT* pTemp;
+            int j = 0;
+            int iCount = Module1.cxa(_pCVarLine);
+            uint uCount = (uint)(iCount + 1);
+            // The guard stops uCount * 16 from overflowing. Above 268435455 points, uint.MaxValue
+            // is passed instead, so the request fails rather than wrapping to a small size.
+            pTemp = (D_DOT*)Module1.csz(uCount <= 268435455u ? uCount * 16u : uint.MaxValue);
+            D_DOT* pdot = (D_DOT*)Module1.cxb(_pCVarLine);
+
+            // Copies the old points in order and slips item in before the one at index. Example:
+            // with 3 points and index 1, the result is p0, item, p1, p2.
+            for (i = 0; i < iCount; i++)
+            {
+                if (i == index)
+                {
+                    Module1.memcpy(pTemp + j, item._dot, 16U);
+                    j++;
+                }
+                Module1.memcpy(pTemp + j, pdot + i, 16U);
+                j++;
+            }
+            // When index equals the count, or is outside the range, no slot was filled inside the
+            // loop. In that case item is appended at the end.
+            if (j == iCount)
+                Module1.memcpy(pTemp + j, item._dot, 16U);
+            // The whole point array is replaced with the rebuilt buffer, and then the temporary
+            // buffer is released.
+            Module1.cwz(_pCVarLine, pTemp, iCount + 1, 2, 0);
+            Module1.crm(pTemp);
+        }
+
+        public virtual void RemoveAt(int index)
+        {
+            int i;
+            D_DOT* pTemp;
+            int j = 0;
+            int iCount = Module1.cxa(_pCVarLine);
+            // With an empty line, iCount - 1 wraps to uint.MaxValue and the guard then requests
+            // uint.MaxValue bytes.
+            uint uCount = (uint)(iCount - 1);
+            pTemp = (D_DOT*)Module1.csz(uCount <= 268435455u ? uCount * 16u : uint.MaxValue);
+            D_DOT* pdot = (D_DOT*)Module1.cxb(_pCVarLine);
+
+            // Skips the record at index. If index is out of range, nothing is skipped, but only
+            // iCount - 1 records are written back.
+            for (i = 0; i < iCount; i++)
+            {
+                if (i == index)
+                    continue;
+                else
+                    Module1.memcpy(pTemp + j, pdot + i, 16U);
+                j++;
+            }
+            Module1.cwz(_pCVarLine, pTemp, iCount - 1, 2, 0);
+            Module1.crm(pTemp);
+        }
+
+        public virtual void AddRange(Point2D[] points)
+        {
+            Point2D[] componentArray = points;
+            for (int i = 0; i < componentArray.Length; i++)
+            {
+                Point2D pt = componentArray[i];
+                Module1.ctr(_pCVarLine, pt.Handle.ToPointer(), 1, 2, 0);
+            }
+        }
+
+        public virtual void AddRange(System.Collections.Generic.IEnumerable<Point2D> points)
+        {
+            // The finally block disposes the enumerator even when an Add throws.
+            IEnumerator<Point2D> enumerator = points.GetEnumerator();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    Point2D current = enumerator.Current;
+                    Module1.ctr(_pCVarLine, current.Handle.ToPointer(), 1, 2, 0);
+                }
+            }
+            finally
+            {
+                IDisposable disposable = enumerator;
+                if (disposable != null)
+                    disposable.Dispose();
+            }
+        }
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Dispose_disposing();
+            }
+            else
+            {
+                Dispose_not_disposing();
+            }
+        }
+
+        private void Dispose_disposing()
+        {
+            Dispose_not_disposing();
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        /// <summary>
+        /// Walks the native records by position. It reads the count again on every step, so edits
+        /// made during enumeration change what it visits.
+        /// </summary>
+        public class Point2DCollectionEnumerator : IEnumerator<Point2D>
+        {
+            protected CVarLine* _pCVarLine;
+            protected int _index;
+            public Point2DCollectionEnumerator(IntPtr pCVarLine)
+            {
+                _index = -1;
+                _pCVarLine = (CVarLine*)pCVarLine.ToPointer();
+            }
+
+            System.Object System.Collections.IEnumerator.Current
+            {
+                get
+                {
+                    Object result = Current;
+                    return result;
+                }
+            }
+
+            public virtual Point2D Current
+            {
+                get
+                {
+                    Point2D result4;
+                    D_DOT* dotPtr = (D_DOT*)Module1.cxb(_pCVarLine);
+                    Point2D result3;
+                    // The point borrows the native record at _index. It is only valid after
+                    // MoveNext has returned true.
+                    result3 = new Point2D(new IntPtr(dotPtr + _index));
+                    result4 = result3;
+                    return result4;
+                }
+            }
+
+            public virtual bool MoveNext()
+            {
+                bool result1;
+                if (_index < Module1.cxa(_pCVarLine) - 1)
+                {
+                    _index = _index + 1;
+                    result1 = true;
+                }
+                else
+                    result1 = false;
+                return result1;
+            }
+
+            public virtual void Reset()
+            {
+                _index = -1;
+            }
+            protected virtual void Dispose(bool disposing)
+            {
+                if (disposing)
+                {
+                    Dispose_disposing();
+                }
+                else
+                {
+                    Dispose_not_disposing();
+                }
+            }
+
+            private void Dispose_disposing()
+            {
+                Dispose_not_disposing();
+            }
+
+            private void Dispose_not_disposing()
+            {
+            }
+
+            public void Dispose()
+            {
+                Dispose(true);
+                GC.SuppressFinalize(this);
+            }
+        }
+    }
+}

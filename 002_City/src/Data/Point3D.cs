@@ -1,0 +1,164 @@
+using System;
+using City.Data;
+
+namespace City.Data
+{
+    /// <summary>
+    /// Wraps one native D_3DOT of three doubles, 24 bytes. The ownership rules are the same as in
+    /// Point2D: _needFree marks memory this wrapper allocated.
+    /// </summary>
+    public unsafe class Point3D : IHandleWrapper, IPoint3D, IDisposable
+    {
+        internal D_3DOT* _dot;
+        internal bool _needFree;
+
+        public Point3D(double x, double y, double z)
+        {
+            _dot = (D_3DOT*)Module1.@new(24U);
+            _needFree = true;
+            _dot->dX = x;
+            _dot->dY = y;
+            _dot->dZ = z;
+        }
+
+        public Point3D()
+        {
+            _dot = (D_3DOT*)Module1.@new(24U);
+            _needFree = true;
+            Module1.memset(_dot, 0, 24U);
+        }
+
+        public virtual void AttachHandle(IntPtr pD_3DOT)
+        {
+            // This frees the owned block before the pointer is replaced. Unlike Point2D, it has no
+            // null check, and a newly built instance always owns its block.
+            if (_needFree)
+                Module1.delete(_dot);
+            _dot = (D_3DOT*)((void*)pD_3DOT);
+            _needFree = false;
+        }
+
+        /// <summary>
+        /// The caller takes the old block. It is replaced with a zeroed owned block so the wrapper
+        /// stays usable.
+        /// </summary>
+        public virtual IntPtr DetachHandle()
+        {
+            IntPtr result1;
+            D_3DOT* pdot = _dot;
+            _dot = (D_3DOT*)Module1.@new(24U);
+            _needFree = true;
+            Module1.memset(_dot, 0, 24U);
+            IntPtr result2;
+            result1 = result2 = new IntPtr(pdot);
+            return result1;
+        }
+
+        public virtual IntPtr Handle
+        {
+            get
+            {
+                IntPtr result;
+                result = new IntPtr(_dot);
+                return result;
+            }
+        }
+
+        /// <summary>
+        /// Copies X and Y into a new owned Point2D and drops Z. The result does not share memory
+        /// with p3.
+        /// </summary>
+        public static explicit operator Point2D(Point3D p3)
+        {
+            Point2D result = null;
+            result = new Point2D();
+            result.X = p3.X;
+            result.Y = p3.Y;
+            Point2D result1 = result;
+            return result1;
+        }
+
+        public static bool operator ==(Point3D a, Point3D b)
+        {
+            // This is exact equality on all three coordinates, because the tolerance is the
+            // smallest positive double. A null operand throws.
+            return Math.Abs(a.X - b.X) < 4.94065645841247E-324 && Math.Abs(a.Y - b.Y) < 4.94065645841247E-324 && Math.Abs(a.Z - b.Z) < 4.94065645841247E-324;
+        }
+
+        public static bool operator !=(Point3D a, Point3D b)
+        {
+            return (a == b) == false;
+        }
+
+        public virtual double X
+        {
+            get
+            {
+                double result = _dot->dX;
+                return result;
+            }
+
+            set
+            {
+                _dot->dX = value;
+            }
+        }
+
+        public virtual double Y
+        {
+            get
+            {
+                double result = _dot->dY;
+                return result;
+            }
+
+            set
+            {
+                _dot->dY = value;
+            }
+        }
+
+        public virtual double Z
+        {
+            get
+            {
+                double result = _dot->dZ;
+                return result;
+            }
+
+            set
+            {
+                _dot->dZ = value;
+            }
+        }
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Dispose_disposing();
+            }
+            else
+            {
+                Dispose_not_disposing();
+            }
+        }
+
+        private void Dispose_disposing()
+        {
+            Dispose_not_disposing();
+        }
+
+        private void Dispose_not_disposing()
+        {
+            // Only memory this wrapper allocated is deleted.
+            if (_needFree)
+                Module1.delete(_dot);
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,138 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace City.Data
+{
+  public partial class PolygonK9 : IDisposable,IHandleWrapper,IGeometry
+  {
+    /// <summary>
+    /// Native polygon this wrapper reads from; every accessor dereferences it, so it must stay
+    /// valid until disposed.
+    /// </summary>
+    public unsafe CPolygon* _polygon;
+    public bool _needFree;
+
+    public PolygonK9(IntPtr pCPolygon)
+    {
+      AttachHandle(pCPolygon);
+    }
+    private void DisposeManaged()
+    {
+        FreeNative();
+    }
+    public virtual unsafe int Count
+    {
+        get
+        {
+            var num = PolygonK9_GetCount(_polygon);
+            return num;
+        }
+    }
+
+    /// <summary>
+    /// Returns a fresh copy of group i's points; groups are stored back to back in one native point
+    /// buffer.
+    /// </summary>
+    public virtual unsafe Point2D[] this[int i]
+    {
+        get
+        {
+            int i2;
+            Point2D[] point2DArray = null;
+            // Only the upper bound is checked; a negative index is not rejected here.
+            if (i >= Count)
+            {
+                throw new Exception("Index Out Of Range");
+            }
+            // Group sizes are 4-byte ints, one per group, in order.
+            int pointCount = *(int*)((byte*)PolygonK9_GetGroups(_polygon) + i * 4);
+            int dmGroupStartIndex = 0;
+            // Start of group i is the sum of earlier group sizes, e.g. sizes {3,5,4} give group 2
+            // a start of 8.
+            for (var j = 0; j < i; j++)
+            {
+                dmGroupStartIndex += *(int*)((byte*)PolygonK9_GetGroups(_polygon) + j * 4);
+            }
+            point2DArray = new Point2D[pointCount];
+            for (i2 = 0; i2 < pointCount; i2++)
+            {
+                // Each native point takes 16 bytes, so point k of a group starting at s sits at
+                // byte (s + k) * 16.
+                IntPtr p = new IntPtr((byte*)PolygonK9_GetPoints(_polygon) + ((dmGroupStartIndex * 16) + (i2 * 0x10)));
+                point2DArray[i2] = new Point2D(p);
+            }
+            return point2DArray;
+        }
+    }
+
+    public virtual unsafe IntPtr Handle
+    {
+      get
+      {
+        IntPtr ptr;
+        IntPtr ptr2 = new IntPtr(_polygon);
+        ptr = ptr2;
+          return ptr;
+      }
+    }
+
+    public virtual Dimension Dimension
+    {
+        get
+        {
+            Dimension dimension = Dimension.M2Dimension;
+            return dimension;
+        }
+    }
+
+    public virtual GeometryType GeometryType
+    {
+        get
+        {
+            GeometryType type = GeometryType.PolygonK9;
+            return type;
+        }
+    }
+
+    public virtual unsafe bool IsEmpty
+    {
+        [return: MarshalAs(UnmanagedType.U1)]
+        get
+        {
+            bool flag;
+            // Empty means no point groups, not zero points.
+            if (PolygonK9_GetCount(_polygon) > 0)
+            {
+                flag = false;
+            }
+            else
+            {
+                flag = true;
+            }
+            bool flag2 = flag;
+            return flag2;
+        }
+    }
+      /// <summary>
+      /// Both paths call FreeNative, so freeing happens whether disposed explicitly or from
+      /// finalization.
+      /// </summary>
+      protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+      {
+          if (disposing)
+          {
+              DisposeManaged();
+          }
+          else
+          {
+              FreeNative();
+          }
+      }
+
+      public void Dispose()
+      {
+          Dispose(true);
+          System.GC.SuppressFinalize(this);
+      }
+  }
+}

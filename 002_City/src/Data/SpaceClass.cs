@@ -1,0 +1,1373 @@
+using System;
+using System.Text.RegularExpressions;
+using System.Data;
+using System.ComponentModel;
+using System.Runtime.InteropServices;
+
+namespace City.Data
+{
+    /// <summary>
+    /// 空间类.
+    /// </summary>
+		public partial class SpaceClass : IHandleWrapper, IComparable, IFeatureClass, IGeometryFeatureClass, IAnnotationFeatureClass, IDisposable
+		{
+				public delegate void EventLog(String message);
+				public EventLog LogHandler;
+
+				public delegate void EventWarning(String message);
+				public EventWarning WarningHandler;
+
+				[return: MarshalAs(UnmanagedType.U1)]
+				public delegate Boolean EventStep(Int32 step);
+				public EventStep StepHandler;
+
+				protected unsafe CBlockedQueue* _queueBuffer;
+				protected BackgroundWorker _batchWriteWorker;
+
+				internal unsafe CGarnebexDataCls* _clsptr;
+
+				/// <summary>
+				/// The worker is disposed before the native class it writes to is released.
+				/// </summary>
+				private void DisposeManaged()
+				{
+						if (_batchWriteWorker != null)
+						{
+								((IDisposable)(_batchWriteWorker)).Dispose();
+								_batchWriteWorker = null;
+						}
+						DisposeNative();
+				}
+
+				public virtual unsafe void AttachHandle(IntPtr pCObjectSpace)
+				{
+						// A zero return from dbs is reported as NotSupportedException, not as a
+						// false result.
+						if (NativeMethods.dbs(this._clsptr, (CObjectSpace*)pCObjectSpace.ToPointer()) == 0)
+								throw new NotSupportedException();
+				}
+				public virtual unsafe IntPtr DetachHandle()
+				{
+						IntPtr result = new IntPtr(NativeMethods.dbr(this._clsptr));
+						return result;
+				}
+
+				public virtual unsafe IntPtr Handle
+				{
+						get
+						{
+								IntPtr result = new IntPtr(_clsptr);
+								return result;
+						}
+				}
+
+				public virtual unsafe IntPtr ObjectClsHandle
+				{
+						get
+						{
+								IntPtr result;
+								IntPtr result1 = new IntPtr(NativeMethods.cup(_clsptr));
+								result = result1;
+								return result;
+						}
+				}
+
+				public virtual unsafe SpaceType Type
+				{
+						get
+						{
+								SpaceType result = (SpaceType)(NativeMethods.dap(this._clsptr));
+								return result;
+						}
+				}
+
+
+
+				public virtual unsafe int DsId
+				{
+						set
+						{
+								NativeMethods.dbk(this._clsptr, value);
+						}
+				}
+
+
+	  public virtual unsafe Envelope Envelope
+				{
+						get
+						{
+								Envelope result = null;
+								result = new Envelope();
+								NativeMethods.dbj(_clsptr, result._rc);
+								Envelope result1 = result;
+								return result1;
+						}
+				}
+
+
+				public virtual unsafe Boolean IsOpened
+				{
+						[return: MarshalAs(UnmanagedType.U1)]
+						get
+						{
+								Boolean result, result1;
+								// A null native pointer reads as closed, so this property never
+								// calls into native code without a class.
+								if (this._clsptr == null)
+								{
+										result1 = false;
+								}
+								else
+								{
+										if (NativeMethods.dbi(_clsptr) != 0)
+										{
+												result = true;
+										}
+										else
+										{
+												result = false;
+										}
+										result1 = result;
+								}
+								return result1;
+						}
+				}
+
+				[return: MarshalAs(UnmanagedType.U1)]
+				public unsafe Boolean Open(IntPtr pCObjectSpace)
+				{
+						Boolean result;
+						if (NativeMethods.dao(_clsptr, (CObjectSpace*)pCObjectSpace.ToPointer()) == 0)
+						{
+								result = false;
+						}
+						else
+						{
+								result = true;
+						}
+						return result;
+				}
+
+
+				[Obsolete("use Open(City.Data.GDataBase gdb, long clsID)")]
+				[return: MarshalAs(UnmanagedType.U1)]
+				public unsafe Boolean Open(IntPtr pCGDataBase, int clsID)
+				{
+						Boolean result;
+						if (NativeMethods.dao(_clsptr, (CGDataBase*)pCGDataBase.ToPointer(), clsID, 1) == 0)
+						{
+								result = false;
+						}
+						else
+						{
+								result = true;
+						}
+						return result;
+				}
+
+				[return: MarshalAs(UnmanagedType.U1)]
+				public virtual unsafe Boolean Open(GDataBase gdb, int clsID)
+				{
+						Boolean result;
+						IntPtr temp = gdb.Handle;
+						if (NativeMethods.dao(_clsptr, (CGDataBase*)temp.ToPointer(), clsID, 1) == 0)
+						{
+								result = false;
+						}
+						else
+						{
+								result = true;
+						}
+						return result;
+				}
+
+				public virtual unsafe void Close()
+				{
+						// dbq with 0 closes the class. Delete calls dbq with 1 to remove the class
+						// instead of closing it.
+						NativeMethods.dbq(_clsptr, 0);
+				}
+
+				public virtual unsafe void Delete()
+				{
+						NativeMethods.dbq(_clsptr, 1);
+				}
+
+				[return: MarshalAs(UnmanagedType.U1)]
+				public virtual unsafe Boolean Clear()
+				{
+						Boolean result;
+						if (NativeMethods.day(_clsptr) != 0)
+						{
+								result = true;
+						}
+						else
+						{
+								result = false;
+						}
+						Boolean result1 = result;
+						return result1;
+				}
+
+
+				public virtual FeatureCursor Search(IQueryFilter filter)
+				{
+						FeatureCursor result = new FeatureCursor(this, filter);
+						return result;
+				}
+
+				public virtual SelectionSet Select(IQueryFilter filter)
+				{
+						SelectionSet result = new SelectionSet(this, filter);
+						return result;
+				}
+
+				public virtual unsafe FieldCollection GetFields()
+				{
+						FieldCollection result = null;
+						result = new FieldCollection();
+						// The native call fills the collection's structure, and CacheItems then
+						// builds the managed items from it. Without that second step the
+						// collection would show no fields.
+						NativeMethods.cyo(_clsptr, result._stru);
+						result.CacheItems();
+						FieldCollection result1 = result;
+						return result1;
+				}
+
+				[return: MarshalAs(UnmanagedType.U1)]
+				public virtual unsafe Boolean UpdateFields(FieldCollection fieldHeads)
+				{
+						Boolean result, result1;
+						IntPtr temp = fieldHeads.Handle;
+						CATT_STRU* temp1 = (CATT_STRU*)(temp.ToPointer());
+						// Only a positive return counts as success. Zero and negative values both
+						// give false.
+						if (NativeMethods.dbp(_clsptr, temp1) > 0)
+						{
+								result = true;
+						}
+						else
+						{
+								result = false;
+						}
+						result1 = result;
+						return result1;
+				}
+
+
+				public virtual unsafe ClassGeomType GeomType
+				{
+						get
+						{
+								ClassGeomType result = (ClassGeomType)NativeMethods.daq(_clsptr);
+								return result;
+						}
+				}
+
+
+				/// <summary>
+				/// 此属性已经不推荐使用, 它等同于 SymbolLibGuid 属性.
+				/// </summary>
+				[Obsolete("use SymbolLibGuid")]
+				public virtual string ModelName
+				{
+						get
+						{
+								string result = SymbolLibGuid;
+								return result;
+						}
+						set
+						{
+								SymbolLibGuid = value;
+						}
+				}
+
+
+				[return: MarshalAs(UnmanagedType.U1)]
+				public virtual unsafe Boolean CreateSpaceIndex(SpaceIndexType indexType)
+				{
+						Boolean result;
+						ConnectType tempType;
+						GDBServer gDBServer;
+						GDataBase gdbTemp = null;
+						gDBServer = null;
+						// The Default index is resolved to a concrete type from the connection
+						// kind, the class type and the dax count. HasSpaceIndex copies this
+						// decision table, so any change here must be made in both places or the
+						// two will disagree.
+						if (indexType == SpaceIndexType.Default)
+						{
+								gdbTemp = this.GDataBase;
+								if (gdbTemp == null)
+								{
+										result = false;
+										return result;
+								}
+								gDBServer = gdbTemp.GDBServer;
+								if (gDBServer == null)
+								{
+										result = false;
+										return result;
+								}
+								tempType = gDBServer.Type;
+								// Passing -1 asks dax for a count, and that count is compared
+								// below against fixed limits to choose the index kind. It is read
+								// before the type check, so it is fetched even for class types
+								// that never use it.
+								int temp = NativeMethods.dax(_clsptr, -1);
+								if (this.Type == SpaceType.SFeatureCls)
+								{
+										if (tempType == ConnectType.Access)
+										{
+												if (NativeMethods.daw(_clsptr, (Int16)SpaceIndexType.RTree) != 0)
+												{
+														result = true;
+														return result;
+												}
+												else
+												{
+														result = false;
+														return result;
+												}
+										}
+										else if (tempType == ConnectType.SQLServer)
+										{
+												// On SQL Server, a count above 20,000,000 gets a
+												// Frame index and anything else gets UnionRect. For
+												// example, 25,000,000 gives Frame and 20,000,000
+												// gives UnionRect.
+												if (temp > 20000000)
+												{
+														if (NativeMethods.daw(_clsptr, (Int16)SpaceIndexType.Frame) != 0)
+														{
+																result = true;
+																return result;
+														}
+														else
+														{
+																result = false;
+																return result;
+														}
+												}
+												else
+												{
+														if (NativeMethods.daw(_clsptr, (Int16)SpaceIndexType.UnionRect) != 0)
+														{
+																result = true;
+																return result;
+														}
+														else
+														{
+																result = false;
+																return result;
+														}
+												}
+										}
+										else if (tempType == ConnectType.Oracle)
+										{
+												// Oracle's limit is ten times lower than SQL
+												// Server's. For example, 3,000,000 gives Frame here
+												// but UnionRect on SQL Server.
+												if (temp > 2000000)
+												{
+														if (NativeMethods.daw(_clsptr, (Int16)SpaceIndexType.Frame) != 0)
+														{
+																result = true;
+																return result;
+														}
+														else
+														{
+																result = false;
+																return result;
+														}
+												}
+												else
+												{
+														if (NativeMethods.daw(_clsptr, (Int16)SpaceIndexType.UnionRect) != 0)
+														{
+																result = true;
+																return result;
+														}
+														else
+														{
+																result = false;
+																return result;
+														}
+												}
+										}
+										else
+										{
+												// For simple feature classes, only Access, SQL
+												// Server and Oracle connections have a default. Any
+												// other connection kind throws instead of returning
+												// false.
+												throw new Exception("this space type can not create default index");
+										}
+								}
+								else if (this.Type == SpaceType.AnnotationCls)
+								{
+										if (tempType == ConnectType.Access)
+										{
+												if (NativeMethods.daw(_clsptr, (Int16)SpaceIndexType.RTree) != 0)
+												{
+														result = true;
+														return result;
+												}
+												else
+												{
+														result = false;
+														return result;
+												}
+										}
+										else
+										{
+												// Every non-Access connection, including ones that
+												// are not SQL Server or Oracle, gets UnionRect for
+												// annotations.
+												if (NativeMethods.daw(_clsptr, (Int16)SpaceIndexType.UnionRect) != 0)
+												{
+														result = true;
+														return result;
+												}
+												else
+												{
+														result = false;
+														return result;
+												}
+										}
+								}
+								else
+								{
+										// Only simple feature classes and annotation classes have
+										// a default index. Any other class type throws, but
+										// HasSpaceIndex returns false for the same cases.
+										throw new Exception("this space type can not create default index");
+								}
+						}
+						else
+						{
+								if (NativeMethods.daw(_clsptr, (Int16)indexType) != 0)
+								{
+										result = true;
+								}
+								else
+								{
+										result = false;
+								}
+						}
+						return result;
+				}
+
+				[return: MarshalAs(UnmanagedType.U1)]
+				public virtual unsafe Boolean UpdateSpaceIndex()
+				{
+						Boolean result;
+						if (NativeMethods.dav(_clsptr) != 0)
+						{
+								result = true;
+						}
+						else
+						{
+								result = false;
+						}
+						Boolean result1 = result;
+						return result1;
+				}
+
+				[return: MarshalAs(UnmanagedType.U1)]
+				public virtual unsafe Boolean DropSpaceIndex(SpaceIndexType indexType)
+				{
+						Boolean result;
+						if (NativeMethods.dau(_clsptr, (Int16)indexType) != 0)
+						{
+								result = true;
+						}
+						else
+						{
+								result = false;
+						}
+						Boolean result1 = result;
+						return result1;
+				}
+
+				[return: MarshalAs(UnmanagedType.U1)]
+				public virtual unsafe Boolean HasSpaceIndex(SpaceIndexType indexType)
+				{
+						Boolean result;
+						ConnectType tempType;
+						GDBServer gDBServer;
+						GDataBase gdbTemp = null;
+						gDBServer = null;
+						// Mirrors the decision table in CreateSpaceIndex, but returns false where
+						// CreateSpaceIndex would throw, so it is safe to call for any class type.
+						if (SpaceIndexType.Default == indexType)
+						{
+								gdbTemp = this.GDataBase;
+								if (gdbTemp == null)
+								{
+										result = false;
+								}
+								else
+								{
+										gDBServer = gdbTemp.GDBServer;
+										if (gDBServer == null)
+										{
+												result = false;
+										}
+										else
+										{
+												tempType = gDBServer.Type;
+												int temp = NativeMethods.dax(_clsptr, -1);
+												if (this.Type == SpaceType.SFeatureCls)
+												{
+														if (tempType == ConnectType.Access)
+														{
+																if (NativeMethods.dat(_clsptr, (Int16)SpaceIndexType.RTree) != 0)
+																{
+																		result = true;
+																}
+																else
+																{
+																		result = false;
+																}
+														}
+														else if (tempType == ConnectType.SQLServer)
+														{
+																if (temp > 20000000)
+																{
+																		if (NativeMethods.dat(_clsptr, (Int16)SpaceIndexType.Frame) != 0)
+																		{
+																				result = true;
+																		}
+																		else
+																		{
+																				result = false;
+																		}
+																}
+																else
+																{
+																		if (NativeMethods.dat(_clsptr, (Int16)SpaceIndexType.UnionRect) != 0)
+																		{
+																				result = true;
+																		}
+																		else
+																		{
+																				result = false;
+																		}
+																}
+														}
+														else if (tempType == ConnectType.Oracle)
+														{
+																if (temp > 2000000)
+																{
+																		if (NativeMethods.dat(_clsptr, (Int16)SpaceIndexType.Frame) != 0)
+																		{
+																				result = true;
+																		}
+																		else
+																		{
+																				result = false;
+																		}
+																}
+																else
+																{
+																		if (NativeMethods.dat(_clsptr, (Int16)SpaceIndexType.UnionRect) != 0)
+																		{
+																				result = true;
+																		}
+																		else
+																		{
+																				result = false;
+																		}
+																}
+														}
+														else
+														{
+																result = false;
+														}
+												}
+												else if (this.Type == SpaceType.AnnotationCls)
+												{
+														if (tempType == ConnectType.Access)
+														{
+																if (NativeMethods.dat(_clsptr, (Int16)SpaceIndexType.RTree) != 0)
+																{
+																		result = true;
+																}
+																else
+																{
+																		result = false;
+																}
+														}
+														else
+														{
+																if (NativeMethods.dat(_clsptr, (Int16)SpaceIndexType.UnionRect) != 0)
+																{
+																		result = true;
+																}
+																else
+																{
+																		result = false;
+																}
+														}
+												}
+												else
+												{
+														result = false;
+												}
+										}
+								}
+						}
+						else
+						{
+								if (NativeMethods.dat(_clsptr, (Int16)indexType) != 0)
+								{
+										result = true;
+								}
+								else
+								{
+										result = false;
+								}
+						}
+						return result;
+				}
+
+
+				public virtual unsafe SpaceIndexType SpaceIndex
+				{
+						get
+						{
+								SpaceIndexType result;
+								// Checks the index kinds in the order RTree, UnionRect, Frame, and
+								// reports only the first one found. It returns Null when none
+								// exists.
+								if (NativeMethods.dat(_clsptr, (Int16)SpaceIndexType.RTree) != 0)
+								{
+										result = SpaceIndexType.RTree;
+								}
+								else if (NativeMethods.dat(_clsptr, (Int16)SpaceIndexType.UnionRect) != 0)
+								{
+										result = SpaceIndexType.UnionRect;
+								}
+								else if (NativeMethods.dat(_clsptr, (Int16)SpaceIndexType.Frame) != 0)
+								{
+										result = SpaceIndexType.Frame;
+								}
+								else
+								{
+										result = SpaceIndexType.Null;
+								}
+								return result;
+						}
+				}
+
+
+				public String NameWithoutSuffix
+				{
+						get
+						{
+								String[] nameSplit = null;
+								String result;
+								Regex regex1 = null;
+								nameSplit = null;
+								// Splits on a parenthesised run of digits, such as "(12)", and
+								// keeps the text before the first one. For example, "roads(2)"
+								// gives "roads". Split always returns at least one element, so the
+								// else branch covers only a null result.
+								regex1 = new Regex("\\(\\d*\\)");
+								nameSplit = regex1.Split(Name);
+								if ((nameSplit != null) && (nameSplit.Length > 0))
+								{
+										result = nameSplit[0];
+								}
+								else
+								{
+										result = Name;
+								}
+								return result;
+						}
+				}
+
+    /// <summary>
+    /// 取得空间要素类型描述.
+    /// </summary>
+    public String TypeName
+    {
+        get
+        {
+            String result;
+            switch (Type)
+            {
+                case SpaceType.FeatureCls:
+                    result = "要素类";
+                    break;
+                case SpaceType.ObjectCls:
+                    result = "对象类";
+                    break;
+                case SpaceType.AnnotationCls:
+                    result = "注记类";
+                    break;
+                case SpaceType.SFeatureCls:
+                    result = "简单要素类";
+                    break;
+                default:
+                    result = "未知类型";
+                    break;
+            }
+            return result;
+        }
+    }
+
+    /// <summary>
+    /// 取得要素空间类型描述.
+    /// </summary>
+    public String GeomTypeName
+    {
+        get
+        {
+            String result;
+            switch (GeomType)
+            {
+                case ClassGeomType.Point:
+                    result = "点类型";
+                    break;
+                case ClassGeomType.Line:
+                    result = "线类型";
+                    break;
+                case ClassGeomType.Polygon:
+                    result = "面类型";
+                    break;
+                default:
+                    result = "未知类型";
+                    break;
+            }
+            return result;
+        }
+    }
+
+    /// <summary>
+    /// 获取一个值指示要素类是否为附加模式.
+    /// </summary>
+        public unsafe Boolean IsAttachMode
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                Boolean result;
+                if (NativeMethods.dbh(_clsptr) != 0)
+                {
+                    result = true;
+                }
+                else
+                {
+                    result = false;
+                }
+                Boolean result1 = result;
+                return result1;
+            }
+        }
+
+        public override string ToString()
+        {
+            string result = Name;
+            return result;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public static Boolean Equals(SpaceClass clsA, SpaceClass clsB)
+        {
+            Boolean result;
+            // Two nulls count as equal. Exactly one null is handled by calling Equals on the
+            // non-null side, which returns false.
+            if ((clsA == null) && (clsB == null))
+            {
+                result = true;
+            }
+            else if (clsA != null)
+            {
+                result = clsA.Equals(clsB);
+            }
+            else
+            {
+                result = clsB.Equals(clsA);
+            }
+            return result;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual Boolean Equals(SpaceClass cls)
+        {
+            Boolean result;
+            if (cls == null)
+            {
+                result = false;
+            }
+            else
+            {
+                // Identity is the Url, and GetHashCode and CompareTo also use Url. Keep all three
+                // in step so hashing and sorting agree with equality.
+                result = Url.Equals(cls.Url);
+            }
+            return result;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public override bool Equals(object obj)
+        {
+            // The type is compared by full name, so subclasses and other types throw instead of
+            // returning false. A null obj throws NullReferenceException.
+            if (obj.GetType().FullName != "City.Data.SpaceClass")
+            {
+                throw new ArgumentException("object is not a City::Data::SpaceClass");
+            }
+            Boolean result = this.Equals((SpaceClass)obj);
+            return result;
+        }
+
+        public override int GetHashCode()
+        {
+            Int32 result = Url.GetHashCode();
+            return result;
+        }
+
+
+        public virtual int CompareTo(SpaceClass cls)
+        {
+            int result;
+            if (cls == null)
+            {
+                // A null argument sorts after this instance.
+                result = -1;
+            }
+            else
+            {
+                result = Url.CompareTo(cls.Url);
+            }
+            return result;
+        }
+
+        public virtual int CompareTo(object obj)
+        {
+            if (obj.GetType().FullName != "City.Data.SpaceClass")
+            {
+                throw new ArgumentException("object is not a City::Data::SpaceClass");
+            }
+            int result = this.CompareTo((SpaceClass)obj);
+            return result;
+        }
+
+        public int AddRange(IDataReader reader)
+        {
+            int result;
+            // Only point and line classes can be bulk-loaded. Every other geometry type throws.
+            switch (GeomType)
+            {
+                case ClassGeomType.Point:
+                    {
+                        result = AddPointRange(reader);
+                        break;
+                    }
+                case ClassGeomType.Line:
+                    {
+                        result = AddLineRange(reader);
+                        break;
+                    }
+                default:
+                    throw new NotSupportedException();
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// 开始批存储模式.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe Boolean BeginBatchWrite()
+        {
+            Boolean result;
+            // 1000 is the batch argument given to daj. OnAsyncWrite uses the same value.
+            if (NativeMethods.daj(_clsptr, 1000) > 0)
+            {
+                result = true;
+            }
+            else
+            {
+                result = false;
+            }
+            Boolean result1 = result;
+            return result1;
+        }
+
+        /// <summary>
+        /// 结束批存储模式.
+        /// </summary>
+        public unsafe void EndBatchMode()
+        {
+            NativeMethods.dac(_clsptr);
+        }
+
+
+
+        public Record NewRecord()
+        {
+            Record result = null;
+            result = new Record();
+            result.SetFields(this.GetFields());
+            Record result1 = result;
+            return result1;
+        }
+
+        public virtual long AddFeature(IFeature feature)
+        {
+            GeometryFeature tempFea = null;
+            long result;
+            AnnotationFeature tempAntF = null;
+            // Result codes: -2 means there is no shape and -3 means an unsupported geometry or
+            // feature type. Other codes come from the Add* method that was called.
+            if (feature.Shape == null)
+            {
+                result = -2L;
+                return result;
+            }
+            if (feature.FeatureType == FeatureType.Geometry)
+            {
+                tempFea = (GeometryFeature)feature;
+                switch (feature.Shape.GeometryType)
+                {
+                    case GeometryType.Point:
+                        {
+                            result = this.AddPoint((Point)tempFea.Shape, tempFea.Record, (PointSymbol)tempFea.Symbol);
+                            return result;
+                        }
+                    case GeometryType.Multipoint:
+                        {
+                            result = this.AddMultipoint((Multipoint)tempFea.Shape, tempFea.Record, (PointSymbol)tempFea.Symbol);
+                            return result;
+                        }
+                    case GeometryType.Envelope:
+                        {
+                            result = this.AddEnvelope((Envelope)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            return result;
+                        }
+                    case GeometryType.VarLine:
+                        {
+                            result = this.AddVarLine((VarLine)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            return result;
+                        }
+                    case GeometryType.CircularArc:
+                        {
+                            result = this.AddCircularArc((CircularArc)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            return result;
+                        }
+                    case GeometryType.EllipticArc:
+                        {
+                            result = this.AddEllipticArc((EllipticArc)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            return result;
+                        }
+                    case GeometryType.Spline:
+                        {
+                            result = this.AddSpline((Spline)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            return result;
+                        }
+                    case GeometryType.Polyline:
+                        {
+                            // A polyline is stored as one feature per path, so there is no single
+                            // id to return. The fixed -4 marks that case.
+                            this.AddPolyline((Polyline)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            result = -4L;
+                            return result;
+                        }
+                    case GeometryType.Polygon:
+                        {
+                            result = this.AddPolygon((Polygon)tempFea.Shape, tempFea.Record, (PolygonSymbol)tempFea.Symbol);
+                            return result;
+                        }
+                    case GeometryType.BezierCurve:
+                        {
+                            result = this.AddBezierCurve((BezierCurve)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            return result;
+                        }
+                    case GeometryType.Line:
+                        {
+                            result = this.AddLine((Line)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            return result;
+                        }
+                    case GeometryType.Path:
+                        {
+                            result = this.AddPath((Path)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            return result;
+                        }
+                    default:
+                        {
+                            result = -3L;
+                            return result;
+                        }
+                }
+            }
+            else if (feature.FeatureType == FeatureType.Annotation)
+            {
+                tempAntF = (AnnotationFeature)(feature);
+                // Annotation features are always added as text annotations at a point, so the
+                // shape must be a Point or the cast throws.
+                result = this.AddTextAnnotation((Point)tempAntF.Shape, tempAntF.Record, tempAntF.Annotation, tempAntF.LinkedFeatureID);
+            }
+            else
+            {
+                result = -3L;
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// 读取一个要素.
+        /// </summary>
+        public virtual IFeature GetFeature(long oid)
+        {
+            IFeature result;
+            if (Type == SpaceType.SFeatureCls)
+            {
+                result = this.GetGeometryFeature(oid);
+            }
+            else if (Type == SpaceType.AnnotationCls)
+            {
+                result = this.GetAnnotationFeature(oid);
+            }
+            else
+            {
+                throw new Exception("no implement");
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// 删除一个要素.
+        /// </summary>
+        /// <param name="oid">要素标识.</param>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual unsafe Boolean DeleteFeature(long oid)
+        {
+            Boolean result;
+            if (NativeMethods.cur(_clsptr, oid, 0) != 0)
+            {
+                result = true;
+            }
+            else
+            {
+                result = false;
+            }
+            Boolean result1 = result;
+            return result1;
+        }
+
+        /// <summary>
+        /// 读取一个要素.
+        /// </summary>
+        public GeometryFeature GetGeometryFeature(long oid)
+        {
+            if (Type != SpaceType.SFeatureCls)
+            {
+                throw new Exception("must be SpaceType.SFeatureCls");
+            }
+            GeometryFeature result = new GeometryFeature(this, oid);
+            return result;
+        }
+
+        /// <summary>
+        /// 读取一个注记.
+        /// </summary>
+        public AnnotationFeature GetAnnotationFeature(long oid)
+        {
+            if (Type != SpaceType.AnnotationCls)
+            {
+                throw new Exception("must be SpaceType.AnnotationCls");
+            }
+            AnnotationFeature result = new AnnotationFeature(this, oid);
+            return result;
+        }
+
+        /// <summary>
+        /// 添加一个线段.
+        /// </summary>
+        public long AddLine(Line line, Record rcd, LineSymbol symbol)
+        {
+            long result = AddVarLine(line.ToVarLine(), rcd, symbol);
+            return result;
+        }
+
+        /// <summary>
+        /// 添加一个圆弧.
+        /// </summary>
+        public long AddCircularArc(CircularArc cirarc, Record rcd, LineSymbol symbol)
+        {
+            if (symbol == null)
+            {
+                symbol = LineSymbol.Default;
+            }
+            // The given symbol is changed in place: its line type is forced to Curve. A symbol
+            // that is shared, or the Default one, stays changed after this call. The same holds in
+            // the other curve Add methods.
+            symbol.LineType = LineMode.Curve;
+            long result = AddVarLine(cirarc.ToVarLine(), rcd, symbol);
+            return result;
+        }
+
+        /// <summary>
+        /// 添加一个椭圆弧.
+        /// </summary>
+        public long AddEllipticArc(EllipticArc ellarc, Record rcd, LineSymbol symbol)
+        {
+            if (symbol == null)
+            {
+                symbol = LineSymbol.Default;
+            }
+            symbol.LineType = LineMode.Curve;
+            long result = AddVarLine(ellarc.ToVarLine(), rcd, symbol);
+            return result;
+        }
+
+        /// <summary>
+        /// 添加一个矩形线.
+        /// </summary>
+        public long AddEnvelope(Envelope envelope, Record rcd, LineSymbol symbol)
+        {
+            long result = AddVarLine(envelope.ToVarLine(), rcd, symbol);
+            return result;
+        }
+
+        /// <summary>
+        /// 添加一个贝塞尔曲线.
+        /// </summary>
+        public long AddBezierCurve(BezierCurve bezier, Record rcd, LineSymbol symbol)
+        {
+            if (symbol == null)
+            {
+                symbol = LineSymbol.Default;
+            }
+            symbol.LineType = LineMode.Curve;
+            long result = AddVarLine(bezier.ToVarLine(), rcd, symbol);
+            return result;
+        }
+
+        /// <summary>
+        /// 添加一个自由曲线.
+        /// </summary>
+        public long AddSpline(Spline spline, Record rcd, LineSymbol symbol)
+        {
+            if (symbol == null)
+            {
+                symbol = LineSymbol.Default;
+            }
+            symbol.LineType = LineMode.Curve;
+            long result = AddVarLine(spline.ToVarLine(), rcd, symbol);
+            return result;
+        }
+
+        /// <summary>
+        /// 添加一个折线段.
+        /// </summary>
+        public long AddPath(Path path, Record rcd, LineSymbol symbol)
+        {
+            long result = AddVarLine(path.ToVarLine(), rcd, symbol);
+            return result;
+        }
+
+        /// <summary>
+        /// 添加一个折线.
+        /// </summary>
+        public void AddPolyline(Polyline polyline, Record rcd, LineSymbol symbol)
+        {
+            // Writes each path separately with the same record and symbol, so an n-path polyline
+            // becomes n features. Ids are discarded, and an empty polyline adds nothing.
+            foreach (var path in polyline.Paths)
+            {
+                AddPath(path, rcd, symbol);
+            }
+        }
+
+        /// <summary>
+        /// query attribute by oid
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        protected unsafe Boolean GetAttribute(long oid, ref Record rcd, [MarshalAs(UnmanagedType.U1)]Boolean onlyValue)
+        {
+            // A null record is replaced with a new one, and the caller receives that new record
+            // through ref.
+            if (rcd == null)
+            {
+                rcd = new Record();
+            }
+            Boolean result;
+            if (NativeMethods.daz(_clsptr, (Int64)oid, rcd._rcd, onlyValue ? 1 : 0) != 0)
+            {
+                result = true;
+            }
+            else
+            {
+                result = false;
+            }
+            Boolean result1 = result;
+            return result1;
+        }
+
+        /// <summary>
+        /// query attribute by oid
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        protected unsafe Boolean GetAttribute(long oid, ref Record rcd)
+        {
+            if (rcd == null)
+            {
+                rcd = new Record();
+            }
+            Boolean result;
+            if (NativeMethods.daz(_clsptr, (Int64)oid, rcd._rcd, 0) != 0)
+            {
+                result = true;
+            }
+            else
+            {
+                result = false;
+            }
+            Boolean result1 = result;
+            return result1;
+        }
+
+        /// <summary>
+        /// The flush write buffer data to database end.
+        /// </summary>
+        protected unsafe void EndAsyncWrite()
+        {
+            // Order matters: cft runs first, then the queue is released, then the pointer is
+            // nulled. Nulling the pointer means a second call skips the release instead of freeing
+            // the queue twice.
+            if (_queueBuffer != null)
+            {
+                NativeMethods.cft(_queueBuffer);
+                var temp = _queueBuffer;
+                if (temp != null)
+                    NativeMethods.cge(temp, 1);
+                // After this, OnAsyncWrite must not run again until a new queue has been set up,
+                // because it dereferences _queueBuffer without checking it for null.
+                _queueBuffer = null;
+            }
+            if (_batchWriteWorker != null)
+            {
+                ((IDisposable)(_batchWriteWorker)).Dispose();
+                _batchWriteWorker = null;
+            }
+        }
+
+        /// <summary>
+        /// Background worker body. It drains every buffered item from _queueBuffer into the class
+        /// inside one batch session, opened with daj and closed with dac. The queue kind returned
+        /// by cfr picks the branch: 1 means point buffers and 2 means line buffers. Any other value
+        /// writes nothing but still opens and closes the batch and runs cfx and cfy.
+        /// </summary>
+        protected unsafe void OnAsyncWrite(object sender, DoWorkEventArgs e)
+        {
+            // cfx runs before anything is dequeued, and cfy runs only after the batch is closed.
+            // The two calls bracket the whole drain.
+            NativeMethods.cfx(_queueBuffer);
+            // Uses the same batch argument as BeginBatchWrite, so queued writes are batched the
+            // same way as direct ones.
+            NativeMethods.daj(_clsptr, 1000);
+            switch (NativeMethods.cfr(_queueBuffer))
+            {
+                case 1:
+                    {
+                        PNT_BUFFER* pntTemp = null;
+                        // Keeps dequeuing until cfz returns null. The only way out of this loop is
+                        // an empty queue.
+                        do
+                        {
+                            pntTemp = NativeMethods.cfz(_queueBuffer);
+                            if (pntTemp == null)
+                                break;
+                            NativeMethods.dah(_clsptr, (CGeomBase*)pntTemp, &pntTemp->rcd, &pntTemp->symbol, 0);
+                            // The record is reset only after dah has stored the point, because dah
+                            // reads the record's contents. Resetting before the write would store
+                            // an empty record.
+                            ResetBufferRecord(&pntTemp->rcd);
+                            var temp2 = pntTemp;
+                            // Each dequeued buffer is released right after it is written, so
+                            // memory use stays flat however long the queue is.
+                            if (temp2 != null)
+                                NativeMethods.cgg(temp2, 1);
+                            pntTemp = null;
+                        }
+                        while (true);
+                        break;
+                    }
+                case 2:
+                    {
+                        LIN_BUFFER* linTemp = null;
+                        do
+                        {
+                            linTemp = NativeMethods.cga(_queueBuffer);
+                            if (linTemp == null)
+                                break;
+                            NativeMethods.daf(_clsptr, (CGeomBase*)linTemp, &linTemp->rcd, &linTemp->symbol, 0);
+                            // Same ordering as the point branch: daf has to finish reading the
+                            // record before its words are cleared.
+                            ResetBufferRecord(&linTemp->rcd);
+                            LIN_BUFFER* temp = linTemp;
+                            if (temp != null)
+                                NativeMethods.cgi(temp, 1);
+                            linTemp = null;
+                        }
+                        while (true);
+                        break;
+                    }
+            }
+            // Ends the batch before cfy, so every dequeued item has been handed to the class
+            // before the queue is told the drain is done.
+            NativeMethods.dac(_clsptr);
+            NativeMethods.cfy(_queueBuffer);
+        }
+
+        private static unsafe void ResetBufferRecord(CRecord* rcd)
+        {
+            // Treats the native record as an array of 32-bit words: word 1 is zeroed, and word 2
+            // is passed to crm and then zeroed. This layout is fixed by the native CRecord type,
+            // so any change to that struct must be matched here or the wrong memory is cleared.
+            int* words = (int*)rcd;
+            words[1] = 0;
+            // Word 2 is handed to crm before it is cleared. Clearing it first would pass zero and
+            // lose the value. Not clearing it afterwards would leave it set when cgg or cgi
+            // disposes the buffer.
+            NativeMethods.crm(words[2]);
+            words[2] = 0;
+        }
+
+        /// <summary>
+        /// Only resets the two fields and allocates nothing. Any existing queue or worker is
+        /// dropped without being released, so EndAsyncWrite should come first if either is set.
+        /// </summary>
+        protected unsafe void InitAsyncWrite()
+        {
+            _queueBuffer = null;
+            _batchWriteWorker = null;
+        }
+
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)]bool disposing)
+        {
+            // Managed disposal releases the worker and then the native state. The finalizer path
+            // releases only the native state, because the worker may already have been collected.
+            if (disposing)
+            {
+                DisposeManaged();
+            }
+            else
+            {
+                DisposeNative();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

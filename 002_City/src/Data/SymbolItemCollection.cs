@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Generic;
+
+namespace City.Data
+{
+    /// <summary>
+    /// List view over a Symbol; every member forwards to the native symbol, so changes show up
+    /// immediately.
+    /// </summary>
+    public class SymbolItemCollection : IList<SymbolItem>, IDisposable
+    {
+        public SymbolItemCollection(Symbol symbol)
+        {
+            pSymbol = symbol;
+        }
+        public Symbol pSymbol;
+
+        private void DisposeUserResources()
+        {
+        }
+
+        private void DisposeNativeResources()
+        {
+        }
+
+        #region IDisposable Members
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                DisposeUserResources();
+            }
+            else
+            {
+                DisposeNativeResources();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        #endregion
+
+
+        #region IList<SymbolItem> Members
+
+        public virtual SymbolItem this[int i]
+        {
+            get
+            {
+                SymbolItem item = pSymbol.GetItem(i);
+                return item;
+            }
+            set
+            {
+                // The bool result of UpdateItem is ignored, so a failed update raises no error.
+                pSymbol.UpdateItem(i, value);
+            }
+        }
+
+        public virtual int IndexOf(SymbolItem value)
+        {
+            int result = pSymbol.IndexOf(value);
+            return result;
+        }
+
+        /// <summary>
+        /// Items can only be appended, so inserting at a position always throws.
+        /// </summary>
+        public virtual void Insert(int index, SymbolItem value)
+        {
+            throw new Exception("can not Insert");
+        }
+
+        public virtual void RemoveAt(int index)
+        {
+            // The result of DeleteItem is ignored, so Remove returns true whenever IndexOf found
+            // the item.
+            pSymbol.DeleteItem(index);
+        }
+
+        #endregion
+
+        #region ICollection<SymbolItem> Members
+
+        public virtual int Count
+        {
+            get
+            {
+                int count = pSymbol.ItemNum;
+                return count;
+            }
+        }
+
+        public virtual bool IsReadOnly
+        {
+            get
+            {
+                bool isReadOnly = false;
+                return isReadOnly;
+            }
+        }
+
+        public virtual void Add(SymbolItem value)
+        {
+            pSymbol.AppendItem(value);
+        }
+
+        public virtual void Clear()
+        {
+            pSymbol.Clear();
+        }
+
+        public virtual bool Contains(SymbolItem value)
+        {
+            bool ret = IndexOf(value) >= 0 ? true : false;
+            return ret;
+        }
+
+        /// <summary>
+        /// Copies to the same index in the array as in the symbol, and stops at Count minus index.
+        /// With 5 items and index 2, only items 2 to 4 are copied, into slots 2 to 4.
+        /// </summary>
+        public virtual void CopyTo(SymbolItem [] arr, int index)
+        {
+            // An out-of-range start or a null array returns quietly instead of throwing.
+            if (index > Count - 1 || arr == null) return;
+            int i = 0;
+            int endIndex = Count - index;
+            for( i = index; i < endIndex && i < arr.Length; i++)
+            {
+                arr[i]=pSymbol.GetItem(i);
+            }
+        }
+
+        public virtual bool Remove(SymbolItem value)
+        {
+            bool ret = true;
+            int i = IndexOf(value);
+            if (i < 0)
+            {
+                return false;
+            }
+            RemoveAt(i);
+            return ret;
+        }
+
+        #endregion
+
+        #region IEnumerable<SymbolItem> Members
+
+        public virtual IEnumerator<SymbolItem> GetEnumerator()
+        {
+            IEnumerator<SymbolItem> master = new SymbolItemCollectionEnumerator(this);
+            return master;
+        }
+        #endregion
+
+        #region IEnumerable Members
+
+        public virtual System.Collections.IEnumerator GetEnumerator2()
+        {
+            System.Collections.IEnumerator ie = GetEnumerator();
+            return ie;
+
+        }
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator2();
+        }
+        #endregion
+    }
+}

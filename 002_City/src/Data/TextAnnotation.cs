@@ -1,0 +1,328 @@
+using System;
+
+namespace City.Data
+{
+    public enum CharacterShape
+    {
+        NORMAL_CHARACTER,
+        BOLD_CHARACTER,
+        ITALIC_CHARACTER
+    }
+
+    public enum Orientation
+    {
+        HORIZONTAL_DIR,
+        VERTICAL_DIR
+    }
+
+    public enum SymbolOverlayMode
+    {
+        NORMAL_OVERLAY,
+        STACKED_OVERLAY
+    }
+
+    public unsafe partial class TextAnnotation : IHandleWrapper, ITextAnnotation, IDisposable
+    {
+        /// <summary>
+        /// _annStrInfo points at the label's style block. Every property except Text reads or
+        /// writes through it with no null check, so it must be set before any property is used.
+        /// </summary>
+        public CAnnDat* _pCAnnDat;
+        public ANN_STR_INFO* _annStrInfo;
+        public bool _needFree;
+
+        public TextAnnotation(IntPtr pCAnnDat)
+        {
+            AttachHandle(pCAnnDat);
+        }
+
+        public virtual string Text
+        {
+            get
+            {
+                // Copies the native string into a managed string. Later native changes do not
+                // update it.
+                string result = new string(Module1.cre(_pCAnnDat));
+                return result;
+            }
+        }
+
+        public virtual double Height
+        {
+            get
+            {
+                double result = _annStrInfo->fHeight;
+                return result;
+            }
+
+            set
+            {
+                // Stored as float, so values narrow. Large or very precise doubles do not read
+                // back exactly.
+                _annStrInfo->fHeight = (float)value;
+            }
+        }
+
+        public virtual double Width
+        {
+            get
+            {
+                double result = _annStrInfo->fWidth;
+                return result;
+            }
+
+            set
+            {
+                _annStrInfo->fWidth = (float)value;
+            }
+        }
+
+        public virtual double Space
+        {
+            get
+            {
+                double result = _annStrInfo->fSpace;
+                return result;
+            }
+
+            set
+            {
+                _annStrInfo->fSpace = (float)value;
+            }
+        }
+
+        public virtual double CharacterAngle
+        {
+            get
+            {
+                double result = _annStrInfo->fCharacterAngle;
+                return result;
+            }
+
+            set
+            {
+                _annStrInfo->fCharacterAngle = (float)value;
+            }
+        }
+
+        public virtual double Angle
+        {
+            get
+            {
+                double result = _annStrInfo->fAngle;
+                return result;
+            }
+
+            set
+            {
+                _annStrInfo->fAngle = (float)value;
+            }
+        }
+
+        public virtual int CHFont
+        {
+            get
+            {
+                int result = _annStrInfo->wCHFont;
+                return result;
+            }
+
+            set
+            {
+                // Truncated to 16 bits. Values outside the short range wrap.
+                _annStrInfo->wCHFont = (short)value;
+            }
+
+        }
+
+        public virtual int ENFont
+        {
+            get
+            {
+                int result = _annStrInfo->wENFont;
+                return result;
+            }
+
+            set
+            {
+                _annStrInfo->wENFont = (short)value;
+            }
+        }
+
+        public virtual CharacterShape CharacterShape
+        {
+            get
+            {
+                // This is a raw cast, so a native value outside the enum reads back as an
+                // undefined CharacterShape.
+                CharacterShape result = (CharacterShape)_annStrInfo->cbCharacterShape;
+                return result;
+            }
+
+            set
+            {
+                // Stored in a signed byte, so only values from -128 to 127 survive.
+                _annStrInfo->cbCharacterShape = (sbyte)value;
+            }
+        }
+
+        public virtual Orientation Orientation
+        {
+            get
+            {
+                Orientation result = (Orientation)_annStrInfo->cbOrientation;
+                return result;
+            }
+
+            set
+            {
+                _annStrInfo->cbOrientation = (sbyte)value;
+            }
+        }
+
+        public virtual int Color
+        {
+            get
+            {
+                int result = _annStrInfo->iColor;
+                return result;
+            }
+
+            set
+            {
+                _annStrInfo->iColor = value;
+            }
+        }
+
+        public virtual SymbolOverlayMode OverlayMode
+        {
+            get
+            {
+                SymbolOverlayMode result = (SymbolOverlayMode)_annStrInfo->cbOverlayMode;
+                return result;
+            }
+
+            set
+            {
+                _annStrInfo->cbOverlayMode = (sbyte)value;
+            }
+        }
+
+        public virtual bool FillBackground
+        {
+            get
+            {
+                bool result;
+                // Any nonzero byte counts as true. The setter writes only 1 or 0.
+                if (_annStrInfo->cbFillBackground != 0)
+                    result = true;
+                else
+                    result = false;
+                return result;
+            }
+
+            set
+            {
+                int iVal;
+                if (value)
+                    iVal = 1;
+                else
+                    iVal = 0;
+                _annStrInfo->cbFillBackground = (sbyte)iVal;
+            }
+        }
+
+        [Obsolete("Unused)")]
+        public virtual double BackExpand
+        {
+            get
+            {
+                double result = _annStrInfo->fBackExpand;
+                return result;
+            }
+
+            set
+            {
+                _annStrInfo->fBackExpand = (float)value;
+            }
+        }
+
+        public virtual int BackColor
+        {
+            get
+            {
+                int result = _annStrInfo->iBackColor;
+                return result;
+            }
+
+            set
+            {
+                _annStrInfo->iBackColor = value;
+            }
+        }
+
+        public virtual double OffsetX
+        {
+            get
+            {
+                double result = _annStrInfo->fOffsetX;
+                return result;
+            }
+
+            set
+            {
+                _annStrInfo->fOffsetX = (float)value;
+            }
+        }
+
+        public virtual double OffsetY
+        {
+            get
+            {
+                double result = _annStrInfo->fOffsetY;
+                return result;
+            }
+
+            set
+            {
+                _annStrInfo->fOffsetY = (float)value;
+            }
+        }
+
+        public virtual IntPtr Handle
+        {
+            get
+            {
+                IntPtr result;
+                result = new IntPtr(_pCAnnDat);
+                return result;
+            }
+        }
+        /// <summary>
+        /// This class defines no Dispose_not_disposing method, so Dispose depends on one defined in
+        /// another part of it.
+        /// </summary>
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Dispose_disposing();
+            }
+            else
+            {
+                Dispose_not_disposing();
+            }
+        }
+
+        private void Dispose_disposing()
+        {
+            Dispose_not_disposing();
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}
