@@ -5,6 +5,41 @@ namespace City.Data
 
     public partial class AnnotationFeature : IFeature, IAnnotationFeature, IDisposable
     {
+        /// <summary>
+        /// Takes the annotation the cursor stands on.
+        /// </summary>
+        protected void Initialize(IFeatureCursor cursor)
+        {
+            AnnotationFeature feature = (AnnotationFeature) cursor.Current;
+            this._clsptr = feature._clsptr;
+            this._oid = feature._oid;
+            this._linkedFeatureID = feature._linkedFeatureID;
+            this._featureType = feature._featureType;
+            this._geometryptr = feature._geometryptr;
+            this._rcdptr = feature._rcdptr;
+            this._annptr = feature._annptr;
+            this._envelopeptr = feature._envelopeptr;
+        }
+
+        /// <summary>
+        /// Reads position, attributes and text of one annotation; the wrappers borrow the records
+        /// the engine hands out.
+        /// </summary>
+        protected unsafe void Initialize(IFeatureClass cls, long oid)
+        {
+            SpaceClass spaceClass = (SpaceClass) cls;
+            void* info = null;
+            this._clsptr = cls;
+            this._oid = oid;
+            this._featureType = FeatureType.Annotation;
+            this._rcdptr = new Record();
+            NativeMethods.daz(spaceClass._clsptr, oid, this._rcdptr._rcd, 0);
+            CGeomBase* geom = NativeMethods.CGarnebexDataCls_GetGeometry(spaceClass._clsptr, oid, &info);
+            this._geometryptr = new Point(new IntPtr(geom));
+            this._annptr = new TextAnnotation(new IntPtr(info));
+            this._linkedFeatureID = NativeMethods.CGarnebexDataCls_GetLinkedId(spaceClass._clsptr, oid);
+        }
+
         private void ReleaseManaged()
         {
         }

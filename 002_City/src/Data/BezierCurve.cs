@@ -151,6 +151,34 @@ namespace City.Data
         return line;
     }
     /// <summary>
+    /// Samples the cubic curve at pointNum evenly spaced parameter values, from FromPoint to
+    /// ToPoint inclusive; the inner handles 1 and 2 pull the curve but it does not pass through
+    /// them.
+    /// </summary>
+    public virtual VarLine ToVarLine(int pointNum)
+    {
+        if (pointNum < 2)
+        {
+            throw new Exception("pointNum must be above 1");
+        }
+        VarLine line = new VarLine();
+        Point2DCollection vertices = line.Vertices;
+        for (int i = 0; i < pointNum; i++)
+        {
+            double t = (double)i / (pointNum - 1);
+            double s = 1.0 - t;
+            double b0 = s * s * s;
+            double b1 = 3.0 * s * s * t;
+            double b2 = 3.0 * s * t * t;
+            double b3 = t * t * t;
+            // Add copies the point into the line, so the temporary is freed at once.
+            Point2D vertex = new Point2D((b0 * _ctrlPntsPtr[0].X) + (b1 * _ctrlPntsPtr[1].X) + (b2 * _ctrlPntsPtr[2].X) + (b3 * _ctrlPntsPtr[3].X), (b0 * _ctrlPntsPtr[0].Y) + (b1 * _ctrlPntsPtr[1].Y) + (b2 * _ctrlPntsPtr[2].Y) + (b3 * _ctrlPntsPtr[3].Y));
+            vertices.Add(vertex);
+            vertex.Dispose();
+        }
+        return line;
+    }
+    /// <summary>
     /// Copies the coordinates into the existing point, so the caller's point is not kept.
     /// </summary>
     public virtual void SetCoord(int index, Point2D point)

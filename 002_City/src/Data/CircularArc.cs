@@ -59,6 +59,46 @@ namespace City.Data
             return this.ToVarLine(num4);
         }
 
+        /// <summary>
+        /// Vertices from the start angle to the end angle at stepAngle apart; the last one is the
+        /// end point itself. The span is the one the parameterless ToVarLine measures, and a
+        /// reversed arc runs from end to start.
+        /// </summary>
+        public virtual VarLine ToVarLine(double stepAngle)
+        {
+            if (stepAngle <= double.Epsilon)
+            {
+                throw new Exception("stepAngle must be above 0");
+            }
+            double startAngle = this._startAngle;
+            double endAngle = this._endAngle;
+            if (startAngle > endAngle)
+            {
+                startAngle -= 6.2831853071795862;
+            }
+            double sweep = (CModule.abs(endAngle - startAngle) < double.Epsilon) ? 6.2831853071795862 : (endAngle - startAngle);
+            int steps = (int) Math.Ceiling((sweep / stepAngle) - 1E-09);
+            if (steps < 1)
+            {
+                steps = 1;
+            }
+            VarLine line = new VarLine();
+            Point2DCollection vertices = line.Vertices;
+            for (int i = 0; i <= steps; i++)
+            {
+                double angle = (i == steps) ? (startAngle + sweep) : (startAngle + (i * stepAngle));
+                // Add copies the point into the line, so the temporary is freed at once.
+                Point2D vertex = new Point2D(this._center.X + (this._radius * CModule.cos(angle)), this._center.Y + (this._radius * CModule.sin(angle)));
+                vertices.Add(vertex);
+                vertex.Dispose();
+            }
+            if (this._reverse)
+            {
+                line.ReverseOrientation();
+            }
+            return line;
+        }
+
         public virtual Dimension Dimension
         {
             get

@@ -76,5 +76,31 @@ namespace City.Data
             for (int i = 0; i < _clsList.Count; i++) _clsList[i].Close();
             _clsList.Clear();
         }
+        /// <summary>
+        /// Replaces the class list and both name maps by the count classes of arrCls (native
+        /// CObjectSpace pointers): annotation classes go to the AClass map, all others to the
+        /// SFClass map. newClass wraps each pointer (a SpaceClass when null); a null array leaves
+        /// the collection empty and not valid.
+        /// </summary>
+        protected unsafe void FillClsList(CObjectSpace** arrCls, int count, Converter<IntPtr, SpaceClass> newClass)
+        {
+            ReleaseClsList();
+            _dicSFClsNameAndCls.Clear();
+            _dicAClsNameAndCls.Clear();
+            _isValid = arrCls != null;
+            if (arrCls == null)
+                return;
+            for (int i = 0; i < count; i++)
+            {
+                IntPtr pCObjectSpace = new IntPtr(arrCls[i]);
+                SpaceClass cls = newClass != null ? newClass(pCObjectSpace) : new SpaceClass(pCObjectSpace);
+                _clsList.Add(cls);
+                // A later class of the same name replaces the earlier one in its map.
+                if (cls.Type == SpaceType.AnnotationCls)
+                    _dicAClsNameAndCls[cls.Name] = cls;
+                else
+                    _dicSFClsNameAndCls[cls.Name] = cls;
+            }
+        }
     }
 }

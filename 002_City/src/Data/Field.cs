@@ -24,6 +24,49 @@ namespace City.Data
 			this.AttachHandle(pCFIELD_HEAD);
 		}
 
+		/// <summary>
+		/// 创建一个独立的字段对象，字段头由自身分配并释放
+		/// </summary>
+		public Field()
+		{
+			this._head = (CFIELD_HEAD*)Module1.@new(52U);
+			this._needFree = true;
+			this._stru = (CATT_STRU*)0;
+			_index = 0;
+
+			this._presetValues = new FieldPresetValueCollection();
+		}
+
+		public virtual void AttachHandle(IntPtr pCFIELD_HEAD)
+		{
+			// A borrowed head is never freed here; an owned one is released first.
+			this.dgr();
+			this._head = (CFIELD_HEAD*)pCFIELD_HEAD.ToPointer();
+			this._needFree = false;
+			this._stru = (CATT_STRU*)0;
+		}
+
+		/// <summary>
+		/// Hands the head to the caller, who then owns it; a fresh zeroed head takes its place.
+		/// </summary>
+		public virtual IntPtr DetachHandle()
+		{
+			this.SyncHead();
+			IntPtr result = (IntPtr)this._head;
+			this._head = (CFIELD_HEAD*)Module1.@new(52U);
+			this._needFree = true;
+			this._stru = (CATT_STRU*)0;
+			return result;
+		}
+
+		private void dgr()
+		{
+			if (this._needFree && this._head != null)
+				Module1.delete(this._head);
+			this._head = (CFIELD_HEAD*)0;
+			this._needFree = false;
+		}
+
 		internal System.ComponentModel.PropertyChangedEventHandler _propertyChanged;
 
         internal FieldPresetValueCollection _presetValues;

@@ -329,6 +329,67 @@ namespace City.Data
             }
         }
 
+        /// <summary>
+        /// Writes every item, in list order, into the field head's native preset entries, laid out
+        /// as CrcfToItem reads them back: the title at offset 0, text and date values at 512,
+        /// numbers at 1024, and Int64 at 1032. Does nothing while no head is set.
+        /// </summary>
+        internal void FlushItems()
+        {
+            if (_head == null)
+                return;
+
+            int count = _list.Count;
+            tagComboFieldItem* crcf = count > 0 ? (tagComboFieldItem*)Module1.@new((uint)(count * sizeof(tagComboFieldItem))) : null;
+            try
+            {
+                for (int i = 0; i < count; i++)
+                {
+                    FieldPresetValue item = _list[i];
+                    tagComboFieldItem* cur = crcf + i;
+
+                    Module1.UnmarshalAndCopyString((sbyte*)cur, item._title, 512);
+
+                    // The same type byte at offset 24 of the header that CrcfToItem reads.
+                    switch (*(sbyte*)((nint)_head + 24))
+                    {
+                        case 0:
+                            Module1.UnmarshalAndCopyString((sbyte*)((nint)cur + 512), Convert.ToString(item._value), 512);
+                            break;
+                        case 1:
+                        case 3:
+                        case 4:
+                        case 6:
+                        case 7:
+                            *(double*)((nint)cur + 1024) = Convert.ToDouble(item._value);
+                            break;
+                        case 5:
+                            *(long*)((nint)cur + 1032) = Convert.ToInt64(item._value);
+                            break;
+                        // Dates are kept as text in the current culture, the form CrcfToItem parses.
+                        case 9:
+                            Module1.UnmarshalAndCopyString((sbyte*)((nint)cur + 512), Convert.ToDateTime(item._value).ToShortDateString(), 512);
+                            break;
+                        case 10:
+                            Module1.UnmarshalAndCopyString((sbyte*)((nint)cur + 512), Convert.ToDateTime(item._value).ToLongTimeString(), 512);
+                            break;
+                        case 11:
+                            Module1.UnmarshalAndCopyString((sbyte*)((nint)cur + 512), Convert.ToDateTime(item._value).ToString(), 512);
+                            break;
+                        default:
+                            throw new InvalidOperationException("Preset values is not supported by this Field Type.");
+                    }
+                }
+
+                Module1.CFIELD_HEAD_SetComboItems(_head, crcf, count);
+            }
+            finally
+            {
+                if (crcf != null)
+                    Module1.delete(crcf);
+            }
+        }
+
         #region 实现IDisposable 接口
 
         private void ReleaseManagedResources()

@@ -56,6 +56,51 @@ namespace City.Data
             }
         }
 
+        /// <summary>
+        /// Takes the feature the cursor stands on.
+        /// </summary>
+        protected void Initialize(IFeatureCursor cursor)
+        {
+            GeometryFeature feature = (GeometryFeature) cursor.Current;
+            this._clsptr = feature._clsptr;
+            this._oid = feature._oid;
+            this._featureType = feature._featureType;
+            this._geometryptr = feature._geometryptr;
+            this._rcdptr = feature._rcdptr;
+            this._symbol = feature._symbol;
+        }
+
+        /// <summary>
+        /// Reads shape, attributes and symbol of one feature; the engine hands out the shape and
+        /// symbol records of the class's geometry type, which the wrappers borrow.
+        /// </summary>
+        protected unsafe void Initialize(IFeatureClass cls, long oid)
+        {
+            SpaceClass spaceClass = (SpaceClass) cls;
+            void* info = null;
+            this._clsptr = cls;
+            this._oid = oid;
+            this._featureType = FeatureType.Geometry;
+            this._rcdptr = new Record();
+            NativeMethods.daz(spaceClass._clsptr, oid, this._rcdptr._rcd, 0);
+            CGeomBase* geom = NativeMethods.CGarnebexDataCls_GetGeometry(spaceClass._clsptr, oid, &info);
+            switch (spaceClass.GeomType)
+            {
+                case ClassGeomType.Point:
+                    this._geometryptr = new Point(new IntPtr(geom));
+                    this._symbol = new PointSymbol(new IntPtr(info));
+                    break;
+                case ClassGeomType.Line:
+                    this.InitializeAnyLine((CAnyLine*) geom);
+                    this._symbol = new LineSymbol(new IntPtr(info));
+                    break;
+                case ClassGeomType.Polygon:
+                    this._geometryptr = Polygon.FromPolygonK9(new PolygonK9(new IntPtr(geom)));
+                    this._symbol = new PolygonSymbol(new IntPtr(info));
+                    break;
+            }
+        }
+
         private void ReleaseManaged()
         {
         }
@@ -132,7 +177,7 @@ namespace City.Data
                 {
                     return null;
                 }
-                return this._geometryptr.Envelope;
+                return ((dynamic)this._geometryptr).Envelope;
             }
         }
 

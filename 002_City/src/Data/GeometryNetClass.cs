@@ -16,6 +16,25 @@ namespace City.Data
              GeometryNetClass pGeomNet = GeometryNetClass.Create(database, name, dsId, arrCls, 0.0015);
             return pGeomNet;
         }
+        /// <summary>
+        /// Creates the network in the database from the given classes; null when the engine
+        /// refuses it.
+        /// </summary>
+        public static unsafe GeometryNetClass Create(GDataBase database, string name, int dsId, SpaceClass[] arrCls, double tolerance)
+        {
+            GeometryNetClass pGeomNet = new GeometryNetClass(new IntPtr(Module1.CGeomNetCls_New()));
+            pGeomNet._needFree = true;
+            foreach (SpaceClass cls in arrCls)
+            {
+                Module1.CGeomNetCls_AddClass(pGeomNet._pCGeomNetCls, (CObjectSpace*)cls.ObjectClsHandle.ToPointer());
+            }
+            if (Module1.CGeomNetCls_Create(pGeomNet._pCGeomNetCls, database._pCGDataBase, name, dsId, tolerance) == 0)
+            {
+                pGeomNet.Dispose();
+                return null;
+            }
+            return pGeomNet;
+        }
         #endregion
 
         public unsafe CGeomNetCls* _pCGeomNetCls;
@@ -41,6 +60,29 @@ namespace City.Data
             AttachHandle(pCGeomNetCls);
         }
         #endregion
+
+        public virtual unsafe void AttachHandle(IntPtr pCGeomNetCls)
+        {
+            ReleaseUnmanaged();
+            _pCGeomNetCls = (CGeomNetCls*)pCGeomNetCls.ToPointer();
+            _needFree = false;
+        }
+
+        public virtual unsafe IntPtr DetachHandle()
+        {
+            IntPtr result = new IntPtr((void*)_pCGeomNetCls);
+            _pCGeomNetCls = null;
+            _needFree = false;
+            return result;
+        }
+
+        private unsafe void ReleaseUnmanaged()
+        {
+            if (_needFree && _pCGeomNetCls != null)
+                Module1.CGeomNetCls_Delete(_pCGeomNetCls);
+            _pCGeomNetCls = null;
+            _needFree = false;
+        }
 
         #region IDisposable 成员
 
@@ -77,6 +119,20 @@ namespace City.Data
         public unsafe bool RemoveSpaceClass(int clsId)
         {
             return Module1.cxj(_pCGeomNetCls, clsId) != 0 ? true : false;
+        }
+        public unsafe string Name { get { return Module1.CGeomNetCls_GetName(_pCGeomNetCls); } }
+        public unsafe int ClassCount { get { return Module1.CGeomNetCls_GetClassCount(_pCGeomNetCls); } }
+        /// <summary>
+        /// A new wrapper on each call, borrowing the network's class.
+        /// </summary>
+        public unsafe SpaceClass GetSpaceClass(int index)
+        {
+            return new SpaceClass(new IntPtr(Module1.CGeomNetCls_GetClass(_pCGeomNetCls, index)));
+        }
+        public unsafe void ClearSpaceClass()
+        {
+            for (int i = ClassCount - 1; i >= 0; i--)
+                RemoveSpaceClass(GetSpaceClass(i).Id);
         }
         public SpaceType Type { get { return SpaceType.GeometryNetCls; } }
         /// <summary>

@@ -1,6 +1,5 @@
 namespace City.Data
 {
-    using libcitycom;
     using System;
     using System.Drawing;
     using System.Drawing.Imaging;
@@ -38,6 +37,16 @@ namespace City.Data
             this.Pad = new PAD();
         }
 
+        /// <summary>
+        /// Owns a new record with every field zero, which Dispose deletes.
+        /// </summary>
+        public unsafe LineSymbol()
+        {
+            this._linInfo = (LINSTYLE_INFOstruct*) Module1.@new((uint) sizeof(LINSTYLE_INFOstruct));
+            this._needFree = true;
+            this.Pad = new PAD();
+        }
+
         private void OnDispose()
         {
             this.FreeNative();
@@ -70,6 +79,18 @@ namespace City.Data
             this._linInfo = (LINSTYLE_INFOstruct*) pLIN_INFO.ToPointer();
             // The attached record belongs to the caller, so it is never freed by this wrapper.
             this._needFree = false;
+        }
+
+        /// <summary>
+        /// Hands the record to the caller, who then owns it. A new zeroed owned record takes its
+        /// place, so the properties stay usable.
+        /// </summary>
+        public virtual unsafe IntPtr DetachHandle()
+        {
+            LINSTYLE_INFOstruct* info = this._linInfo;
+            this._linInfo = (LINSTYLE_INFOstruct*) Module1.@new((uint) sizeof(LINSTYLE_INFOstruct));
+            this._needFree = true;
+            return new IntPtr((void*) info);
         }
 
         /// <summary>
@@ -372,6 +393,25 @@ namespace City.Data
         }
 
         /// <summary>
+        /// Draws the preview into the given bitmap, over the whole of it, through the bitmap's
+        /// device context.
+        /// </summary>
+        public virtual unsafe void ToBitmap(Bitmap bitMap)
+        {
+            Graphics graphics = Graphics.FromImage(bitMap);
+            IntPtr hdc = graphics.GetHdc();
+            try
+            {
+                Module1.LINSTYLE_INFOstruct_Draw(this._linInfo, hdc, bitMap.Width, bitMap.Height);
+            }
+            finally
+            {
+                graphics.ReleaseHdc(hdc);
+                graphics.Dispose();
+            }
+        }
+
+        /// <summary>
         /// Both branches release the native record. The managed and unmanaged paths differ only in
         /// the route they take to FreeNative.
         /// </summary>
@@ -406,6 +446,14 @@ namespace City.Data
             /// 0 through 14.
             /// </summary>
             public unsafe LIN_PAD* _pLIN_PAD;
+
+            /// <summary>
+            /// Allocates the 15 flag bytes, all cleared; FreeNative deletes them.
+            /// </summary>
+            public unsafe PAD()
+            {
+                this._pLIN_PAD = (LIN_PAD*) Module1.@new(15U);
+            }
 
             private void OnDispose()
             {

@@ -63,6 +63,27 @@ namespace City.Data
             IntPtr handel = cls.ObjectClsHandle;
              SetDataType(handel, category, type);
         }
+        /// <summary>
+        /// The category the class's metadata files it under; handel is the native object class
+        /// (SpaceClass.ObjectClsHandle).
+        /// </summary>
+        public unsafe string GetCategory(IntPtr handel)
+        {
+            return Module1.CSFeatureCls_GetCategory((CSFeatureCls*)handel.ToPointer());
+        }
+        public unsafe string GetDataType(IntPtr handel)
+        {
+            return Module1.CSFeatureCls_GetDataType((CSFeatureCls*)handel.ToPointer());
+        }
+        /// <summary>
+        /// Files the class under category and type; a native failure is reported as an exception,
+        /// since the SpaceClass overload returns nothing.
+        /// </summary>
+        public unsafe void SetDataType(IntPtr handel, string category, string type)
+        {
+            if (Module1.CSFeatureCls_SetDataType((CSFeatureCls*)handel.ToPointer(), category, type) <= 0)
+                throw new Exception("SetDataType failed");
+        }
        
         #endregion
 
@@ -148,6 +169,28 @@ namespace City.Data
         }
         #endregion
         #region fieldCode处理
+        /// <summary>
+        /// One item per field code the class's metadata holds, in the native order; the code is
+        /// kept in its stored form (such as "=ObjID()"), which FieldCodeItem.Code shows as its label.
+        /// </summary>
+        public unsafe FieldCodeItem[] GetFieldCode(SpaceClass cls)
+        {
+            IntPtr handel = cls.ObjectClsHandle;
+            CSFeatureCls* pCls = (CSFeatureCls*)handel.ToPointer();
+            int num = Module1.CSFeatureCls_GetFieldCodeNum(pCls);
+            FieldCodeItem[] arrItem = new FieldCodeItem[num > 0 ? num : 0];
+            for (int i = 0; i < arrItem.Length; i++)
+            {
+                string code = null;
+                int type = 0, unique = 0, auto = 0;
+                arrItem[i] = new FieldCodeItem(Module1.CSFeatureCls_GetFieldCode(pCls, i, out code, out type, out unique, out auto));
+                arrItem[i]._code = code;
+                arrItem[i]._type = (FieldCodeType)type;
+                arrItem[i]._unique = unique != 0 ? true : false;
+                arrItem[i]._auto = auto != 0 ? true : false;
+            }
+            return arrItem;
+        }
         /// <summary>
         /// Exact, case-sensitive match on the field name; returns the first match, or null.
         /// </summary>

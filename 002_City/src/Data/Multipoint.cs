@@ -15,6 +15,50 @@ namespace City.Data
             this.AttachHandle(pCPoints);
         }
 
+        /// <summary>
+        /// Frees the buffer only when this wrapper owns it; a borrowed buffer is left to its owner.
+        /// </summary>
+        private unsafe void dhl()
+        {
+            if (this._needFree && (this._points != null))
+            {
+                Module1.CPoints_Delete(this._points);
+            }
+            this._points = null;
+            this._needFree = false;
+        }
+
+        public virtual unsafe void AttachHandle(IntPtr pCPoints)
+        {
+            if (this._needFree && (this._points != null))
+            {
+                Module1.CPoints_Delete(this._points);
+            }
+            this._points = (CPoints*) pCPoints.ToPointer();
+            this._needFree = false;
+        }
+
+        /// <summary>
+        /// Hands the buffer to the caller, who then owns it. A new empty owned buffer takes its
+        /// place.
+        /// </summary>
+        public virtual unsafe IntPtr DetachHandle()
+        {
+            CPoints* points = this._points;
+            this._points = (CPoints*) Module1.@new((uint) sizeof(CPoints));
+            this._needFree = true;
+            return new IntPtr((void*) points);
+        }
+
+        /// <summary>
+        /// Removes every point in place, so a borrowed buffer is emptied for its owner too.
+        /// </summary>
+        public virtual unsafe void SetEmpty()
+        {
+            CPoints empty = new CPoints();
+            CModule.cyx(this._points, &empty);
+        }
+
         private void ReleaseManaged()
         {
             this.dhl();

@@ -31,6 +31,29 @@ namespace City.Data
             Initalize(_pCGeomNetCls);
         }
 
+        /// <summary>
+        /// Takes over the native network (Dispose frees it; a different one held before is freed
+        /// here) and loads its member classes; the name is the network's name.
+        /// </summary>
+        public unsafe void Initalize(CGeomNetCls* pCGeomNetCls)
+        {
+            if (_pCGeomNetCls != null && _pCGeomNetCls != pCGeomNetCls)
+                Module1.CSFreeXClsPtr(_pCGeomNetCls, 22);
+            _pCGeomNetCls = pCGeomNetCls;
+            if (pCGeomNetCls == null)
+            {
+                FillClsList(null, 0, null);
+                return;
+            }
+            _name = Module1.CGeomNetCls_GetName(pCGeomNetCls);
+            int count = Math.Max(Module1.CGeomNetCls_GetClassCount(pCGeomNetCls), 0);
+            CObjectSpace** arrCls = (CObjectSpace**)Module1.csz((uint)(count * sizeof(CObjectSpace*)));
+            for (int i = 0; i < count; i++)
+                arrCls[i] = Module1.CGeomNetCls_GetClass(pCGeomNetCls, i);
+            FillClsList(arrCls, count, null);
+            Module1.crm(arrCls);
+        }
+
 
         #region IDisposable 成员
 

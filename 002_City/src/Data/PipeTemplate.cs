@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using City;
 namespace City.Data
@@ -57,6 +58,46 @@ namespace City.Data
             if (string.IsNullOrEmpty(_dsUrl))
                 return;
             Initalize(_dsUrl);
+        }
+
+        /// <summary>
+        /// Loads the classes of the template's data set at dsUrl, each as a Device; the feature
+        /// classes among them are the template's devices. The name is the URL's last part, the
+        /// template's name.
+        /// </summary>
+        public unsafe void Initalize(string dsUrl)
+        {
+            int count = 0;
+            _dsUrl = dsUrl;
+            _name = dsUrl.Substring(dsUrl.LastIndexOf('/') + 1);
+            CObjectSpace** arrCls = Module1.CGDataBase_GetClassList(dsUrl, &count);
+            FillClsList(arrCls, count, delegate(IntPtr pCObjectSpace) { return new Device(pCObjectSpace); });
+            if (arrCls != null)
+                Module1.crm(arrCls);
+            _devices.Clear();
+            foreach (SpaceClass cls in _clsList)
+            {
+                if (cls.Type != SpaceType.AnnotationCls)
+                    _devices.Add((Device)cls);
+            }
+        }
+
+        /// <summary>
+        /// Creates a simple feature class named name in the template's data set, laid out by
+        /// fields, and adds it as a device; a name already in use throws.
+        /// </summary>
+        public unsafe Device NewDevice(string name, ClassGeomType geomType, FieldCollection fields)
+        {
+            if (_dicSFClsNameAndCls.ContainsKey(name) || _dicAClsNameAndCls.ContainsKey(name))
+                throw new Exception("a class named " + name + " already exists");
+            CObjectSpace* pCls = Module1.CGDataBase_CreateClass(_dsUrl, name, (int)SpaceType.SFeatureCls, (int)geomType, (CATT_STRU*)fields.Handle.ToPointer());
+            if (pCls == null)
+                throw new Exception("can not create device " + name);
+            Device newDevice = new Device(new IntPtr(pCls));
+            _clsList.Add(newDevice);
+            _dicSFClsNameAndCls[name] = newDevice;
+            _devices.Add(newDevice);
+            return newDevice;
         }
         /// <summary>
         /// Matches on the name without its suffix; returns the first match, or null.

@@ -13,6 +13,68 @@ namespace City.Data
             this.AttachHandle(pCPoints);
         }
 
+        /// <summary>
+        /// Owns a new buffer that holds one point at the origin, so X, Y and Z can be set at once.
+        /// </summary>
+        public unsafe Point()
+        {
+            this._points = NewPoints();
+            this._needFree = true;
+        }
+
+        private static unsafe CPoints* NewPoints()
+        {
+            CPoints* points = (CPoints*) Module1.@new((uint) sizeof(CPoints));
+            D_3DOT origin = new D_3DOT();
+            CModule.czb(points, &origin);
+            return points;
+        }
+
+        /// <summary>
+        /// Frees the buffer only when this wrapper owns it; a borrowed buffer is left to its owner.
+        /// </summary>
+        private unsafe void dhj()
+        {
+            if (this._needFree && (this._points != null))
+            {
+                Module1.CPoints_Delete(this._points);
+            }
+            this._points = null;
+            this._needFree = false;
+        }
+
+        public virtual unsafe void AttachHandle(IntPtr pCPoints)
+        {
+            if (this._needFree && (this._points != null))
+            {
+                Module1.CPoints_Delete(this._points);
+            }
+            this._points = (CPoints*) pCPoints.ToPointer();
+            this._needFree = false;
+        }
+
+        /// <summary>
+        /// Hands the buffer to the caller, who then owns it. A new owned one-point buffer takes its
+        /// place, as in the constructor.
+        /// </summary>
+        public virtual unsafe IntPtr DetachHandle()
+        {
+            CPoints* points = this._points;
+            this._points = NewPoints();
+            this._needFree = true;
+            return new IntPtr((void*) points);
+        }
+
+        /// <summary>
+        /// Removes the point, so IsEmpty turns true and the coordinates throw until a point is
+        /// attached again.
+        /// </summary>
+        public virtual unsafe void SetEmpty()
+        {
+            CPoints empty = new CPoints();
+            CModule.cyx(this._points, &empty);
+        }
+
         private void ReleaseManaged()
         {
             this.dhj();

@@ -21,6 +21,13 @@ namespace City.Data
             _dot->dZ = z;
         }
 
+        public Point3D(IntPtr pD_3DOT)
+        {
+            // Borrows the caller's memory, as Point2D(IntPtr) does; the memory must outlive the
+            // wrapper.
+            AttachHandle(pD_3DOT);
+        }
+
         public Point3D()
         {
             _dot = (D_3DOT*)Module1.@new(24U);

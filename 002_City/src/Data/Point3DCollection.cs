@@ -17,6 +17,33 @@ namespace City.Data
             AttachHandle(pCVarLine);
         }
 
+        public Point3DCollection()
+        {
+            // Owns a new empty line, which Dispose frees.
+            _pCVarLine = Module1.CVarLine_New();
+            _needFree = true;
+        }
+
+        public virtual void AttachHandle(IntPtr pCVarLine)
+        {
+            // Frees the old line only if this collection owns it, then borrows the given one.
+            if (_needFree && _pCVarLine != null)
+                Module1.CVarLine_Delete(_pCVarLine);
+            _pCVarLine = (CVarLine*)pCVarLine.ToPointer();
+            _needFree = false;
+        }
+
+        /// <summary>
+        /// Hands the line to the caller, who then owns it. A new empty owned line takes its place.
+        /// </summary>
+        public virtual IntPtr DetachHandle()
+        {
+            CVarLine* line = _pCVarLine;
+            _pCVarLine = Module1.CVarLine_New();
+            _needFree = true;
+            return new IntPtr(line);
+        }
+
         public virtual IntPtr Handle
         {
             get
@@ -43,6 +70,12 @@ namespace City.Data
                 bool result = false;
                 return result;
             }
+        }
+
+        public virtual void Clear()
+        {
+            // Empties the line in place, so a borrowed line is emptied for its owner too.
+            Module1.cwz(_pCVarLine, null, 0, 3, 0);
         }
 
         public virtual void Add(Point3D item)
@@ -258,6 +291,15 @@ namespace City.Data
         private void Dispose_disposing()
         {
             Dispose_not_disposing();
+        }
+
+        private void Dispose_not_disposing()
+        {
+            // A borrowed line is left to its owner.
+            if (_needFree && _pCVarLine != null)
+                Module1.CVarLine_Delete(_pCVarLine);
+            _pCVarLine = null;
+            _needFree = false;
         }
 
         public void Dispose()

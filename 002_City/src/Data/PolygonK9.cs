@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using static Engine;
 
 namespace City.Data
 {
@@ -16,9 +17,67 @@ namespace City.Data
     {
       AttachHandle(pCPolygon);
     }
+
+    /// <summary>
+    /// Owns a new polygon with no point groups, which Dispose frees.
+    /// </summary>
+    public unsafe PolygonK9()
+    {
+      _polygon = (CPolygon*)Module1.@new((uint)sizeof(CPolygon));
+      _needFree = true;
+    }
+
+    ~PolygonK9()
+    {
+      Dispose(false);
+    }
+
     private void DisposeManaged()
     {
         FreeNative();
+    }
+
+    /// <summary>
+    /// Frees the polygon only when this wrapper owns it; a borrowed one is left to its owner.
+    /// </summary>
+    private unsafe void FreeNative()
+    {
+        if (_needFree && _polygon != null)
+        {
+            Module1.CPolygon_Delete(_polygon);
+        }
+        _polygon = null;
+        _needFree = false;
+    }
+
+    public virtual unsafe void AttachHandle(IntPtr pCPolygon)
+    {
+        if (_needFree && _polygon != null)
+        {
+            Module1.CPolygon_Delete(_polygon);
+        }
+        _polygon = (CPolygon*)pCPolygon.ToPointer();
+        _needFree = false;
+    }
+
+    /// <summary>
+    /// Hands the polygon to the caller, who then owns it. A new empty owned polygon takes its
+    /// place.
+    /// </summary>
+    public virtual unsafe IntPtr DetachHandle()
+    {
+        CPolygon* polygon = _polygon;
+        _polygon = (CPolygon*)Module1.@new((uint)sizeof(CPolygon));
+        _needFree = true;
+        return new IntPtr(polygon);
+    }
+
+    /// <summary>
+    /// Removes every point group in place, so a borrowed polygon is emptied for its owner too.
+    /// </summary>
+    public virtual unsafe void SetEmpty()
+    {
+        CModule.czg(_polygon, null, null, 0);
     }
     public virtual unsafe int Count
     {

@@ -12,6 +12,54 @@ namespace City.Data {
 			this.AttachHandle(pCGarnebexDataSet);
 		}
 		
+		public unsafe SelectionSet() {
+			this._pCGarnebexDataSet = NativeMethods.CGarnebexDataSet_New();
+			this._needFree = true;
+		}
+		
+		/// <summary>
+		/// The features of the class that pass the filter; a null filter passes all.
+		/// </summary>
+		public unsafe SelectionSet(SpaceClass cls, IQueryFilter filter) : this() {
+			NativeMethods.CGarnebexDataSet_Select(this._pCGarnebexDataSet, cls._clsptr, filter == null ? null : (CGarnebexQueryCondition*)filter.Handle.ToPointer());
+		}
+		
+		/// <summary>
+		/// The features of the set that also pass the filter.
+		/// </summary>
+		public unsafe SelectionSet(SelectionSet @set, IQueryFilter filter) : this((SpaceClass)@set.FeatureClass, filter) {
+			this._pCGarnebexDataSet->Intersection((CGarnebexDataSet*)@set.Handle.ToPointer());
+		}
+		
+		public virtual unsafe void AttachHandle(IntPtr pCGarnebexDataSet) {
+			this.Cleanup();
+			this._pCGarnebexDataSet = (CGarnebexDataSet*)pCGarnebexDataSet.ToPointer();
+			this._needFree = false;
+		}
+		
+		public virtual unsafe IntPtr DetachHandle() {
+			IntPtr result = new System.IntPtr(this._pCGarnebexDataSet);
+			this._pCGarnebexDataSet = null;
+			this._needFree = false;
+			return result;
+		}
+		
+		public virtual unsafe long Count {
+			get {
+				return NativeMethods.CGarnebexDataSet_GetCount(this._pCGarnebexDataSet);
+			}
+		}
+		
+		public virtual unsafe long[] IDs {
+			get {
+				long[] result = new long[this.Count];
+				for (int i = 0; i < result.Length; i++) {
+					result[i] = NativeMethods.CGarnebexDataSet_GetId(this._pCGarnebexDataSet, i);
+				}
+				return result;
+			}
+		}
+		
 		public virtual unsafe IntPtr Handle {
 			get {
 				return new System.IntPtr(this._pCGarnebexDataSet);
@@ -82,6 +130,14 @@ namespace City.Data {
 		
 		private void Destroy() {
 			this.Cleanup();
+		}
+		
+		private unsafe void Cleanup() {
+			if (this._needFree && this._pCGarnebexDataSet != null) {
+				NativeMethods.CGarnebexDataSet_Delete(this._pCGarnebexDataSet);
+			}
+			this._pCGarnebexDataSet = null;
+			this._needFree = false;
 		}
 	}
 }

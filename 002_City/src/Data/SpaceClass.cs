@@ -85,12 +85,161 @@ namespace City.Data
 
 				public virtual unsafe int DsId
 				{
+						get
+						{
+								return NativeMethods.CGarnebexDataCls_GetDsId(this._clsptr);
+						}
 						set
 						{
 								NativeMethods.dbk(this._clsptr, value);
 						}
 				}
 
+
+				internal bool _needFree;
+
+				public unsafe SpaceClass()
+				{
+						_clsptr = NativeMethods.CGarnebexDataCls_New();
+						_needFree = true;
+						InitAsyncWrite();
+				}
+
+				/// <summary>
+				/// A class attached to the given object space.
+				/// </summary>
+				public SpaceClass(IntPtr pCObjectSpace) : this()
+				{
+						AttachHandle(pCObjectSpace);
+				}
+
+				public SpaceClass(string url) : this()
+				{
+						Open(url);
+				}
+
+				public SpaceClass(GDataBase gdb, SpaceType clstype, string name) : this()
+				{
+						Open(gdb, clstype, name);
+				}
+
+				public SpaceClass(GDataBase gdb, int clsID) : this()
+				{
+						Open(gdb, clsID);
+				}
+
+				~SpaceClass()
+				{
+						Dispose(false);
+				}
+
+				private unsafe void DisposeNative()
+				{
+						if (_needFree && _clsptr != null)
+								NativeMethods.CGarnebexDataCls_Delete(_clsptr);
+						_clsptr = null;
+						_needFree = false;
+				}
+
+				public virtual unsafe string Name
+				{
+						get { return NativeMethods.CGarnebexDataCls_GetName(_clsptr); }
+						set { NativeMethods.CGarnebexDataCls_SetName(_clsptr, value); }
+				}
+
+				public virtual unsafe string Alias
+				{
+						get { return NativeMethods.CGarnebexDataCls_GetAlias(_clsptr); }
+						set { NativeMethods.CGarnebexDataCls_SetAlias(_clsptr, value); }
+				}
+
+				public virtual unsafe string Url
+				{
+						get { return NativeMethods.CGarnebexDataCls_GetUrl(_clsptr); }
+				}
+
+				public virtual unsafe int Id
+				{
+						get { return NativeMethods.CGarnebexDataCls_GetId(_clsptr); }
+				}
+
+				public virtual unsafe string DsName
+				{
+						get { return NativeMethods.CGarnebexDataCls_GetDsName(_clsptr); }
+				}
+
+				/// <summary>
+				/// Null when the class lies in no geodatabase.
+				/// </summary>
+				public virtual unsafe GDataBase GDataBase
+				{
+						get
+						{
+								CGDataBase* gdb = NativeMethods.CGarnebexDataCls_GetGDataBase(_clsptr);
+								return gdb == null ? null : new GDataBase(new IntPtr(gdb));
+						}
+				}
+
+				public virtual unsafe Boolean Occupied
+				{
+						[return: MarshalAs(UnmanagedType.U1)]
+						get { return NativeMethods.CGarnebexDataCls_GetOccupied(_clsptr) != 0; }
+				}
+
+				public virtual unsafe int ObjectCount
+				{
+						get { return NativeMethods.CGarnebexDataCls_GetObjectCount(_clsptr); }
+				}
+
+				public virtual unsafe string CreateTime
+				{
+						get { return NativeMethods.CGarnebexDataCls_GetTime(_clsptr, 0); }
+				}
+
+				public virtual unsafe string ModifyTime
+				{
+						get { return NativeMethods.CGarnebexDataCls_GetTime(_clsptr, 1); }
+				}
+
+				public virtual unsafe int NetId
+				{
+						get { return NativeMethods.CGarnebexDataCls_GetNetId(_clsptr); }
+				}
+
+				public virtual unsafe int Permission
+				{
+						get { return NativeMethods.CGarnebexDataCls_GetPermission(_clsptr); }
+				}
+
+				public virtual unsafe string SymbolLibGuid
+				{
+						get { return NativeMethods.CGarnebexDataCls_GetSymbolLibGuid(_clsptr); }
+						set { NativeMethods.CGarnebexDataCls_SetSymbolLibGuid(_clsptr, value); }
+				}
+
+				public virtual unsafe double ScaleX
+				{
+						get { return NativeMethods.CGarnebexDataCls_GetScale(_clsptr, 0); }
+						set { NativeMethods.CGarnebexDataCls_SetScale(_clsptr, 0, value); }
+				}
+
+				public virtual unsafe double ScaleY
+				{
+						get { return NativeMethods.CGarnebexDataCls_GetScale(_clsptr, 1); }
+						set { NativeMethods.CGarnebexDataCls_SetScale(_clsptr, 1, value); }
+				}
+
+				[return: MarshalAs(UnmanagedType.U1)]
+				public virtual unsafe Boolean Open(string url)
+				{
+						return NativeMethods.CGarnebexDataCls_OpenUrl(_clsptr, url) != 0;
+				}
+
+				[return: MarshalAs(UnmanagedType.U1)]
+				public virtual unsafe Boolean Open(GDataBase gdb, SpaceType clstype, string name)
+				{
+						return NativeMethods.CGarnebexDataCls_OpenName(_clsptr, gdb._pCGDataBase, (int)clstype, name) != 0;
+				}
 
 	  public virtual unsafe Envelope Envelope
 				{
@@ -1083,6 +1232,116 @@ namespace City.Data
                 throw new Exception("must be SpaceType.AnnotationCls");
             }
             AnnotationFeature result = new AnnotationFeature(this, oid);
+            return result;
+        }
+
+        /// <summary>
+        /// 添加一个点.
+        /// </summary>
+        public unsafe long AddPoint(Point point, Record rcd, PointSymbol symbol)
+        {
+            if (symbol == null)
+            {
+                symbol = PointSymbol.Default;
+            }
+            long result = NativeMethods.dah(_clsptr, (CGeomBase*)point.Handle.ToPointer(), rcd == null ? null : rcd._rcd, symbol._pntInfo, 0);
+            return result;
+        }
+
+        /// <summary>
+        /// 添加一个多点, 所有点共用一个记录和符号.
+        /// </summary>
+        public unsafe long AddMultipoint(Multipoint multipoint, Record rcd, PointSymbol symbol)
+        {
+            if (symbol == null)
+            {
+                symbol = PointSymbol.Default;
+            }
+            long result = NativeMethods.dah(_clsptr, (CGeomBase*)multipoint.Handle.ToPointer(), rcd == null ? null : rcd._rcd, symbol._pntInfo, 0);
+            return result;
+        }
+
+        /// <summary>
+        /// 添加一个折线.
+        /// </summary>
+        public unsafe long AddVarLine(VarLine varline, Record rcd, LineSymbol symbol)
+        {
+            if (symbol == null)
+            {
+                symbol = LineSymbol.Default;
+            }
+            long result = NativeMethods.daf(_clsptr, (CGeomBase*)varline._varLine, rcd == null ? null : rcd._rcd, symbol._linInfo, 0);
+            return result;
+        }
+
+        /// <summary>
+        /// 添加一个区.
+        /// </summary>
+        public unsafe long AddPolygon(Polygon polygon, Record rcd, PolygonSymbol symbol)
+        {
+            if (symbol == null)
+            {
+                symbol = PolygonSymbol.Default;
+            }
+            long result = NativeMethods.CGarnebexDataCls_AddPolygon(_clsptr, polygon.ToPolygonK9()._polygon, rcd == null ? null : rcd._rcd, symbol._regInfo);
+            return result;
+        }
+
+        /// <summary>
+        /// Each row gives one point as its first two columns, X and Y; the count of points added.
+        /// </summary>
+        protected int AddPointRange(IDataReader reader)
+        {
+            int count = 0;
+            while (reader.Read())
+            {
+                Point point = new Point();
+                point.X = reader.GetDouble(0);
+                point.Y = reader.GetDouble(1);
+                AddPoint(point, NewRecord(), null);
+                count++;
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// Each row gives one line as its columns taken in pairs, X then Y of each vertex; the
+        /// count of lines added.
+        /// </summary>
+        protected int AddLineRange(IDataReader reader)
+        {
+            int count = 0;
+            while (reader.Read())
+            {
+                VarLine varline = new VarLine();
+                for (int i = 0; i + 1 < reader.FieldCount; i += 2)
+                {
+                    varline.Vertices.Add(new Point2D(reader.GetDouble(i), reader.GetDouble(i + 1)));
+                }
+                AddVarLine(varline, NewRecord(), null);
+                count++;
+            }
+            return count;
+        }
+
+        /// <summary>
+        /// 添加一个注记.
+        /// </summary>
+        public virtual long AddTextAnnotation(Point2D position, Record rcd, TextAnnotation annotation, long linkedFID)
+        {
+            Point point = new Point();
+            point.X = position.X;
+            point.Y = position.Y;
+            long result = AddTextAnnotation(point, rcd, annotation, linkedFID);
+            return result;
+        }
+
+        /// <summary>
+        /// 添加一个注记.
+        /// </summary>
+        public virtual unsafe long AddTextAnnotation(Point position, Record rcd, TextAnnotation annotation, long linkedFID)
+        {
+            long result = NativeMethods.CGarnebexDataCls_AddAnnotation(_clsptr, (CGeomBase*)position.Handle.ToPointer(), rcd == null ? null : rcd._rcd, annotation._pCAnnDat, linkedFID);
             return result;
         }
 

@@ -11,6 +11,13 @@ namespace City.Data {
 		/// </summary>
 		protected unsafe CGarnebexQueryCondition* _pCGarnebexQueryCondition;
 		
+		protected IGeometry _geometry;
+		
+		public unsafe SpatialFilter() {
+			this._pCGarnebexQueryCondition = NativeMethods.CGarnebexQueryCondition_New();
+			this._needFree = true;
+		}
+		
 		/// <summary>
 		/// Attaches to an existing native query condition rather than creating one.
 		/// </summary>
@@ -24,6 +31,52 @@ namespace City.Data {
 		public virtual unsafe IntPtr Handle {
 			get {
 				return new System.IntPtr(this._pCGarnebexQueryCondition);
+			}
+		}
+		
+		public virtual unsafe void AttachHandle(IntPtr pCGarnebexQueryCondition) {
+			this.Cleanup();
+			this._pCGarnebexQueryCondition = (CGarnebexQueryCondition*)pCGarnebexQueryCondition.ToPointer();
+			this._needFree = false;
+		}
+		
+		public virtual unsafe IntPtr DetachHandle() {
+			IntPtr result = new System.IntPtr(this._pCGarnebexQueryCondition);
+			this._pCGarnebexQueryCondition = null;
+			this._needFree = false;
+			return result;
+		}
+		
+		public virtual unsafe string WhereClause {
+			get {
+				return NativeMethods.CGarnebexQueryCondition_GetWhere(this._pCGarnebexQueryCondition);
+			}
+			set {
+				NativeMethods.CGarnebexQueryCondition_SetWhere(this._pCGarnebexQueryCondition, value);
+			}
+		}
+		
+		/// <summary>
+		/// The engine filters by the geometry's box: an Envelope is passed as it is; any other
+		/// geometry, or null, clears the box.
+		/// </summary>
+		public virtual unsafe IGeometry Geometry {
+			get {
+				return this._geometry;
+			}
+			set {
+				this._geometry = value;
+				Envelope envelope = value as Envelope;
+				NativeMethods.CGarnebexQueryCondition_SetRect(this._pCGarnebexQueryCondition, envelope == null ? null : envelope._rc);
+			}
+		}
+		
+		public virtual unsafe FilterSpatialRel SpatialRel {
+			get {
+				return (FilterSpatialRel)NativeMethods.CGarnebexQueryCondition_GetRel(this._pCGarnebexQueryCondition);
+			}
+			set {
+				NativeMethods.CGarnebexQueryCondition_SetRel(this._pCGarnebexQueryCondition, (int)value);
 			}
 		}
 		
@@ -43,6 +96,14 @@ namespace City.Data {
 		
 		private void Destroy() {
 			this.Cleanup();
+		}
+		
+		private unsafe void Cleanup() {
+			if (this._needFree && this._pCGarnebexQueryCondition != null) {
+				NativeMethods.CGarnebexQueryCondition_Delete(this._pCGarnebexQueryCondition);
+			}
+			this._pCGarnebexQueryCondition = null;
+			this._needFree = false;
 		}
 	}
 }

@@ -13,6 +13,15 @@ namespace City.Data
             // whatever the field already held.
             AttachHandle(pCGarnebexSymbol);
         }
+
+        /// <summary>
+        /// Owns a new empty symbol for the library to fill (SymbolLib.GetSymbol); Dispose frees it.
+        /// </summary>
+        public Symbol()
+        {
+            _pCGarnebexSymbol = Module1.CGarnebexSymbol_New();
+            _needFree = true;
+        }
         public CGarnebexSymbol* _pCGarnebexSymbol;
         public bool _needFree;
 
@@ -67,6 +76,18 @@ namespace City.Data
                 }
             }
             _pCGarnebexSymbol = (CGarnebexSymbol*)pCGarnebexSymbol.ToPointer();
+        }
+
+        /// <summary>
+        /// Hands the symbol to the caller, who then owns it. A new empty owned symbol takes its
+        /// place.
+        /// </summary>
+        public virtual IntPtr DetachHandle()
+        {
+            CGarnebexSymbol* symbol = _pCGarnebexSymbol;
+            _pCGarnebexSymbol = Module1.CGarnebexSymbol_New();
+            _needFree = true;
+            return new IntPtr(symbol);
         }
 
         public virtual IntPtr Handle

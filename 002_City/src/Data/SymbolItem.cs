@@ -12,6 +12,15 @@ namespace City.Data
         {
             AttachHandle(pCGarnebexSymbolItem);
         }
+
+        /// <summary>
+        /// Owns a new empty item, all parts zeroed; Dispose frees it.
+        /// </summary>
+        public SymbolItem()
+        {
+            _pCGarnebexSymbolItem = (CGarnebexSymbolItem*)Module1.@new((uint)sizeof(CGarnebexSymbolItem));
+            _needFree = true;
+        }
         public CGarnebexSymbolItem* _pCGarnebexSymbolItem;
         public bool _needFree;
 
@@ -76,6 +85,17 @@ namespace City.Data
             }
             _pCGarnebexSymbolItem = (CGarnebexSymbolItem*)pCGarnebexSymbolItem.ToPointer();
             _needFree = false;
+        }
+
+        /// <summary>
+        /// Hands the item to the caller, who then owns it. A new empty owned item takes its place.
+        /// </summary>
+        public virtual IntPtr DetachHandle()
+        {
+            CGarnebexSymbolItem* item = _pCGarnebexSymbolItem;
+            _pCGarnebexSymbolItem = (CGarnebexSymbolItem*)Module1.@new((uint)sizeof(CGarnebexSymbolItem));
+            _needFree = true;
+            return new IntPtr(item);
         }
 
         public virtual IntPtr Handle

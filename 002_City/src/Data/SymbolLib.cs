@@ -359,6 +359,18 @@ namespace City.Data
             _pCGarnebexSymbolLib = (CGarnebexSymbolLib*)pCGarnebexSymbolLib.ToPointer();
         }
 
+        /// <summary>
+        /// Hands the library to the caller, who then owns it. An opened library has no empty
+        /// counterpart, so the wrapper is left holding none and owning nothing.
+        /// </summary>
+        public virtual unsafe IntPtr DetachHandle()
+        {
+            IntPtr p = new IntPtr(_pCGarnebexSymbolLib);
+            _pCGarnebexSymbolLib = null;
+            _needFree = false;
+            return p;
+        }
+
         #endregion
 
         /// <summary>
@@ -514,6 +526,7 @@ namespace City.Data
         protected bool _bFirst;
         public SymbolCollection _symbolCol;
         public Symbol _currentSymbol;
+        protected int _index;
 
         #endregion
 
@@ -588,6 +601,33 @@ namespace City.Data
         }
 
         #endregion
+
+        /// <summary>
+        /// Moves offset symbols on from the current one; 0 goes to the first symbol of the
+        /// collection's type (Unknown: of any type). When there is no such symbol, _currentSymbol
+        /// becomes null and false is returned.
+        /// </summary>
+        protected virtual unsafe Boolean Move(int offset)
+        {
+            int index = (offset == 0) ? 0 : (this._index + offset);
+            Symbol symbol = new Symbol();
+            if (index >= 0 &&
+                Module1.CGarnebexSymbolLib_GetSymbolAt(
+                _symbolCol._lib._pCGarnebexSymbolLib,
+                (enum_SymbolType)_symbolCol._symbolType,
+                index,
+                symbol._pCGarnebexSymbol
+                ) != 0
+            )
+            {
+                this._index = index;
+                this._currentSymbol = symbol;
+                return true;
+            }
+            symbol.Dispose();
+            this._currentSymbol = null;
+            return false;
+        }
 
 
 

@@ -49,6 +49,20 @@ namespace City.Data
             Reload();
         }
 
+        /// <summary>
+        /// Loads the classes of the database at gdbUrl; the name is the URL's last part.
+        /// </summary>
+        public unsafe void Initalize(string gdbUrl)
+        {
+            int count = 0;
+            _gdbUrl = gdbUrl;
+            _name = gdbUrl.Substring(gdbUrl.LastIndexOf('/') + 1);
+            CObjectSpace** arrCls = Module1.CGDataBase_GetClassList(gdbUrl, &count);
+            FillClsList(arrCls, count, null);
+            if (arrCls != null)
+                Module1.crm(arrCls);
+        }
+
         protected string _gdbUrl;
 
         public string GdbUrl

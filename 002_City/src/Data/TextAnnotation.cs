@@ -2,23 +2,10 @@ using System;
 
 namespace City.Data
 {
-    public enum CharacterShape
-    {
-        NORMAL_CHARACTER,
-        BOLD_CHARACTER,
-        ITALIC_CHARACTER
-    }
-
     public enum Orientation
     {
         HORIZONTAL_DIR,
         VERTICAL_DIR
-    }
-
-    public enum SymbolOverlayMode
-    {
-        NORMAL_OVERLAY,
-        STACKED_OVERLAY
     }
 
     public unsafe partial class TextAnnotation : IHandleWrapper, ITextAnnotation, IDisposable
@@ -36,6 +23,30 @@ namespace City.Data
             AttachHandle(pCAnnDat);
         }
 
+        public virtual void AttachHandle(IntPtr pCAnnDat)
+        {
+            // Frees the old annotation only if this wrapper owns it, then borrows the given one.
+            // The style block is made on first use when the annotation has none yet.
+            if (_needFree && _pCAnnDat != null)
+                Module1.CAnnDat_Delete(_pCAnnDat);
+            _pCAnnDat = (CAnnDat*)pCAnnDat.ToPointer();
+            _annStrInfo = Module1.CAnnDat_GetInfo(_pCAnnDat);
+            _needFree = false;
+        }
+
+        /// <summary>
+        /// Hands the annotation to the caller, who then owns it. A new empty owned annotation takes
+        /// its place, so the properties stay usable.
+        /// </summary>
+        public virtual IntPtr DetachHandle()
+        {
+            CAnnDat* ann = _pCAnnDat;
+            _pCAnnDat = (CAnnDat*)Module1.@new((uint)sizeof(CAnnDat));
+            _annStrInfo = Module1.CAnnDat_GetInfo(_pCAnnDat);
+            _needFree = true;
+            return new IntPtr(ann);
+        }
+
         public virtual string Text
         {
             get
@@ -44,6 +55,16 @@ namespace City.Data
                 // update it.
                 string result = new string(Module1.cre(_pCAnnDat));
                 return result;
+            }
+
+            set
+            {
+                // The annotation keeps its own copy, so the temporary UTF-8 buffer is freed at once.
+                int size = System.Text.Encoding.UTF8.GetByteCount(value ?? "") + 1;
+                sbyte* text = (sbyte*)Module1.csz((uint)size);
+                Module1.UnmarshalAndCopyString(text, value, size);
+                Module1.CAnnDat_SetText(_pCAnnDat, text);
+                Module1.crm(text);
             }
         }
 
@@ -298,10 +319,6 @@ namespace City.Data
                 return result;
             }
         }
-        /// <summary>
-        /// This class defines no Dispose_not_disposing method, so Dispose depends on one defined in
-        /// another part of it.
-        /// </summary>
         protected virtual void Dispose(bool disposing)
         {
             if (disposing)
@@ -317,6 +334,16 @@ namespace City.Data
         private void Dispose_disposing()
         {
             Dispose_not_disposing();
+        }
+
+        private void Dispose_not_disposing()
+        {
+            // A borrowed annotation is left to its owner.
+            if (_needFree && _pCAnnDat != null)
+                Module1.CAnnDat_Delete(_pCAnnDat);
+            _pCAnnDat = null;
+            _annStrInfo = null;
+            _needFree = false;
         }
 
         public void Dispose()

@@ -38,6 +38,16 @@ namespace City.Data
             Pad = new PAD();
         }
 
+        /// <summary>
+        /// Owns a new record with every field zero, which Dispose deletes.
+        /// </summary>
+        public PointSymbol()
+        {
+            _pntInfo = (PNTSYMBOL_INFOstruct*)Module1.@new((uint)sizeof(PNTSYMBOL_INFOstruct));
+            _needFree = true;
+            Pad = new PAD();
+        }
+
         private void OnDispose()
         {
             FreeNative();
@@ -71,6 +81,18 @@ namespace City.Data
             // it.
             _pntInfo = (PNTSYMBOL_INFOstruct*)pPNT_INFO;
             _needFree = false;
+        }
+
+        /// <summary>
+        /// Hands the record to the caller, who then owns it. A new zeroed owned record takes its
+        /// place, so the properties stay usable.
+        /// </summary>
+        public virtual IntPtr DetachHandle()
+        {
+            PNTSYMBOL_INFOstruct* info = _pntInfo;
+            _pntInfo = (PNTSYMBOL_INFOstruct*)Module1.@new((uint)sizeof(PNTSYMBOL_INFOstruct));
+            _needFree = true;
+            return new IntPtr(info);
         }
 
         public virtual IntPtr Handle
@@ -214,6 +236,25 @@ namespace City.Data
             return result;
         }
 
+        /// <summary>
+        /// Draws the symbol into the given bitmap, over the whole of it, through the bitmap's
+        /// device context.
+        /// </summary>
+        public virtual void ToBitmap(Bitmap bitMap)
+        {
+            Graphics graphics = Graphics.FromImage(bitMap);
+            IntPtr hdc = graphics.GetHdc();
+            try
+            {
+                Module1.PNTSYMBOL_INFOstruct_Draw(_pntInfo, hdc, bitMap.Width, bitMap.Height);
+            }
+            finally
+            {
+                graphics.ReleaseHdc(hdc);
+                graphics.Dispose();
+            }
+        }
+
         #region IDisposable 成员
 
         ~PointSymbol()
@@ -260,6 +301,14 @@ namespace City.Data
             /// where any nonzero value reads as true.
             /// </summary>
             public PNT_PAD* _pPNT_PAD;
+
+            /// <summary>
+            /// Allocates the 15 flag bytes, all cleared; FreeNative deletes them.
+            /// </summary>
+            public PAD()
+            {
+                _pPNT_PAD = (PNT_PAD*)Module1.@new(15U);
+            }
 
             ~PAD()
             {

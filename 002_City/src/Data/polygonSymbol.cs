@@ -36,6 +36,16 @@ namespace City.Data
             Pad = new PAD();
         }
 
+        /// <summary>
+        /// Owns a new record with every field zero, which Dispose deletes.
+        /// </summary>
+        public PolygonSymbol()
+        {
+            _regInfo = (PATTERN_INFOstruct*)Module1.@new((uint)sizeof(PATTERN_INFOstruct));
+            _needFree = true;
+            Pad = new PAD();
+        }
+
         private void OnDispose()
         {
             FreeNative();
@@ -64,6 +74,18 @@ namespace City.Data
             // Unlike the point symbol, _needFree is not reset here, so whatever ownership state
             // the wrapper had before also applies to the newly attached record.
             _regInfo = (PATTERN_INFOstruct*)pREG_INFO.ToPointer();
+        }
+
+        /// <summary>
+        /// Hands the record to the caller, who then owns it. A new zeroed owned record takes its
+        /// place, so the properties stay usable.
+        /// </summary>
+        public virtual IntPtr DetachHandle()
+        {
+            PATTERN_INFOstruct* info = _regInfo;
+            _regInfo = (PATTERN_INFOstruct*)Module1.@new((uint)sizeof(PATTERN_INFOstruct));
+            _needFree = true;
+            return new IntPtr(info);
         }
 
         public virtual IntPtr Handle
@@ -214,6 +236,25 @@ namespace City.Data
             return result;
         }
 
+        /// <summary>
+        /// Draws the symbol into the given bitmap, over the whole of it, through the bitmap's
+        /// device context.
+        /// </summary>
+        public virtual void ToBitmap(Bitmap bitMap)
+        {
+            Graphics graphics = Graphics.FromImage(bitMap);
+            IntPtr hdc = graphics.GetHdc();
+            try
+            {
+                Module1.PATTERN_INFOstruct_Draw(_regInfo, hdc, bitMap.Width, bitMap.Height);
+            }
+            finally
+            {
+                graphics.ReleaseHdc(hdc);
+                graphics.Dispose();
+            }
+        }
+
         #region IDisposable 成员
 
         ~PolygonSymbol()
@@ -260,6 +301,14 @@ namespace City.Data
             /// GradualAngle share the bytes of FillColor and PatternAngle.
             /// </summary>
             public REG_PAD* _pREG_PAD;
+
+            /// <summary>
+            /// Allocates the 12 flag bytes, all cleared; FreeNative deletes them.
+            /// </summary>
+            public PAD()
+            {
+                _pREG_PAD = (REG_PAD*)Module1.@new(12U);
+            }
 
             ~PAD()
             {

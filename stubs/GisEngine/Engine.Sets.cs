@@ -1,0 +1,56 @@
+// Part of the stand-in for the native GIS engine: the functions City.Data's class sets (TempData,
+// TopographicMap, PipeTemplate, PipeNet), its metadata manager (MetaDataMng) and the preset values
+// of a field (FieldPresetValueCollection) call beyond those of the first commit.
+using System;
+using System.Collections.Generic;
+
+public unsafe partial class Engine
+{
+	// the preset values (combo items) of a field head: the head's spare int at +48 keys a copy of
+	// its items kept here (0: none). Each write takes a new key, so copies of a head made before
+	// (ctk, cyo, dbp) keep the items they had; the key is only good within this process.
+	const int ComboKeyOffset = 48;
+	static readonly Dictionary<int, tagComboFieldItem[]> comboItems = new Dictionary<int, tagComboFieldItem[]>();
+	static int lastComboKey;
+
+	/// <summary>Replaces the preset values of the head by count items copied from items.</summary>
+	public static void CFIELD_HEAD_SetComboItems(CFIELD_HEAD* head, tagComboFieldItem* items, int count)
+	{
+		if (head == null)
+			return;
+		int* key = (int*)((byte*)head + ComboKeyOffset);
+		if (count <= 0 || items == null)
+		{
+			*key = 0;
+			return;
+		}
+		tagComboFieldItem[] copy = new tagComboFieldItem[count];
+		for (int i = 0; i < count; i++)
+			copy[i] = items[i];
+		lock (comboItems)
+		{
+			comboItems[++lastComboKey] = copy;
+			*key = lastComboKey;
+		}
+	}
+
+	// class sets: the classes of a database or data set URL
+	/// <summary>The CObjectSpace of each class at url (a database, or a data set "…/ds/name") in a
+	/// csz-allocated array the caller frees with crm; count receives their number. Null when url
+	/// names no database or data set.</summary>
+	public static CObjectSpace** CGDataBase_GetClassList(string url, int* count) { throw new NotImplementedException(Later); }
+
+	/// <summary>Creates a class of the given SpaceType and ClassGeomType numbers, laid out by stru,
+	/// in the data set at dsUrl; its CObjectSpace, or null when it can't be made.</summary>
+	public static CObjectSpace* CGDataBase_CreateClass(string dsUrl, string name, int type, int geomType, CATT_STRU* stru) { throw new NotImplementedException(Later); }
+
+	// class metadata: category and data type, and the field codes (automatic values) of a class
+	public static string CSFeatureCls_GetCategory(CSFeatureCls* cls) { throw new NotImplementedException(Later); }
+	public static string CSFeatureCls_GetDataType(CSFeatureCls* cls) { throw new NotImplementedException(Later); }
+	public static int CSFeatureCls_SetDataType(CSFeatureCls* cls, string category, string type) { throw new NotImplementedException(Later); }
+	public static int CSFeatureCls_GetFieldCodeNum(CSFeatureCls* cls) { throw new NotImplementedException(Later); }
+
+	/// <summary>The field name of the class's index-th field code; code receives its stored
+	/// expression or device name, type its City.Data.FieldCodeType number, unique and auto 1 or 0.</summary>
+	public static string CSFeatureCls_GetFieldCode(CSFeatureCls* cls, int index, out string code, out int type, out int unique, out int auto) { throw new NotImplementedException(Later); }
+}
