@@ -5,19 +5,53 @@ public partial class CADImport : System.IDisposable
 	/// <summary>
 	/// These three overloads forward with true as the second argument.
 	/// </summary>
-	public static void ReleaseSClsHandle(int clsHandle)
+	public static void ReleaseSClsHandle(nint clsHandle)
 	{
 		ReleaseSClsHandle(clsHandle, true);
 	}
 
-	public static void ReleaseOClsHandle(int clsHandle)
+	public static void ReleaseOClsHandle(nint clsHandle)
 	{
 		ReleaseOClsHandle(clsHandle, true);
 	}
 
-	public static void ReleaseAnnHandle(int clsHandle)
+	public static void ReleaseAnnHandle(nint clsHandle)
 	{
 		ReleaseAnnHandle(clsHandle, true);
+	}
+
+	/// <summary>
+	/// Frees the handle of an imported simple feature class; with freeCls false the handle is
+	/// left to its other users. A zero handle is ignored.
+	/// </summary>
+	public unsafe static void ReleaseSClsHandle(nint clsHandle, bool freeCls)
+	{
+		if (clsHandle != 0 && freeCls)
+		{
+			Module1.CSFreeXClsPtr((void*)clsHandle, 30);
+		}
+	}
+
+	/// <summary>
+	/// The same for an object class.
+	/// </summary>
+	public unsafe static void ReleaseOClsHandle(nint clsHandle, bool freeCls)
+	{
+		if (clsHandle != 0 && freeCls)
+		{
+			Module1.CSFreeXClsPtr((void*)clsHandle, 4);
+		}
+	}
+
+	/// <summary>
+	/// The same for an annotation class.
+	/// </summary>
+	public unsafe static void ReleaseAnnHandle(nint clsHandle, bool freeCls)
+	{
+		if (clsHandle != 0 && freeCls)
+		{
+			Module1.CSFreeXClsPtr((void*)clsHandle, 5);
+		}
 	}
 
 	/// <summary>

@@ -79,6 +79,43 @@ namespace City.Common
 		/// Both branches call base.Dispose in a finally, so the base control is released even if
 		/// the native cleanup throws.
 		/// </summary>
+		/// <summary>
+		/// Drops the embedded view and, when a ProgID is set, embeds a new view of it sized to the
+		/// panel.
+		/// </summary>
+		private unsafe void ReloadComPanel()
+		{
+			this.DisposeUnmanaged();
+			if (!string.IsNullOrEmpty(this.progId))
+			{
+				fixed (char* id = this.progId)
+				{
+					this.m_pIMPIEmbedView = Module1.EmbedView_Create(id);
+				}
+				this.OnResize(this, EventArgs.Empty);
+			}
+		}
+
+		/// <summary>
+		/// The embedded view fills the panel.
+		/// </summary>
+		private unsafe void OnResize(object sender, EventArgs e)
+		{
+			if (this.m_pIMPIEmbedView != null)
+			{
+				Module1.Wnd_MoveWindow((CWnd*)this.m_pIMPIEmbedView, 0, 0, this.ClientSize.Width, this.ClientSize.Height);
+			}
+		}
+
+		private unsafe void DisposeUnmanaged()
+		{
+			if (this.m_pIMPIEmbedView != null)
+			{
+				Module1.Wnd_Destroy((CWnd*)this.m_pIMPIEmbedView);
+				this.m_pIMPIEmbedView = null;
+			}
+		}
+
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			if (!disposing)

@@ -4,7 +4,7 @@ public class CommonEdit
 {
 	private static int mode;
 
-	private static int pNetHandle;
+	private static nint pNetHandle;
 
 	/// <summary>
 	/// The return value reflects dky(0) only; the later dkz call on the stored network does not
@@ -57,13 +57,13 @@ public class CommonEdit
 	}
 
 	/// <summary>
-	/// handleSFCls is a native feature-class address passed as a 32-bit int; the result is the
-	/// network pointer as an int.
+	/// handleSFCls is a native feature-class address passed as an nint; the result is the
+	/// network pointer as an nint.
 	/// </summary>
-	public unsafe static int GetNetPtr(int handleSFCls)
+	public unsafe static nint GetNetPtr(nint handleSFCls)
 	{
 		CGeomNetCls* ptr = Module1.dkv((CSFeatureCls*)handleSFCls);
-		int result = (int)ptr;
+		nint result = (nint)ptr;
 		return result;
 	}
 
@@ -71,7 +71,7 @@ public class CommonEdit
 	/// Returns false without a native call if either handle is zero.
 	/// </summary>
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	public unsafe static bool UpdateCharacters(int handleCls, long nObjID, int handleRecord, meUpdateCharacter UpdateCharacter)
+	public unsafe static bool UpdateCharacters(nint handleCls, long nObjID, nint handleRecord, meUpdateCharacter UpdateCharacter)
 	{
 		bool result;
 		if (handleCls != 0 && handleRecord != 0)
@@ -97,7 +97,7 @@ public class CommonEdit
 	/// Requires a nonzero class handle and an object ID of at least 1; otherwise returns false.
 	/// </summary>
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	public unsafe static bool UpdateCharacters(int handleCls, long nObjID, meUpdateCharacter UpdateCharacter)
+	public unsafe static bool UpdateCharacters(nint handleCls, long nObjID, meUpdateCharacter UpdateCharacter)
 	{
 		bool result;
 		if (handleCls != 0 && nObjID >= 1)
@@ -122,7 +122,7 @@ public class CommonEdit
 	/// Always passes 1 as the second argument; a zero handle returns false.
 	/// </summary>
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	public unsafe static bool UpdateCharacters(int handleNetCls)
+	public unsafe static bool UpdateCharacters(nint handleNetCls)
 	{
 		bool result;
 		if (handleNetCls != 0)
@@ -144,7 +144,7 @@ public class CommonEdit
 	}
 
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	public unsafe static bool NetPushTopoInfoByGUIDToFCls(int pGeoNet)
+	public unsafe static bool NetPushTopoInfoByGUIDToFCls(nint pGeoNet)
 	{
 		bool result;
 		if (Module1.dkm(pGeoNet) > 0)
@@ -167,13 +167,13 @@ public class CommonEdit
 	/// <summary>
 	/// Uses an interval of 1000 records per batch.
 	/// </summary>
-	public static long BeginBatchWriteDatas(int clsHandle)
+	public static long BeginBatchWriteDatas(nint clsHandle)
 	{
 		long result = BeginBatchWriteDatas(clsHandle, 1000);
 		return result;
 	}
 
-	public unsafe static long BeginBatchWriteDatas(int clsHandle, short intervalBatchNum)
+	public unsafe static long BeginBatchWriteDatas(nint clsHandle, short intervalBatchNum)
 	{
 		void* ptr = (void*)clsHandle;
 		long result = Module1.dkt((CObjectSpace*)ptr, intervalBatchNum);
@@ -200,9 +200,9 @@ public class CommonEdit
 
 	/// <summary>
 	/// The batch handle is cast to int as well; the other handles are native addresses passed as
-	/// ints.
+	/// nints.
 	/// </summary>
-	public unsafe static long AppendReg(long batHandle, int geoHandle, int rcdHandle, int infoHandle)
+	public unsafe static long AppendReg(long batHandle, nint geoHandle, nint rcdHandle, nint infoHandle)
 	{
 		void* ptr = (void*)geoHandle;
 		void* ptr2 = (void*)rcdHandle;
@@ -211,7 +211,7 @@ public class CommonEdit
 		return result;
 	}
 
-	public unsafe static long AppendAtt(long batHandle, int rcdHandle)
+	public unsafe static long AppendAtt(long batHandle, nint rcdHandle)
 	{
 		void* ptr = (void*)rcdHandle;
 		long result = Module1.dkn((int)batHandle, (CRecord*)ptr);

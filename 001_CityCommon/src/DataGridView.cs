@@ -12,6 +12,12 @@ namespace City.Common
 
 		private unsafe CGarnebexDataGridCtrl* m_pDataGrid;
 
+		public unsafe DataGridView()
+		{
+			this.InitializeComponent();
+			this.m_pDataGrid = Module1.DataGrid_Create();
+		}
+
 		/// <summary>
 		/// Read from the native grid on each access; nothing is cached here.
 		/// </summary>
@@ -327,6 +333,26 @@ namespace City.Common
 			this.Size = size;
 			this.Resize += new System.EventHandler(this.OnResize);
 			this.ResumeLayout(false);
+		}
+
+		/// <summary>
+		/// The native grid fills the control.
+		/// </summary>
+		private unsafe void OnResize(object sender, EventArgs e)
+		{
+			if (this.m_pDataGrid != null)
+			{
+				Module1.Wnd_MoveWindow((CWnd*)this.m_pDataGrid, 0, 0, this.ClientSize.Width, this.ClientSize.Height);
+			}
+		}
+
+		private unsafe void DisposeUnmanaged()
+		{
+			if (this.m_pDataGrid != null)
+			{
+				Module1.Wnd_Destroy((CWnd*)this.m_pDataGrid);
+				this.m_pDataGrid = null;
+			}
 		}
 
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)

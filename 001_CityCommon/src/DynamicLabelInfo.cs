@@ -13,6 +13,83 @@ namespace City.Common
 		unsafe global::ILabelInfo *m_pILabelInfo;
 
 		/// <summary>
+		/// Wraps a layer's label settings; the object holds its own reference to them.
+		/// </summary>
+		internal unsafe DynamicLabelInfo(global::ILabelInfo *pILabelInfo)
+		{
+			m_pILabelInfo = pILabelInfo;
+		}
+
+		/// <summary>
+		/// Address of the text record; the setter copies a record back into the label settings.
+		/// Zero once disposed.
+		/// </summary>
+		unsafe public IntPtr TextInfo
+		{
+			get
+			{
+				if (m_pILabelInfo == null) {return IntPtr.Zero;}
+				return new IntPtr(Module1.LabelInfo_GetTextInfo(m_pILabelInfo));
+			}
+
+			set
+			{
+				if (m_pILabelInfo != null) {Module1.LabelInfo_SetTextInfo(m_pILabelInfo, (LABEL_STR_INFO *)value.ToPointer());}
+			}
+		}
+
+		unsafe public IntPtr RegLabelInfo
+		{
+			get
+			{
+				if (m_pILabelInfo == null) {return IntPtr.Zero;}
+				return new IntPtr(Module1.LabelInfo_GetRegInfo(m_pILabelInfo));
+			}
+
+			set
+			{
+				if (m_pILabelInfo != null) {Module1.LabelInfo_SetRegInfo(m_pILabelInfo, (REG_LABEL_INFO *)value.ToPointer());}
+			}
+		}
+
+		unsafe public IntPtr LinLabelInfo
+		{
+			get
+			{
+				if (m_pILabelInfo == null) {return IntPtr.Zero;}
+				return new IntPtr(Module1.LabelInfo_GetLinInfo(m_pILabelInfo));
+			}
+
+			set
+			{
+				if (m_pILabelInfo != null) {Module1.LabelInfo_SetLinInfo(m_pILabelInfo, (LIN_LABEL_INFO *)value.ToPointer());}
+			}
+		}
+
+		unsafe public IntPtr PntLabelInfo
+		{
+			get
+			{
+				if (m_pILabelInfo == null) {return IntPtr.Zero;}
+				return new IntPtr(Module1.LabelInfo_GetPntInfo(m_pILabelInfo));
+			}
+
+			set
+			{
+				if (m_pILabelInfo != null) {Module1.LabelInfo_SetPntInfo(m_pILabelInfo, (PNT_LABEL_INFO *)value.ToPointer());}
+			}
+		}
+
+		unsafe private void FreeLabelInfo()
+		{
+			if (m_pILabelInfo != null)
+			{
+				Module1.LabelInfo_Release(m_pILabelInfo);
+				m_pILabelInfo = null;
+			}
+		}
+
+		/// <summary>
 		/// The finalizer runs only when Dispose was not called, because Dispose suppresses
 		/// finalization. In that case it still frees the native record.
 		/// </summary>

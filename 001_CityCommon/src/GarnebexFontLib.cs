@@ -61,6 +61,22 @@ namespace City.Common
         }
 
         /// <summary>
+        /// Releases the native font library when this object owns it; later calls do nothing.
+        /// </summary>
+        protected unsafe void DisposeFinalize(bool disposing)
+        {
+            if (!this.disposed)
+            {
+                if (this.handleNeedFree && this.handle != null)
+                {
+                    Module1.FontLib_Release(this.handle);
+                }
+                this.handle = null;
+                this.disposed = true;
+            }
+        }
+
+        /// <summary>
         /// 释放所占有的非托管资源
         /// </summary>
         protected virtual void Dispose(bool disposing)

@@ -14,6 +14,17 @@ namespace City.Common
 		protected bool disposed;
 
 		/// <summary>
+		/// Creates the native dialog, owned by this object.
+		/// </summary>
+		public unsafe GdbShellDialog()
+		{
+			this.handle = Module1.GdbShellDlg_Create();
+			this.handleNeedFree = true;
+			this.multiselect = false;
+			this.disposed = false;
+		}
+
+		/// <summary>
 		/// DisposeManaged and DisposeUnmanaged both go through DisposeFinalize, with false and
 		/// true.
 		/// </summary>
@@ -26,6 +37,22 @@ namespace City.Common
 		{
 			this.DisposeFinalize(true);
 			GC.SuppressFinalize(this);
+		}
+
+		/// <summary>
+		/// Destroys the native dialog when this object owns it; later calls do nothing.
+		/// </summary>
+		protected unsafe void DisposeFinalize(bool disposing)
+		{
+			if (!this.disposed)
+			{
+				if (this.handleNeedFree && this.handle != null)
+				{
+					Module1.Wnd_Destroy((CWnd*)this.handle);
+				}
+				this.handle = null;
+				this.disposed = true;
+			}
 		}
 
 		public unsafe int Open()

@@ -14,6 +14,12 @@ namespace City.Common
 
 		private SymbolInfo symbolInfo;
 
+		public unsafe GeomInfoView()
+		{
+			this.InitializeComponent();
+			this.m_pGridCtrl = Module1.GeomGrid_Create();
+		}
+
 		public unsafe SymbolInfo SymbolInfo
 		{
 			// Setting null clears the grid. A symbol type other than Point, Line or Region leaves
@@ -64,6 +70,26 @@ namespace City.Common
 			this.Size = size;
 			this.Resize += new System.EventHandler(this.OnResize);
 			this.ResumeLayout(false);
+		}
+
+		/// <summary>
+		/// The native grid fills the control.
+		/// </summary>
+		private unsafe void OnResize(object sender, EventArgs e)
+		{
+			if (this.m_pGridCtrl != null)
+			{
+				Module1.Wnd_MoveWindow((CWnd*)this.m_pGridCtrl, 0, 0, this.ClientSize.Width, this.ClientSize.Height);
+			}
+		}
+
+		private unsafe void DisposeUnmanaged()
+		{
+			if (this.m_pGridCtrl != null)
+			{
+				Module1.Wnd_Destroy((CWnd*)this.m_pGridCtrl);
+				this.m_pGridCtrl = null;
+			}
 		}
 
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)

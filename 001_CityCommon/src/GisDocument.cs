@@ -7,6 +7,86 @@ namespace City.Common
 	{
 		private unsafe IGisDocument* m_pIGisDocument;
 
+		private Map m_currentMap;
+
+		private string m_fileName = "";
+
+		/// <summary>
+		/// A new document with one empty map.
+		/// </summary>
+		public unsafe GisDocument()
+		{
+			this.m_pIGisDocument = Module1.CreateGisDocument();
+		}
+
+		/// <summary>
+		/// The document's file; kept after disposal so ToString can still name it.
+		/// </summary>
+		public unsafe string FileName
+		{
+			get
+			{
+				if (this.m_pIGisDocument != null)
+				{
+					this.m_fileName = new string(Module1.GisDoc_GetFileName(this.m_pIGisDocument));
+				}
+				return this.m_fileName;
+			}
+		}
+
+		/// <summary>
+		/// The document's current map with its layer tree, wrapped on first access; null when the
+		/// document has no map.
+		/// </summary>
+		public unsafe Map CurrentMap
+		{
+			get
+			{
+				if (this.m_currentMap == null && this.m_pIGisDocument != null)
+				{
+					IMap* map = Module1.GisDoc_GetCurrentMap(this.m_pIGisDocument);
+					if (map != null)
+					{
+						this.m_currentMap = new Map(map);
+					}
+				}
+				return this.m_currentMap;
+			}
+		}
+
+		/// <summary>
+		/// Opens a map document file in place of the current content.
+		/// </summary>
+		public unsafe void Open(string fileName)
+		{
+			this.ReleaseCurrentMap();
+			fixed (char* name = fileName)
+			{
+				if (Module1.GisDoc_Open(this.m_pIGisDocument, name) == 0)
+				{
+					throw new System.IO.IOException("打开地图文档失败: " + fileName);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Closes the file; the document is left with one empty map.
+		/// </summary>
+		public unsafe void Close()
+		{
+			this.ReleaseCurrentMap();
+			Module1.GisDoc_Close(this.m_pIGisDocument);
+		}
+
+		private void ReleaseCurrentMap()
+		{
+			if (this.m_currentMap != null)
+			{
+				this.m_currentMap.Dispose();
+				this.m_currentMap = null;
+			}
+		}
+
 		/// <summary>
 		/// A null native pointer marks the document as disposed, and the text says so.
 		/// </summary>
@@ -110,6 +190,17 @@ namespace City.Common
 				nint intPtr;
 				intPtr= new IntPtr(this.m_pIGisDocument);
 				return intPtr;
+			}
+		}
+
+		private unsafe void DisposeUnmanaged()
+		{
+			if (this.m_pIGisDocument != null)
+			{
+				this.m_fileName = new string(Module1.GisDoc_GetFileName(this.m_pIGisDocument));
+				this.ReleaseCurrentMap();
+				Module1.GisDoc_Release(this.m_pIGisDocument);
+				this.m_pIGisDocument = null;
 			}
 		}
 

@@ -17,6 +17,48 @@ namespace City.Common
         
         internal unsafe global::IGroupLayer* m_pIGroupLayer;
         
+        /// <summary>
+        /// A new, empty engine group with an empty child list.
+        /// </summary>
+        public unsafe GroupLayer() : this(global::Module1.CreateGroupLayer())
+        {
+            // The constructor below took its own references; the one from creation is dropped.
+            global::Module1.LayerRelease((global::IMapLayer*)this.m_pIGroupLayer);
+        }
+        
+        public GroupLayer(string name) : this()
+        {
+            this.Name = name;
+        }
+        
+        /// <summary>
+        /// Wraps an engine group (or map) and its children at every depth, each child wrapped as a
+        /// group or a layer as the engine reports it. No LayerAdded is raised for them.
+        /// </summary>
+        internal unsafe GroupLayer(global::IGroupLayer* handle) : base((global::IMapLayer*)handle)
+        {
+            this.m_layers = new System.Collections.Generic.List<MapLayer>();
+            global::Module1.LayerAddRef((global::IMapLayer*)handle);
+            this.m_pIGroupLayer = handle;
+            int count = global::Module1.GroupLayer_GetCount(handle);
+            for (int i = 0; (i < count); i = (i + 1))
+            {
+                global::IMapLayer* child = global::Module1.GroupLayer_GetItem(handle, i);
+                MapLayer layer;
+                if ((global::Module1.GetLayerType(child) == ((int)(MapLayerType.GroupLayer))))
+                {
+                    layer = new GroupLayer((global::IGroupLayer*)child);
+                }
+                else
+                {
+                    layer = new MapLayer(child);
+                }
+                this.m_layers.Add(layer);
+                layer.m_parent = this;
+                this.RegisterLayerEvents(layer);
+            }
+        }
+        
         public override bool IsGroupLayer
         {
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -318,6 +360,24 @@ namespace City.Common
             return result;
         }
         
+        /// <summary>
+        /// Removes every child: each is unhooked and detached and raises LayerRemoved, then the
+        /// engine group is emptied.
+        /// </summary>
+        public virtual void Clear()
+        {
+            MapLayer[] layers = this.m_layers.ToArray();
+            this.m_layers.Clear();
+            for (int i = 0; (i < layers.Length); i = (i + 1))
+            {
+                MapLayer layer = layers[i];
+                this.UnregisterLayerEvents(layer);
+                layer.m_parent = null;
+                this.RaiseLayerRemoved(this, layer);
+            }
+            this.SyncGroupLayer();
+        }
+        
         public virtual void CopyTo(MapLayer[] array, int index)
         {
             this.m_layers.CopyTo(array, index);
@@ -446,6 +506,39 @@ namespace City.Common
                 }
             }
             this.FinalizeGroup();
+        }
+        
+        /// <summary>
+        /// Makes the engine group's children match the managed list, in its order. Children
+        /// without an engine layer have nothing to add.
+        /// </summary>
+        private unsafe void SyncGroupLayer()
+        {
+            if ((this.m_pIGroupLayer == null))
+            {
+                return;
+            }
+            global::Module1.GroupLayer_RemoveAll(this.m_pIGroupLayer);
+            System.Collections.Generic.List<MapLayer>.Enumerator enumerator = this.m_layers.GetEnumerator();
+            for (
+            ; enumerator.MoveNext(); 
+            )
+            {
+                MapLayer layer = enumerator.Current;
+                if ((layer.Handle != null))
+                {
+                    global::Module1.GroupLayer_Append(this.m_pIGroupLayer, layer.Handle);
+                }
+            }
+        }
+        
+        private unsafe void FinalizeGroup()
+        {
+            if ((this.m_pIGroupLayer != null))
+            {
+                global::Module1.LayerRelease((global::IMapLayer*)this.m_pIGroupLayer);
+                this.m_pIGroupLayer = null;
+            }
         }
         
         protected void OnLayerChanged(MapLayer layer)

@@ -31,10 +31,21 @@ public class LinInfo : SymbolInfo, System.IDisposable
 	private unsafe LINSTYLE_INFOstruct* handle;
 
 	/// <summary>
+	/// Allocates the zeroed native buffer this instance owns.
+	/// </summary>
+	public unsafe LinInfo()
+		: base(SymbolType.Line)
+	{
+		outpenw = new float[3];
+		outclr = new int[3];
+		handle = (LINSTYLE_INFOstruct*)Module1.@new((uint)sizeof(LINSTYLE_INFOstruct));
+	}
+
+	/// <summary>
 	/// Reads a packed layout that ends with yscale at 39..42, 43 bytes in all. outpenw and outclr
 	/// must each hold three entries.
 	/// </summary>
-	public static unsafe LinInfo FromHandle(int ptr)
+	public static unsafe LinInfo FromHandle(nint ptr)
 	{
 		LinInfo linInfo = null;
 		LINSTYLE_INFOstruct* ptr2 = (LINSTYLE_INFOstruct*)ptr;
@@ -61,7 +72,7 @@ public class LinInfo : SymbolInfo, System.IDisposable
 	/// Writes the same offsets that FromHandle reads; if one side changes, the other must change
 	/// with it.
 	/// </summary>
-	public override unsafe int ToHandle()
+	public override unsafe nint ToHandle()
 	{
 		*(short*)(void*)handle = libID;
 		*(int*)((byte*)handle + 2) = linstyID;
@@ -78,7 +89,7 @@ public class LinInfo : SymbolInfo, System.IDisposable
 		*((byte*)handle + 34) = makemethod;
 		*(float*)((byte*)handle + 35) = xscale;
 		*(float*)((byte*)handle + 39) = yscale;
-		int result = (int)handle;
+		nint result = (nint)handle;
 		return result;
 	}
 

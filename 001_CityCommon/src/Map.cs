@@ -8,6 +8,38 @@ namespace City.Common
         /// </summary>
         private unsafe global::IMap* m_pIMap;
         
+        /// <summary>
+        /// A new, empty engine map. Its creation reference is the one m_pIMap holds.
+        /// </summary>
+        public unsafe Map() : base((global::IGroupLayer*)global::Module1.CreateMap())
+        {
+            this.m_pIMap = (global::IMap*)this.m_pIGroupLayer;
+        }
+        
+        /// <summary>
+        /// Wraps an engine map, such as one of a document's, with its whole layer tree.
+        /// </summary>
+        internal unsafe Map(global::IMap* handle) : base((global::IGroupLayer*)handle)
+        {
+            global::Module1.LayerAddRef((global::IMapLayer*)handle);
+            this.m_pIMap = handle;
+        }
+        
+        /// <summary>
+        /// The extent of the map's data: the union of its layers' class extents, as the engine
+        /// computes it.
+        /// </summary>
+        public unsafe RectangleD Bound
+        {
+            get
+            {
+                global::RectEnvelope envelope;
+                global::Module1.GetMapBound(this.m_pIMap, &envelope);
+                RectangleD result = RectangleD.FromEnvelope(&envelope);
+                return result;
+            }
+        }
+        
         public override string ToString()
         {
             string result = ("Map: " + this.Name);
@@ -104,6 +136,15 @@ namespace City.Common
             {
                 bool result = true;
                 return result;
+            }
+        }
+        
+        private unsafe void FinalizeMap()
+        {
+            if ((this.m_pIMap != null))
+            {
+                global::Module1.LayerRelease((global::IMapLayer*)this.m_pIMap);
+                this.m_pIMap = null;
             }
         }
         

@@ -104,6 +104,273 @@ namespace City.Common
         }
         
         /// <summary>
+        /// Wraps a layer the engine already has (a child of a document's map); the wrapper takes
+        /// its own reference.
+        /// </summary>
+        internal unsafe MapLayer(global::IMapLayer* handle)
+        {
+            this.m_pIMapLayer = null;
+            this.InteralRelease();
+            global::Module1.LayerAddRef(handle);
+            this.m_pIMapLayer = handle;
+        }
+        
+        /// <summary>
+        /// With a native handle the name is the engine layer's; without one m_name is the only
+        /// store, as for State.
+        /// </summary>
+        public unsafe string Name
+        {
+            get
+            {
+                string result;
+                if ((this.m_pIMapLayer != null))
+                {
+                    result = new string(global::Module1.GetLayerName(this.m_pIMapLayer));
+                }
+                else
+                {
+                    result = this.m_name;
+                }
+                return result;
+            }
+            set
+            {
+                string orig = this.Name;
+                if ((this.m_pIMapLayer != null))
+                {
+                    fixed (char* name = value)
+                    {
+                        global::Module1.SetLayerName(this.m_pIMapLayer, name);
+                    }
+                    this.m_name = this.Name;
+                }
+                else
+                {
+                    this.m_name = value;
+                }
+                this.RaiseNameChanged(this, orig);
+                this.RaiseChanged(this);
+            }
+        }
+        
+        /// <summary>
+        /// Setting a source on a layer without a native handle creates the engine class layer for
+        /// it, which raises HandleChanged so the parent group resyncs.
+        /// </summary>
+        public virtual unsafe string Url
+        {
+            get
+            {
+                string result;
+                if ((this.m_pIMapLayer != null))
+                {
+                    result = new string(global::Module1.GetLayerUrl(this.m_pIMapLayer));
+                }
+                else
+                {
+                    result = this.m_url;
+                }
+                return result;
+            }
+            set
+            {
+                string orig = this.Url;
+                global::IMapLayer* origHandle = this.m_pIMapLayer;
+                if ((this.m_pIMapLayer == null) && !string.IsNullOrEmpty(value))
+                {
+                    fixed (char* url = value)
+                    {
+                        this.m_pIMapLayer = global::Module1.CreateClassLayer(url);
+                    }
+                    // The name and state set before the layer existed carry over to it.
+                    if (!string.IsNullOrEmpty(this.m_name))
+                    {
+                        fixed (char* name = this.m_name)
+                        {
+                            global::Module1.SetLayerName(this.m_pIMapLayer, name);
+                        }
+                    }
+                    global::Module1.SetLayerState(this.m_pIMapLayer, EnumToLayerState(this.m_state));
+                }
+                else if ((this.m_pIMapLayer != null))
+                {
+                    fixed (char* url = value)
+                    {
+                        global::Module1.SetLayerUrl(this.m_pIMapLayer, url);
+                    }
+                }
+                this.m_url = value;
+                this.m_xClsHandle = System.IntPtr.Zero;
+                this.RaiseHandleChanged(this, origHandle);
+                this.RaiseUrlChanged(this, orig);
+                this.RaiseChanged(this);
+            }
+        }
+        
+        /// <summary>
+        /// The engine class the layer shows (a CGarnebexDataCls block), zero when the layer has no
+        /// class or its source cannot be opened.
+        /// </summary>
+        public unsafe System.IntPtr XClsHandle
+        {
+            get
+            {
+                if ((this.m_pIMapLayer != null) && (this.m_xClsHandle == System.IntPtr.Zero))
+                {
+                    this.m_xClsHandle = new System.IntPtr(global::Module1.GetLayerXCls(this.m_pIMapLayer));
+                }
+                System.IntPtr result = this.m_xClsHandle;
+                return result;
+            }
+        }
+        
+        public unsafe MapLayerType Type
+        {
+            get
+            {
+                MapLayerType result;
+                if ((this.m_pIMapLayer != null))
+                {
+                    result = ((MapLayerType)(global::Module1.GetLayerType(this.m_pIMapLayer)));
+                }
+                else
+                {
+                    result = MapLayerType.Unknown;
+                }
+                return result;
+            }
+        }
+        
+        /// <summary>
+        /// A group is valid as it is; a class layer only when the engine can open its source.
+        /// </summary>
+        public unsafe bool IsValid
+        {
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+            get
+            {
+                bool result;
+                if ((this.m_pIMapLayer != null))
+                {
+                    result = (global::Module1.IsLayerValid(this.m_pIMapLayer) != 0);
+                }
+                else
+                {
+                    result = false;
+                }
+                return result;
+            }
+        }
+        
+        public unsafe double MinScale
+        {
+            get
+            {
+                if ((this.m_pIMapLayer != null))
+                {
+                    this.m_minScale = global::Module1.GetLayerMinScale(this.m_pIMapLayer);
+                }
+                double result = this.m_minScale;
+                return result;
+            }
+            set
+            {
+                if ((this.m_pIMapLayer != null))
+                {
+                    global::Module1.SetLayerMinScale(this.m_pIMapLayer, value);
+                }
+                this.m_minScale = value;
+                this.RaiseChanged(this);
+            }
+        }
+        
+        public unsafe double MaxScale
+        {
+            get
+            {
+                if ((this.m_pIMapLayer != null))
+                {
+                    this.m_maxScale = global::Module1.GetLayerMaxScale(this.m_pIMapLayer);
+                }
+                double result = this.m_maxScale;
+                return result;
+            }
+            set
+            {
+                if ((this.m_pIMapLayer != null))
+                {
+                    global::Module1.SetLayerMaxScale(this.m_pIMapLayer, value);
+                }
+                this.m_maxScale = value;
+                this.RaiseChanged(this);
+            }
+        }
+        
+        public unsafe double SymbolScale
+        {
+            get
+            {
+                if ((this.m_pIMapLayer != null))
+                {
+                    this.m_symbolScale = global::Module1.GetLayerSymbolScale(this.m_pIMapLayer);
+                }
+                double result = this.m_symbolScale;
+                return result;
+            }
+            set
+            {
+                if ((this.m_pIMapLayer != null))
+                {
+                    global::Module1.SetLayerSymbolScale(this.m_pIMapLayer, value);
+                }
+                this.m_symbolScale = value;
+                this.RaiseChanged(this);
+            }
+        }
+        
+        public unsafe bool DynamicLabel
+        {
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+            get
+            {
+                if ((this.m_pIMapLayer != null))
+                {
+                    this.m_dynamicLabel = (global::Module1.GetLayerDynamicLabel(this.m_pIMapLayer) != 0);
+                }
+                bool result = this.m_dynamicLabel;
+                return result;
+            }
+            [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+            set
+            {
+                if ((this.m_pIMapLayer != null))
+                {
+                    global::Module1.SetLayerDynamicLabel(this.m_pIMapLayer, (value ? 1 : 0));
+                }
+                this.m_dynamicLabel = value;
+                this.RaiseChanged(this);
+            }
+        }
+        
+        /// <summary>
+        /// The label settings of the engine layer, wrapped on first access; null without a native
+        /// layer.
+        /// </summary>
+        public unsafe DynamicLabelInfo DynamicLabelInfo
+        {
+            get
+            {
+                if ((this.m_dynamicLabelInfo == null) && (this.m_pIMapLayer != null))
+                {
+                    this.m_dynamicLabelInfo = new DynamicLabelInfo(global::Module1.GetLayerLabelInfo(this.m_pIMapLayer));
+                }
+                DynamicLabelInfo result = this.m_dynamicLabelInfo;
+                return result;
+            }
+        }
+        
+        /// <summary>
         /// With a native handle the engine owns the state and m_state is only a cached copy.
         /// Without a handle m_state is the only store.
         /// </summary>
@@ -426,6 +693,43 @@ namespace City.Common
                 }
             }
             this.FinalizeLayer();
+        }
+        
+        /// <summary>
+        /// Releases the engine layer and resets every cached value to that of a new layer: no
+        /// name, no source, visible, no scales, no labels, no parent.
+        /// </summary>
+        private void InteralRelease()
+        {
+            this.FinalizeLayer();
+            this.m_name = "";
+            this.m_url = "";
+            this.m_xClsHandle = System.IntPtr.Zero;
+            this.m_state = MapLayerState.Visible;
+            this.m_dynamicLabel = false;
+            this.m_minScale = 0;
+            this.m_maxScale = 0;
+            this.m_symbolScale = 0;
+            this.m_noSymbolDrawEnabled = false;
+            this.m_noSymbolDrawScale = 0;
+            this.m_constSymbolSizeEnabled = false;
+            this.m_constSymbolSizeScale = 0;
+            this.m_suspentRaisingEvent = false;
+            this.m_dynamicLabelInfo = null;
+            this.m_parent = null;
+        }
+        
+        /// <summary>
+        /// Drops this wrapper's reference to the engine layer; the engine frees the layer when no
+        /// group or wrapper holds it any more.
+        /// </summary>
+        private unsafe void FinalizeLayer()
+        {
+            if ((this.m_pIMapLayer != null))
+            {
+                global::Module1.LayerRelease(this.m_pIMapLayer);
+                this.m_pIMapLayer = null;
+            }
         }
         
         /// <summary>

@@ -19,6 +19,20 @@ namespace City.Common
 		private unsafe IGisDocument* m_pIGisDocument;
 
 		/// <summary>
+		/// The view starts on a new document, whose current map is the active map; any layer
+		/// change in it redraws the map.
+		/// </summary>
+		public unsafe MapView()
+		{
+			this.InitializeComponent();
+			this.m_pIGisDocument = Module1.CreateGisDocument();
+			this.m_pWndGisView = Module1.GisView_Create(this.m_pIGisDocument);
+			this.m_pWndMapCtrl = Module1.GisView_GetMapCtrl(this.m_pWndGisView);
+			this.m_map = new Map(Module1.GisDoc_GetCurrentMap(this.m_pIGisDocument));
+			this.m_map.Changed += new MapLayer.EventChanged(this.OnLayerChanged);
+		}
+
+		/// <summary>
 		/// The cast to ViewType depends on the two enums sharing numeric values. Before the native
 		/// view exists the value is dropped without being stored.
 		/// </summary>
@@ -166,6 +180,42 @@ namespace City.Common
 			this.Size = size;
 			this.Resize += new System.EventHandler(this.OnResize);
 			this.ResumeLayout(false);
+		}
+
+		/// <summary>
+		/// The native view fills the control.
+		/// </summary>
+		private unsafe void OnResize(object sender, EventArgs e)
+		{
+			if (this.m_pWndGisView != null)
+			{
+				Module1.Wnd_MoveWindow((CWnd*)this.m_pWndGisView, 0, 0, this.ClientSize.Width, this.ClientSize.Height);
+			}
+		}
+
+		/// <summary>
+		/// Releases the active map, the native view (with its map control) and the document; a
+		/// second call does nothing.
+		/// </summary>
+		private unsafe void DisposeUnmanaged()
+		{
+			if (this.m_map != null)
+			{
+				this.m_map.Changed -= new MapLayer.EventChanged(this.OnLayerChanged);
+				this.m_map.Dispose();
+				this.m_map = null;
+			}
+			if (this.m_pWndGisView != null)
+			{
+				Module1.Wnd_Destroy((CWnd*)this.m_pWndGisView);
+				this.m_pWndGisView = null;
+				this.m_pWndMapCtrl = null;
+			}
+			if (this.m_pIGisDocument != null)
+			{
+				Module1.GisDoc_Release(this.m_pIGisDocument);
+				this.m_pIGisDocument = null;
+			}
 		}
 
 		/// <summary>

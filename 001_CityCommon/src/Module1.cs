@@ -3,7 +3,7 @@ internal partial class Module1
 	/// <summary>
 	/// Overload that passes the caught exception along with the load-failure message.
 	/// </summary>
-	[System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+	[System.Runtime.InteropServices.DllImport("City.Common", EntryPoint = "ReportLoadFailure", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
 	[System.Security.SuppressUnmanagedCodeSecurity]
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
 	public unsafe static extern void ReportLoadFailure(string message, System.Exception innerException);
@@ -11,7 +11,7 @@ internal partial class Module1
 	/// <summary>
 	/// Overload for a failure with no managed exception to report.
 	/// </summary>
-	[System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
+	[System.Runtime.InteropServices.DllImport("City.Common", EntryPoint = "ReportLoadFailure", SetLastError = true, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
 	[System.Security.SuppressUnmanagedCodeSecurity]
 	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged)]
 	public unsafe static extern void ReportLoadFailure(string message);

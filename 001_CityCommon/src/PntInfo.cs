@@ -37,10 +37,21 @@ public class PntInfo : SymbolInfo, System.IDisposable
 	private unsafe PNTSYMBOL_INFOstruct* handle;
 
 	/// <summary>
-	/// ptr is the native structure address as a 32-bit int. The last field, backclr, ends at byte
+	/// Allocates the zeroed native buffer this instance owns.
+	/// </summary>
+	public unsafe PntInfo()
+		: base(SymbolType.Point)
+	{
+		outpenw = new float[3];
+		outclr = new int[3];
+		handle = (PNTSYMBOL_INFOstruct*)Module1.@new((uint)sizeof(PNTSYMBOL_INFOstruct));
+	}
+
+	/// <summary>
+	/// ptr is the native structure address as an nint. The last field, backclr, ends at byte
 	/// 52 (48 + 4).
 	/// </summary>
-	public static unsafe PntInfo FromHandle(int ptr)
+	public static unsafe PntInfo FromHandle(nint ptr)
 	{
 		PntInfo pntInfo = null;
 		pntInfo = new PntInfo();
@@ -65,9 +76,9 @@ public class PntInfo : SymbolInfo, System.IDisposable
 
 	/// <summary>
 	/// Writes every field into the native buffer held by this instance and returns its address as
-	/// an int; the buffer is owned by this instance.
+	/// an nint; the buffer is owned by this instance.
 	/// </summary>
-	public override unsafe int ToHandle()
+	public override unsafe nint ToHandle()
 	{
 		*(short*)(void*)handle = libID;
 		*(int*)((byte*)handle + 2) = symID;
@@ -84,7 +95,7 @@ public class PntInfo : SymbolInfo, System.IDisposable
 		*((byte*)handle + 43) = fillflg;
 		*(float*)((byte*)handle + 44) = backexp;
 		*(int*)((byte*)handle + 48) = backclr;
-		int result = (int)handle;
+		nint result = (nint)handle;
 		return result;
 	}
 

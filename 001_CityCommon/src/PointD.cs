@@ -46,6 +46,66 @@ namespace City.Common
 
         #endregion 等号运算符重载
 
+
+        #region 构造函数
+
+        /// <summary>
+        /// 由坐标创建点, 点保存在新分配的本地内存中
+        /// </summary>
+        /// <param name="x"></param>
+        /// <param name="y"></param>
+        public unsafe PointD(double x, double y)
+        {
+            m_pPoint = (CPointD*)Module1.@new((uint)sizeof(CPointD));
+            m_pPoint->X = x;
+            m_pPoint->Y = y;
+        }
+
+        #endregion 构造函数
+
+        #region 加减运算符重载
+
+        /// <summary>
+        /// 点加偏移量, sz 为 System.Drawing.Size 或 SizeF
+        /// </summary>
+        public static PointD operator +(PointD pt, ValueType sz)
+        {
+            double width, height;
+            GetOffset(sz, out width, out height);
+            return new PointD(pt.X + width, pt.Y + height);
+        }
+
+        /// <summary>
+        /// 点减偏移量, sz 为 System.Drawing.Size 或 SizeF
+        /// </summary>
+        public static PointD operator -(PointD pt, ValueType sz)
+        {
+            double width, height;
+            GetOffset(sz, out width, out height);
+            return new PointD(pt.X - width, pt.Y - height);
+        }
+
+        private static void GetOffset(ValueType sz, out double width, out double height)
+        {
+            if (sz is System.Drawing.SizeF)
+            {
+                System.Drawing.SizeF sizeF = (System.Drawing.SizeF)sz;
+                width = sizeF.Width;
+                height = sizeF.Height;
+            }
+            else if (sz is System.Drawing.Size)
+            {
+                System.Drawing.Size size = (System.Drawing.Size)sz;
+                width = size.Width;
+                height = size.Height;
+            }
+            else
+            {
+                throw new ArgumentException("偏移量应为 Size 或 SizeF", "sz");
+            }
+        }
+
+        #endregion 加减运算符重载
         #region 类成员
 
         #region 特有成员属性

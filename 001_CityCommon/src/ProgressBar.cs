@@ -32,6 +32,21 @@ namespace City.Common
 		}
 
 		/// <summary>
+		/// Shows the progress dialog over hwnd in the given style; total is the step count, 0 when
+		/// it is not known.
+		/// </summary>
+		public static unsafe void Start(nint hwnd, ProgressBarStyle style, string caption, string comment, long total)
+		{
+			fixed (char* captionText = caption)
+			{
+				fixed (char* commentText = comment)
+				{
+					Module1._CUIStartProgress((void*)hwnd, (uint)style, captionText, commentText, total);
+				}
+			}
+		}
+
+		/// <summary>
 		/// When closeimmdiately is false the native layer decides when the dialog closes.
 		/// </summary>
 		public static unsafe void End([MarshalAs(UnmanagedType.U1)] bool closeimmdiately)

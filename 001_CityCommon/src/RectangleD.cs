@@ -44,6 +44,39 @@ namespace City.Common
 
         #endregion 等号运算符重载
 
+        #region 构造函数
+
+        /// <summary>
+        /// 由位置和尺寸创建矩形, 矩形保存在新分配的本地内存中
+        /// </summary>
+        public unsafe RectangleD(double x, double y, double width, double height)
+        {
+            m_pRect = (CRectD*)Module1.@new((uint)sizeof(CRectD));
+            m_pRect->X = x;
+            m_pRect->Y = y;
+            m_pRect->Width = width;
+            m_pRect->Height = height;
+        }
+
+        /// <summary>
+        /// 复制矩形
+        /// </summary>
+        public RectangleD(RectangleD rect)
+            : this(rect.X, rect.Y, rect.Width, rect.Height)
+        {
+        }
+
+        /// <summary>
+        /// 释放矩形所占的本地内存
+        /// </summary>
+        unsafe ~RectangleD()
+        {
+            Module1.delete(m_pRect);
+            m_pRect = null;
+        }
+
+        #endregion 构造函数
+
         #region 类成员
 
         #region 特有成员属性

@@ -33,9 +33,18 @@ public class RegInfo : SymbolInfo, System.IDisposable
 	private unsafe PATTERN_INFOstruct* handle;
 
 	/// <summary>
+	/// Allocates the zeroed native buffer this instance owns.
+	/// </summary>
+	public unsafe RegInfo()
+		: base(SymbolType.Region)
+	{
+		handle = (PATTERN_INFOstruct*)Module1.@new((uint)sizeof(PATTERN_INFOstruct));
+	}
+
+	/// <summary>
 	/// Reads 38 bytes: fullpatflg is the last byte, at offset 37.
 	/// </summary>
-	public static unsafe RegInfo FromHandle(int ptr)
+	public static unsafe RegInfo FromHandle(nint ptr)
 	{
 		RegInfo regInfo = null;
 		PATTERN_INFOstruct* ptr2 = (PATTERN_INFOstruct*)ptr;
@@ -59,7 +68,7 @@ public class RegInfo : SymbolInfo, System.IDisposable
 	/// Offsets must stay identical to FromHandle; the return value is the address of the buffer
 	/// this instance owns.
 	/// </summary>
-	public override unsafe int ToHandle()
+	public override unsafe nint ToHandle()
 	{
 		*(short*)(void*)handle = libID;
 		*(int*)((byte*)handle + 2) = patID;
@@ -73,7 +82,7 @@ public class RegInfo : SymbolInfo, System.IDisposable
 		*(int*)((byte*)handle + 29) = patclr;
 		*(float*)((byte*)handle + 33) = outpenw;
 		*((byte*)handle + 37) = fullpatflg;
-		int result = (int)handle;
+		nint result = (nint)handle;
 		return result;
 	}
 

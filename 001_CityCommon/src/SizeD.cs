@@ -44,6 +44,22 @@ namespace City.Common
 
         #endregion 等号运算符重载
 
+        #region 构造函数
+
+        /// <summary>
+        /// 由宽高创建尺寸, 尺寸保存在新分配的本地内存中
+        /// </summary>
+        /// <param name="width"></param>
+        /// <param name="height"></param>
+        public unsafe SizeD(double width, double height)
+        {
+            m_pSize = (CSizeD*)Module1.@new((uint)sizeof(CSizeD));
+            m_pSize->Width = width;
+            m_pSize->Height = height;
+        }
+
+        #endregion 构造函数
+
         #region 类成员
 
         public static SizeD operator -(SizeD sz1, SizeD sz2)

@@ -11,12 +11,17 @@ public class SymbolInfo
 	{
 	}
 
+	protected SymbolInfo(SymbolType symbolType)
+	{
+		SymbolType = symbolType;
+	}
+
 	/// <summary>
 	/// The base class has no native buffer and returns 0.
 	/// </summary>
-	public virtual int ToHandle()
+	public virtual nint ToHandle()
 	{
-		int result = 0;
+		nint result = 0;
 		return result;
 	}
 }

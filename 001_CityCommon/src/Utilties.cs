@@ -30,6 +30,48 @@ public partial class Utilties
 	}
 
 	/// <summary>
+	/// The engine colour number of an RGB colour.
+	/// </summary>
+	public unsafe static int GetColorNoByCOLORREF(int r, int g, int b)
+	{
+		int result = Module1.ColorNoFromRGB(r, g, b);
+		return result;
+	}
+
+	/// <summary>
+	/// The RGB parts of an engine colour number.
+	/// </summary>
+	public unsafe static void GetCOLORREFByColorNo(int colorNo, out int r, out int g, out int b)
+	{
+		int red;
+		int green;
+		int blue;
+		Module1.ColorNoToRGB(colorNo, &red, &green, &blue);
+		r = red;
+		g = green;
+		b = blue;
+	}
+
+	/// <summary>
+	/// Draws the symbol into rect of the device context; the three kinds are 1 point, 2 line and
+	/// 3 region.
+	/// </summary>
+	private unsafe static void DrawPointSymbol(nint hdc, City.Data.PointSymbol pntSymbol, System.Drawing.Rectangle rect)
+	{
+		Module1._uiDrawSymbol(hdc, pntSymbol.Handle.ToPointer(), 1, rect.Left, rect.Top, rect.Width, rect.Height);
+	}
+
+	private unsafe static void DrawLineSymbol(nint hdc, City.Data.LineSymbol linSymbol, System.Drawing.Rectangle rect)
+	{
+		Module1._uiDrawSymbol(hdc, linSymbol.Handle.ToPointer(), 2, rect.Left, rect.Top, rect.Width, rect.Height);
+	}
+
+	private unsafe static void DrawRegionSymbol(nint hdc, City.Data.PolygonSymbol regSymbol, System.Drawing.Rectangle rect)
+	{
+		Module1._uiDrawSymbol(hdc, regSymbol.Handle.ToPointer(), 3, rect.Left, rect.Top, rect.Width, rect.Height);
+	}
+
+	/// <summary>
 	/// Only R, G and B are used; alpha is ignored.
 	/// </summary>
 	public static int GetColorNoByColor(System.Drawing.Color color)
@@ -64,8 +106,8 @@ public partial class Utilties
 			bitmap = new System.Drawing.Bitmap(size.Width, size.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 			graphics = System.Drawing.Graphics.FromImage(bitmap);
 			System.IntPtr hdc = graphics.GetHdc();
-			// The HDC is passed to the native side as a 32-bit int.
-			int hmem = hdc.ToInt32();
+			// The HDC is passed to the native side as an nint.
+			nint hmem = hdc;
 			System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, size.Width, size.Height);
 			DrawPointSymbol(hmem, pntSymbol, rect);
 			// Runs before ReleaseHdc, while the HDC is still valid.
@@ -96,7 +138,7 @@ public partial class Utilties
 			bitmap = new System.Drawing.Bitmap(size.Width, size.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 			graphics = System.Drawing.Graphics.FromImage(bitmap);
 			System.IntPtr hdc = graphics.GetHdc();
-			int hmem = hdc.ToInt32();
+			nint hmem = hdc;
 			System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, size.Width, size.Height);
 			DrawLineSymbol(hmem, linSymbol, rect);
 			Module1._uiFreeKerdrv(hmem);
@@ -126,7 +168,7 @@ public partial class Utilties
 			bitmap = new System.Drawing.Bitmap(size.Width, size.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 			graphics = System.Drawing.Graphics.FromImage(bitmap);
 			System.IntPtr hdc = graphics.GetHdc();
-			int hmem = hdc.ToInt32();
+			nint hmem = hdc;
 			System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, size.Width, size.Height);
 			DrawRegionSymbol(hmem, regSymbol, rect);
 			Module1._uiFreeKerdrv(hmem);

@@ -1587,16 +1587,17 @@ namespace City.Data
 
         private static unsafe void ResetBufferRecord(CRecord* rcd)
         {
-            // Treats the native record as an array of 32-bit words: word 1 is zeroed, and word 2
-            // is passed to crm and then zeroed. This layout is fixed by the native CRecord type,
-            // so any change to that struct must be matched here or the wrong memory is cleared.
+            // Treats the native record as an array of 32-bit words: word 1 is zeroed, and the
+            // pointer that starts at word 2 is passed to crm and then zeroed. This layout is fixed
+            // by the native CRecord type, so any change to that struct must be matched here or the
+            // wrong memory is cleared.
             int* words = (int*)rcd;
             words[1] = 0;
-            // Word 2 is handed to crm before it is cleared. Clearing it first would pass zero and
-            // lose the value. Not clearing it afterwards would leave it set when cgg or cgi
+            // The pointer is handed to crm before it is cleared. Clearing it first would pass zero
+            // and lose the value. Not clearing it afterwards would leave it set when cgg or cgi
             // disposes the buffer.
-            NativeMethods.crm(words[2]);
-            words[2] = 0;
+            NativeMethods.crm(*(nint*)(words + 2));
+            *(nint*)(words + 2) = 0;
         }
 
         /// <summary>
