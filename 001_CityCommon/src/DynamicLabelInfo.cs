@@ -120,6 +120,58 @@ namespace City.Common
 		}
 
 		/// <summary>
+		/// The field names of the label expression, in the order of LabelItems.
+		/// </summary>
+		public string[] LabelFields
+		{
+			get
+			{
+				return Array.ConvertAll(LabelItems, item => item.FieldName);
+			}
+		}
+
+		/// <summary>
+		/// One item a field of the expression. The fields stand in braces, several in one pair
+		/// separated by '|'; the text before a pair is the prefix of its first field, the text after
+		/// the last pair the postfix of the last field: "管径{GJ}mm" gives GJ, "管径" and "mm". Text
+		/// with no pair of braces is one field name, as the label parser counts it.
+		/// </summary>
+		public DynamicLabelItem[] LabelItems
+		{
+			get
+			{
+				string text = LabelExpression;
+				System.Collections.Generic.List<DynamicLabelItem> items = new System.Collections.Generic.List<DynamicLabelItem>();
+				int pos = 0;
+				int open, close;
+				while ((open = text.IndexOf('{', pos)) >= 0 && (close = text.IndexOf('}', open)) >= 0)
+				{
+					string[] names = text.Substring(open + 1, close - open - 1).Split('|');
+					for (int i = 0; i < names.Length; i++)
+					{
+						DynamicLabelItem item = new DynamicLabelItem();
+						item.FieldName = names[i];
+						item.Prefix = i == 0 ? text.Substring(pos, open - pos) : "";
+						item.Postfix = "";
+						items.Add(item);
+					}
+					pos = close + 1;
+				}
+				if (items.Count > 0)
+				{
+					items[items.Count - 1].Postfix = text.Substring(pos);
+				}
+				else if (text.Length > 0)
+				{
+					DynamicLabelItem item = new DynamicLabelItem();
+					item.FieldName = text;
+					items.Add(item);
+				}
+				return items.ToArray();
+			}
+		}
+
+		/// <summary>
 		/// Width is held in the mNWidth field of the text record.
 		/// </summary>
 		unsafe public float Width

@@ -149,6 +149,47 @@ namespace City.Data.Convert.Mobile
             this.UseWaitCursor = false;
         }
 
+        /// <summary>
+        /// 把图层 (组图层连同它的所有子图层) 加入图层列表，并为每个图层建立转换配置。
+        /// </summary>
+        /// <param name="mapLayer">地图图层。</param>
+        /// <param name="parentNode">父节点，为 null 时加在根上。</param>
+        /// <returns>图层的节点。</returns>
+        private TreeListNode insertToMapLayerTreeList(MapLayer mapLayer, TreeListNode parentNode)
+        {
+            MobileConvertLayerOption mapLayerItem = new MobileConvertLayerOption(mapLayer);
+            convertOptions.LayerOptions.Add(mapLayerItem);
+
+            // All visible fields are selected at first, so the fields column reads (所有字段)
+            // until the user narrows the list.
+            if (!mapLayer.IsGroupLayer && mapLayer.XClsHandle != IntPtr.Zero)
+            {
+                SpaceClass xcls = new SpaceClass();
+                xcls.AttachHandle(mapLayer.XClsHandle);
+                List<string> fieldNames = new List<string>();
+                foreach (Field f in xcls.GetFields())
+                {
+                    if (f.Hidden)
+                        continue;
+                    fieldNames.Add(f.Name);
+                }
+                mapLayerItem.IncludeFields = string.Join(", ", fieldNames.ToArray());
+            }
+
+            TreeListNode node = treeListLayers.AppendNode(null, parentNode);
+            node.Tag = mapLayerItem;
+
+            if (mapLayer.IsGroupLayer)
+            {
+                foreach (MapLayer child in (GroupLayer)mapLayer)
+                {
+                    insertToMapLayerTreeList(child, node);
+                }
+            }
+
+            return node;
+        }
+
         private void changeWizardButtons_Running(CustomizeCommandButtonsEventArgs args)
         {
             args.FinishButton.Visible = false;
@@ -175,14 +216,14 @@ namespace City.Data.Convert.Mobile
                 case Direction.Forward:
                     // 根据界面信息，生成一个配置好的裁剪参数类
                     convertOptions.Level = (short)trackLevel.Value;
-                    convertOptions.Name = Path.GetFileNameWithoutExtension(editMapPath.Text);
+                    convertOptions.Name = System.IO.Path.GetFileNameWithoutExtension(editMapPath.Text);
                     convertOptions.SavePath = editSavePath.Text;
 
                     // 生成 GIS 专用 mapx 文档
-                    string mapxFileName = Path.Combine(convertOptions.SavePath, convertOptions.Name + "\\" + convertOptions.Name + ".mapx");
+                    string mapxFileName = System.IO.Path.Combine(convertOptions.SavePath, convertOptions.Name + "\\" + convertOptions.Name + ".mapx");
                     // SaveAs needs the Name subfolder to exist first. CreateDirectory does nothing
                     // if it is already there.
-                    Directory.CreateDirectory(Path.GetDirectoryName(mapxFileName));
+                    Directory.CreateDirectory(System.IO.Path.GetDirectoryName(mapxFileName));
                     MobileMapx mapx = new MobileMapx(gisDocment);
                     mapx.SaveAs(mapxFileName);
 
@@ -637,7 +678,7 @@ namespace City.Data.Convert.Mobile
             // same width at height 230.
             normalSize = this.DesktopBounds.Size;
             progressSize = new Size(normalSize.Width, 230);
-            Point orgPoint = this.DesktopBounds.Location;
+            System.Drawing.Point orgPoint = this.DesktopBounds.Location;
             System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew();
             // The resize is animated over resizeInterval ms and keeps the window centred. For
             // example, going from height 355 to 230 gives incH = −125. At r = 0.5 the height is
@@ -653,7 +694,7 @@ namespace City.Data.Convert.Mobile
                 incW = (progressSize.Width - normalSize.Width) * r;
                 incH = (progressSize.Height - normalSize.Height) * r;
                 Size targetSize = new Size(normalSize.Width + (int)incW, normalSize.Height + (int)incH);
-                Point targetLoc = new Point(orgPoint.X - (int)(incW / 2), orgPoint.Y - (int)(incH / 2));
+                System.Drawing.Point targetLoc = new System.Drawing.Point(orgPoint.X - (int)(incW / 2), orgPoint.Y - (int)(incH / 2));
                 this.DesktopBounds = new Rectangle(targetLoc, targetSize);
                 this.Refresh();
                 // The loop ends only when r is clamped to exactly 1.0, so the last frame always
@@ -670,7 +711,7 @@ namespace City.Data.Convert.Mobile
         /// </summary>
         private void resize_Restore()
         {
-            Point orgPoint = this.DesktopBounds.Location;
+            System.Drawing.Point orgPoint = this.DesktopBounds.Location;
             System.Diagnostics.Stopwatch sw = System.Diagnostics.Stopwatch.StartNew();
             while (true)
             {
@@ -683,7 +724,7 @@ namespace City.Data.Convert.Mobile
                 incW = (normalSize.Width - progressSize.Width) * r;
                 incH = (normalSize.Height - progressSize.Height) * r;
                 Size targetSize = new Size(progressSize.Width + (int)incW, progressSize.Height + (int)incH);
-                Point targetLoc = new Point(orgPoint.X - (int)(incW / 2), orgPoint.Y - (int)(incH / 2));
+                System.Drawing.Point targetLoc = new System.Drawing.Point(orgPoint.X - (int)(incW / 2), orgPoint.Y - (int)(incH / 2));
                 this.DesktopBounds = new Rectangle(targetLoc, targetSize);
                 this.Refresh();
                 if (r == 1.0)
@@ -717,7 +758,7 @@ namespace City.Data.Convert.Mobile
             if (converter != null && converter.IsSucceed)
             {
                 // Opens Explorer on the SavePath\Name folder that holds the mapx and log files.
-                System.Diagnostics.Process.Start("explorer", Path.Combine(convertOptions.SavePath, convertOptions.Name));
+                System.Diagnostics.Process.Start("explorer", System.IO.Path.Combine(convertOptions.SavePath, convertOptions.Name));
                 return;
             }
 
@@ -803,8 +844,8 @@ namespace City.Data.Convert.Mobile
 
         private void hyperLinkLog_OpenLink(object sender, DevExpress.XtraEditors.Controls.OpenLinkEventArgs e)
         {
-            string logFullName = Path.Combine(convertOptions.SavePath, convertOptions.Name + "\\" + convertOptions.Name + ".log");
-            Directory.CreateDirectory(Path.GetDirectoryName(logFullName));
+            string logFullName = System.IO.Path.Combine(convertOptions.SavePath, convertOptions.Name + "\\" + convertOptions.Name + ".log");
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(logFullName));
             // FileMode.Create rewrites the log on every click from the converter's current log
             // list. The report is written as errors, then warnings, then ordinary log lines, each
             // section with its own heading.

@@ -222,18 +222,18 @@ namespace City.Data.Convert.Mobile
 				short layerType;
 				switch (layerClass.Type)
 				{
-					case SpaceType.Annotation:
+					case SpaceType.SFeatureCls:
 						switch (layerClass.GeomType)
 						{
 							case ClassGeomType.Point: layerType = 1; break;
-							case ClassGeomType.Polyline: layerType = 2; break;
+							case ClassGeomType.Line: layerType = 2; break;
 							case ClassGeomType.Polygon: layerType = 3; break;
 							default: throw new NotSupportedException();
 						}
 
 						break;
 
-					case SpaceType.Row:
+					case SpaceType.AnnotationCls:
 						layerType = 0;
 						break;
 
@@ -337,10 +337,10 @@ namespace City.Data.Convert.Mobile
 				switch (field.Type)
 				{
 					case FieldType.String: fieldType = "TEXT"; break;
-					case FieldType.Byte: case FieldType.SmallInt: case FieldType.Int: case FieldType.BigInt: fieldType = "INTEGER"; break;
+					case FieldType.Byte: case FieldType.Int16: case FieldType.Int32: case FieldType.Int64: fieldType = "INTEGER"; break;
 					case FieldType.DateTime: fieldType = "INT64"; break;
 					case FieldType.Float: case FieldType.Double: case FieldType.Numeric: fieldType = "REAL"; break;
-					case FieldType.Binary: case FieldType.BLOB: case FieldType.BigBinary: fieldType = "BLOB"; break;
+					case FieldType.Binary: case FieldType.Blob: fieldType = "BLOB"; break;
 					// Field types with no SQLite mapping get no column and no mpdb_fldinf row.
 					// fieldIndexs then keeps positions only for the columns actually created.
 					default: continue;
@@ -364,7 +364,7 @@ namespace City.Data.Convert.Mobile
 			layerOption.attributeFieldNames = fieldNames.ToArray();
 			layerOption.attributeFieldIndexs = fieldIndexs.ToArray();
 
-			SQLiteInsertField(connection, layerOption.LayerId, layerName, "FID", FieldType.BigInt, 8, 8, 0);
+			SQLiteInsertField(connection, layerOption.LayerId, layerName, "FID", FieldType.Int64, 8, 8, 0);
             foreach (Field field in addedFileds)
 			{
 				SQLiteInsertField(connection, layerOption.LayerId, layerName, NormalizeFieldName(field.Name), field.Type, field.FieldLength, field.MaskLength, field.Precision);
@@ -941,8 +941,8 @@ namespace City.Data.Convert.Mobile
 			WriteStatus("正在准备数据");
 
 			// 手持端数据库
-			string dbPath = Path.Combine(options.SavePath, options.Name + "\\" + options.Name + ".db");
-			Directory.CreateDirectory(Path.GetDirectoryName(dbPath));
+			string dbPath = System.IO.Path.Combine(options.SavePath, options.Name + "\\" + options.Name + ".db");
+			Directory.CreateDirectory(System.IO.Path.GetDirectoryName(dbPath));
 			SQLiteConnection connection = new SQLiteConnection();
 
 			IAsyncResult asyncResult = null;

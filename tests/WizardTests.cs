@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using City.Data.Convert.Mobile;
+using DevExpress.XtraEditors;
+using DevExpress.XtraWizard;
+using Xunit;
+
+public class WizardTests
+{
+    static T Field<T>(object owner, string name)
+    {
+        return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+    }
+
+    static Button FindButton(Control parent, string text)
+    {
+        foreach (Control c in parent.Controls)
+        {
+            if (c is Button b && b.Text == text && b.Visible)
+                return b;
+            Button found = FindButton(c, text);
+            if (found != null)
+                return found;
+        }
+        return null;
+    }
+
+    [Fact]
+    public void WizardOpensOnWelcomeAndRefusesNextWhileTheMapPathNamesNoFile()
+    {
+        string saveDir = Path.Combine(Path.GetTempPath(), "wizard-test-" + Guid.NewGuid().ToString("N"));
+        using (FormWizard form = new FormWizard())
+        {
+            form.Show();
+            Application.DoEvents();
+
+            WizardControl wizard = Field<WizardControl>(form, "wizardControl");
+            WizardPage pageWelcome = Field<WizardPage>(form, "pageWelcome");
+            WizardPage pageOption = Field<WizardPage>(form, "pageOption");
+            ButtonEdit editMapPath = Field<ButtonEdit>(form, "editMapPath");
+            ButtonEdit editSavePath = Field<ButtonEdit>(form, "editSavePath");
+            Assert.True(pageWelcome.Visible);
+            Assert.False(pageOption.Visible);
+
+            // The page's own handler runs first; this one, added after it, sees what it decided.
+            bool? valid = null;
+            pageWelcome.PageValidating += (s, e) => valid = e.Valid;
+
+            editMapPath.Text = Path.Combine(saveDir, "no such map.map");
+            editSavePath.Text = saveDir;
+            FindButton(wizard, wizard.NextText).PerformClick();
+            Application.DoEvents();
+
+            Assert.False(valid);
+            Assert.Equal("文件不存在。", editMapPath.ErrorText);
+            Assert.True(pageWelcome.Visible);
+            Assert.False(pageOption.Visible);
+        }
+        if (Directory.Exists(saveDir))
+            Directory.Delete(saveDir, true);
+    }
+}
