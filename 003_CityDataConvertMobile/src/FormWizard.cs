@@ -801,11 +801,15 @@ namespace City.Data.Convert.Mobile
                     // 如果正在运行，则停止
                     if (converter != null && converter.IsRunning)
                     {
-                        // Abort happens only after confirmation. The close itself is not cancelled
-                        // here.
+                        // Abort happens only after confirmation. When the user declines, the close is
+                        // cancelled and the run goes on.
                         if (MessageBox.Show(this, "裁剪取消后的目标文件不可使用，确认取消？", "取消裁剪", MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
                         {
                             converter.Abort();
+                        }
+                        else
+                        {
+                            e.Cancel = true;
                         }
                         return;
                     }

@@ -145,9 +145,7 @@ namespace City.Data.Convert.Mobile
 
 			pendingAbort = true;
 
-			// Spins until the worker clears the flag, which the abort and fail handlers in
-			// DoWorkAsync do. Any other way out of the worker leaves the flag set, and this loop
-			// would then not return.
+			// Spins until the worker clears the flag, which DoWork does whenever the work ends.
 			while (pendingAbort)
 			{
 				Thread.Sleep(1);
@@ -648,20 +646,16 @@ namespace City.Data.Convert.Mobile
 					SQLiteCompressPackageEntry entry = workingQueue.Dequeue();
 					if (entry == null) break;
 
-					// The package is cut into whole 64 KiB pages. Any trailing bytes past the last
-					// full multiple of 65536 are not compressed, so a 200000-byte package yields 3
-					// pages covering 196608 bytes.
-					int splitNum = entry.Package.Length / 65536;
-					// Packages shorter than 3 * 65536 bytes are dropped here and never reach the
-					// write queue.
-					if (splitNum < 3) continue;
+					// The package is cut into 64 KiB pages, the last one partial, and every page is
+					// compressed, so a 200000-byte package yields 4 pages, the last of 3392 bytes.
+					int splitNum = (entry.Package.Length + 65535) / 65536;
 
 					watchCompressVector.Start();
 					byte[][] pages = new byte[splitNum][];
 
 					for (int i = 0; i < splitNum; i++)
 					{
-						pages[i] = MobileCompression.Compress(entry.Package, i * 65536, 65536);
+						pages[i] = MobileCompression.Compress(entry.Package, i * 65536, Math.Min(65536, entry.Package.Length - i * 65536));
 					}
 
 					watchCompressVector.Stop();
@@ -930,6 +924,11 @@ namespace City.Data.Convert.Mobile
 			{
 				WriteError("裁剪过程中断: " + e.Message, e.StackTrace);
 				RaiseDone(false);
+			}
+			finally
+			{
+				// Whatever way the work ends, a pending abort is answered so Abort returns.
+				pendingAbort = false;
 			}
 		}
 
@@ -1243,7 +1242,7 @@ namespace City.Data.Convert.Mobile
 						if (dataSourceItem.FID < 1)
 						{
 							watchReadAttributes.Stop();
-							WriteWarning("取属性失败: 异常的 FID 值 " + MobileDataSourceItem.Failed.FID, " (已跳过)");
+							WriteWarning("取属性失败: 异常的 FID 值 " + dataSourceItem.FID, " (已跳过)");
 							continue;
 						}
 
@@ -1403,7 +1402,6 @@ namespace City.Data.Convert.Mobile
 
 						int PowBase = 1;
 						SQLiteInsertVectorToModelsDequeueAsyncCaller delegateInstance = new SQLiteInsertVectorToModelsDequeueAsyncCaller(SQLiteInsertVectorToModelsDequeue);
-						ConcurrentQueue<SQLiteInsertVectorEntry> insertVectorQueue = new ConcurrentQueue<SQLiteInsertVectorEntry>(32);
 
 						foreach (MobileConvertLayerOption layerOption in layerOptions)
 						{
@@ -1429,8 +1427,6 @@ namespace City.Data.Convert.Mobile
 							}
 
 							MobileDataSource dataSource = null;
-
-							IAsyncResult asyncResult = delegateInstance.BeginInvoke(connection, relatedModels, layerOption, insertVectorQueue, null, null);
 
 							try
 							{
@@ -1458,6 +1454,11 @@ namespace City.Data.Convert.Mobile
 								continue;
 							}
 
+							// Each layer gets its own queue and consumer, started only once its data
+							// source exists, so a failed query leaves no consumer waiting.
+							ConcurrentQueue<SQLiteInsertVectorEntry> insertVectorQueue = new ConcurrentQueue<SQLiteInsertVectorEntry>(32);
+							IAsyncResult asyncResult = delegateInstance.BeginInvoke(connection, relatedModels, layerOption, insertVectorQueue, null, null);
+
 							IEnumerator<MobileDataSourceItem> dataSourceItems = dataSource.GetEnumerator2();
 							while (true)
 							{
@@ -1484,7 +1485,7 @@ namespace City.Data.Convert.Mobile
 
 								if (dataSourceItem.FID < 1)
 								{
-									WriteWarning("取矢量失败: 异常的 FID 值 " + MobileDataSourceItem.Failed.FID, " (已跳过)");
+									WriteWarning("取矢量失败: 异常的 FID 值 " + dataSourceItem.FID, " (已跳过)");
 									continue;
 								}
 
@@ -1493,8 +1494,7 @@ namespace City.Data.Convert.Mobile
 
 							insertVectorQueue.EnqueueEnd();
 							// Waits for the consumer to append every item before the data source
-							// is disposed. The queue ended here is the one reused for the next
-							// layer.
+							// is disposed.
 							asyncResult.AsyncWaitHandle.WaitOne();
 
 							dataSource.Dispose();

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Threading;
 
 namespace City.Data.Mobile
 {
@@ -9,6 +11,9 @@ namespace City.Data.Mobile
 	public class ConcurrentQueue<T> where T : class
 	{
 		private readonly int capacity;
+		private readonly Queue<T> items = new Queue<T>();
+		private bool ended = false;
+		private bool broken = false;
 
 		/// <summary>
 		/// 初始化队列。
@@ -24,7 +29,17 @@ namespace City.Data.Mobile
 		/// </summary>
 		public bool Enqueue(T item)
 		{
-			throw new NotImplementedException("A conversion runs end to end");
+			lock (items)
+			{
+				while (items.Count >= capacity && !broken)
+					Monitor.Wait(items);
+
+				if (broken) return false;
+
+				items.Enqueue(item);
+				Monitor.PulseAll(items);
+				return true;
+			}
 		}
 
 		/// <summary>
@@ -32,7 +47,11 @@ namespace City.Data.Mobile
 		/// </summary>
 		public void EnqueueEnd()
 		{
-			throw new NotImplementedException("A conversion runs end to end");
+			lock (items)
+			{
+				ended = true;
+				Monitor.PulseAll(items);
+			}
 		}
 
 		/// <summary>
@@ -40,7 +59,17 @@ namespace City.Data.Mobile
 		/// </summary>
 		public T Dequeue()
 		{
-			throw new NotImplementedException("A conversion runs end to end");
+			lock (items)
+			{
+				while (items.Count < 1 && !ended)
+					Monitor.Wait(items);
+
+				if (items.Count < 1) return null;
+
+				T item = items.Dequeue();
+				Monitor.PulseAll(items);
+				return item;
+			}
 		}
 
 		/// <summary>
@@ -48,7 +77,11 @@ namespace City.Data.Mobile
 		/// </summary>
 		public void DequeueBreak()
 		{
-			throw new NotImplementedException("A conversion runs end to end");
+			lock (items)
+			{
+				broken = true;
+				Monitor.PulseAll(items);
+			}
 		}
 	}
 }

@@ -1,5 +1,3 @@
-using System;
-
 namespace City.Data.Mobile
 {
 	/// <summary>
@@ -25,7 +23,7 @@ namespace City.Data.Mobile
 		/// </summary>
 		public int Width
 		{
-			get { throw new NotImplementedException("A conversion runs end to end"); }
+			get { return MaxCol - MinCol + 1; }
 		}
 
 		/// <summary>
@@ -33,7 +31,7 @@ namespace City.Data.Mobile
 		/// </summary>
 		public int Height
 		{
-			get { throw new NotImplementedException("A conversion runs end to end"); }
+			get { return MaxRow - MinRow + 1; }
 		}
 	}
 }

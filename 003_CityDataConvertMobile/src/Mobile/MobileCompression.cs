@@ -1,4 +1,5 @@
-using System;
+using System.IO;
+using System.IO.Compression;
 
 namespace City.Data.Mobile
 {
@@ -7,9 +8,20 @@ namespace City.Data.Mobile
 	/// </summary>
 	public static class MobileCompression
 	{
+		/// <summary>
+		/// 用 deflate (RFC 1951, 不带 zlib 头) 压缩 buffer 中从 offset 起的 count 个字节。
+		/// </summary>
 		public static byte[] Compress(byte[] buffer, int offset, int count)
 		{
-			throw new NotImplementedException("A conversion runs end to end");
+			using (MemoryStream stream = new MemoryStream())
+			{
+				using (DeflateStream deflate = new DeflateStream(stream, CompressionMode.Compress))
+				{
+					deflate.Write(buffer, offset, count);
+				}
+
+				return stream.ToArray();
+			}
 		}
 	}
 }

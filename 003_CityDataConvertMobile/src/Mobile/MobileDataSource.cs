@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
 
 namespace City.Data.Mobile
 {
@@ -8,6 +10,20 @@ namespace City.Data.Mobile
 	/// </summary>
 	public class MobileDataSource : IDisposable
 	{
+		/// <summary>
+		/// AllocateStruct 交出的字段结构 (句柄到字段集)。
+		/// </summary>
+		private static readonly Dictionary<IntPtr, FieldCollection> structs = new Dictionary<IntPtr, FieldCollection>();
+
+		private readonly SpaceClass spaceClass = new SpaceClass();
+		private readonly SpatialFilter filter = new SpatialFilter();
+		private readonly FeatureCursor cursor;
+		private readonly ClassGeomType geomType;
+		private readonly bool readGeometry;
+		private readonly bool readAttributes;
+		private readonly string[] labelFields;
+		private MobileDataSourceItem current = null;
+
 		/// <summary>
 		/// 查询要素类。
 		/// </summary>
@@ -19,7 +35,18 @@ namespace City.Data.Mobile
 		/// <param name="labelFields">动态注记的字段，可为 null。</param>
 		public MobileDataSource(IntPtr xclsHandle, Envelope bound, string whereClause, bool readGeometry, bool readAttributes, string[] labelFields)
 		{
-			throw new NotImplementedException("A conversion runs end to end");
+			this.readGeometry = readGeometry;
+			this.readAttributes = readAttributes;
+			this.labelFields = labelFields;
+
+			spaceClass.AttachHandle(xclsHandle);
+			geomType = spaceClass.GeomType;
+
+			// 与范围相交的要素
+			filter.SpatialRel = FilterSpatialRel.EnvelopeCrosses;
+			if (bound != null) filter.Geometry = bound;
+			if (whereClause != null) filter.WhereClause = whereClause;
+			cursor = spaceClass.Search(filter);
 		}
 
 		/// <summary>
@@ -27,12 +54,30 @@ namespace City.Data.Mobile
 		/// </summary>
 		public MobileDataSourceItem Current
 		{
-			get { throw new NotImplementedException("A conversion runs end to end"); }
+			get { return current; }
 		}
 
+		/// <summary>
+		/// 逐个读出查询到的要素; 读不出的要素为 MobileDataSourceItem.Failed。
+		/// </summary>
 		public IEnumerator<MobileDataSourceItem> GetEnumerator2()
 		{
-			throw new NotImplementedException("A conversion runs end to end");
+			for (bool found = cursor.MoveFirst(); found; found = cursor.MoveNext())
+			{
+				try
+				{
+					IFeature feature = cursor.Current;
+					current = feature == null ? MobileDataSourceItem.Failed : new MobileDataSourceItem(feature, geomType, readGeometry, readAttributes, labelFields);
+				}
+				catch (Exception)
+				{
+					current = MobileDataSourceItem.Failed;
+				}
+
+				yield return current;
+			}
+
+			current = null;
 		}
 
 		/// <summary>
@@ -40,25 +85,84 @@ namespace City.Data.Mobile
 		/// </summary>
 		public IntPtr AllocateStruct()
 		{
-			throw new NotImplementedException("A conversion runs end to end");
+			FieldCollection fields;
+			try
+			{
+				fields = spaceClass.GetFields();
+			}
+			catch (Exception)
+			{
+				return IntPtr.Zero;
+			}
+
+			lock (structs)
+			{
+				structs[fields.Handle] = fields;
+			}
+
+			return fields.Handle;
 		}
 
 		public static void FreeStructStatic(IntPtr attributeStruct)
 		{
-			throw new NotImplementedException("A conversion runs end to end");
+			FieldCollection fields;
+			lock (structs)
+			{
+				if (!structs.TryGetValue(attributeStruct, out fields)) return;
+				structs.Remove(attributeStruct);
+			}
+
+			fields.Dispose();
 		}
 
 		/// <summary>
 		/// 生成 INSERT 语句 VALUES 中的属性值部分 (按 fieldIndexs 的顺序，用逗号分开)。
+		/// 字段类型决定写法: 字符串加单引号 (引号双写)，数值用不变区域性，二进制写成 X'..'，空值为 NULL。
 		/// </summary>
 		public static string BuildSQLiteInsertAttributeCommand(IntPtr attributeStruct, Record attributes, int[] fieldIndexs)
 		{
-			throw new NotImplementedException("A conversion runs end to end");
+			FieldCollection fields;
+			lock (structs)
+			{
+				fields = structs[attributeStruct];
+			}
+
+			StringBuilder sql = new StringBuilder();
+			foreach (int index in fieldIndexs)
+			{
+				if (sql.Length > 0) sql.Append(",");
+
+				object value = attributes.GetValue(index);
+				if (value == null || value is DBNull)
+				{
+					sql.Append("NULL");
+					continue;
+				}
+
+				switch (fields[index].Type)
+				{
+					case FieldType.String:
+					case FieldType.DateTime:
+						sql.Append("'").Append(System.Convert.ToString(value, CultureInfo.InvariantCulture).Replace("'", "''")).Append("'");
+						break;
+					case FieldType.Binary:
+					case FieldType.Blob:
+						sql.Append("X'").Append(BitConverter.ToString((byte[])value).Replace("-", "")).Append("'");
+						break;
+					default:
+						sql.Append(System.Convert.ToString(value, CultureInfo.InvariantCulture));
+						break;
+				}
+			}
+
+			return sql.ToString();
 		}
 
 		public void Dispose()
 		{
-			throw new NotImplementedException("A conversion runs end to end");
+			cursor.Dispose();
+			filter.Dispose();
+			spaceClass.Dispose();
 		}
 	}
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 
 namespace City.Data.Mobile
 {
@@ -12,8 +14,57 @@ namespace City.Data.Mobile
 		/// </summary>
 		public static readonly MobileDataSourceItem Failed = new MobileDataSourceItem();
 
+		private Dictionary<string, string> fieldTexts;
+
 		private MobileDataSourceItem()
 		{
+		}
+
+		/// <summary>
+		/// 从要素复制裁剪要用的内容: 点的坐标和符号是引擎借出的内存，在这里复制，其他几何本来就是副本。
+		/// </summary>
+		internal MobileDataSourceItem(IFeature feature, ClassGeomType type, bool readGeometry, bool readAttributes, string[] labelFields)
+		{
+			FID = feature.OID;
+			Type = type;
+			IAnnotationFeature annotation = feature as IAnnotationFeature;
+			IsAnnotation = annotation != null;
+
+			if (readGeometry)
+			{
+				IPoint point = feature.Shape as IPoint;
+				if (point != null)
+				{
+					Point copy = new Point();
+					copy.X = point.X;
+					copy.Y = point.Y;
+					copy.Z = point.Z;
+					Geometry = copy;
+				}
+				else
+				{
+					Geometry = feature.Shape;
+				}
+
+				if (IsAnnotation)
+					Symbol = MobileSymbol.From(annotation.Annotation);
+				else
+					Symbol = MobileSymbol.From(((IGeometryFeature)feature).Symbol);
+			}
+
+			if (labelFields != null)
+			{
+				fieldTexts = new Dictionary<string, string>();
+				foreach (string fieldName in labelFields)
+				{
+					fieldTexts[fieldName] = System.Convert.ToString(feature.Record[fieldName], CultureInfo.InvariantCulture);
+				}
+			}
+
+			if (readAttributes)
+				Attributes = feature.Record;
+			else
+				feature.Record.Dispose();
 		}
 
 		public long FID { get; private set; }
@@ -35,16 +86,23 @@ namespace City.Data.Mobile
 		public Record Attributes { get; private set; }
 
 		/// <summary>
-		/// 字段值的文本。
+		/// 字段值的文本 (数据源的动态注记字段之一); 其他字段返回 null。
 		/// </summary>
 		public string GetFieldText(string fieldName)
 		{
-			throw new NotImplementedException("A conversion runs end to end");
+			string text = null;
+			if (fieldTexts != null) fieldTexts.TryGetValue(fieldName, out text);
+			return text;
 		}
 
 		public void Dispose()
 		{
-			throw new NotImplementedException("A conversion runs end to end");
+			IDisposable geometry = Geometry as IDisposable;
+			if (geometry != null) geometry.Dispose();
+			if (Attributes != null) Attributes.Dispose();
+			Geometry = null;
+			Symbol = null;
+			Attributes = null;
 		}
 	}
 }

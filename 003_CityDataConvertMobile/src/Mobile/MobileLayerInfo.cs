@@ -1,4 +1,4 @@
-using System;
+using System.Collections.Generic;
 
 namespace City.Data.Mobile
 {
@@ -7,9 +7,27 @@ namespace City.Data.Mobile
 	/// </summary>
 	public class MobileLayerInfo
 	{
+		private readonly Dictionary<short, bool> attributes = new Dictionary<short, bool>();
+
 		public void Set(short layerId, bool hasAttributes)
 		{
-			throw new NotImplementedException("A conversion runs end to end");
+			lock (attributes)
+			{
+				attributes[layerId] = hasAttributes;
+			}
+		}
+
+		/// <summary>
+		/// 图层带有属性 (没有设置过的图层不带)。
+		/// </summary>
+		internal bool HasAttributes(short layerId)
+		{
+			bool hasAttributes;
+			lock (attributes)
+			{
+				attributes.TryGetValue(layerId, out hasAttributes);
+			}
+			return hasAttributes;
 		}
 	}
 }
