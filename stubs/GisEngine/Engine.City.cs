@@ -2,6 +2,9 @@
 // char strings are UTF-8 throughout the stand-in (MarshalString, UnmarshalAndCopyString, field
 // names, annotation text, class files).
 using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
 using System.Text;
 
 public unsafe partial class Engine
@@ -16,7 +19,7 @@ public unsafe partial class Engine
 
 	public static CObjectSpace* OpenClass(string path)
 	{
-		return EngineClass.Load(path).Space;
+		return EngineClass.Get(path).Space;
 	}
 
 	// maths
@@ -299,8 +302,7 @@ public unsafe partial class Engine
 		EngineClass c = Unwrap<EngineClass>(space);
 		if (cls == null || c == null)
 			return 0;
-		Rebind(cls, c);
-		return 1;
+		return Bind(cls, c, true);
 	}
 
 	public static CObjectSpace* dbr(CGarnebexDataCls* cls)
@@ -308,20 +310,32 @@ public unsafe partial class Engine
 		EngineClass c = Unwrap<EngineClass>(cls);
 		if (c == null)
 			return null;
-		Rebind(cls, null);
+		Bind(cls, null, false);
 		return c.Space;
 	}
 
 	public static int dao(CGarnebexDataCls* cls, CObjectSpace* space) { return dbs(cls, space); }
-	public static int dao(CGarnebexDataCls* cls, CGDataBase* gdb, int clsId, int flag) { throw new NotImplementedException(Later); }
 
-	/// <summary>0 closes (detaches) the class; 1 deletes it from its database.</summary>
+	/// <summary>Opens the class of the database whose id line gives clsId.</summary>
+	public static int dao(CGarnebexDataCls* cls, CGDataBase* gdb, int clsId, int flag)
+	{
+		foreach (string path in Directory.GetFiles(FolderOf(gdb), "*.cls"))
+			if (EngineClass.IdOf(path) == clsId)
+				return CGarnebexDataCls_OpenUrl(cls, path);
+		return 0;
+	}
+
+	/// <summary>0 closes the class, writing it back when it changed; 1 deletes it and its file.</summary>
 	public static void dbq(CGarnebexDataCls* cls, int delete)
 	{
+		EngineClass c = Unwrap<EngineClass>(cls);
+		if (c == null)
+			return;
+		Bind(cls, null, false);
 		if (delete != 0)
-			throw new NotImplementedException(Later);
-		if (Unwrap<EngineClass>(cls) != null)
-			Rebind(cls, null);
+			c.Delete();
+		else
+			c.Close();
 	}
 
 	public static CObjectSpace* cup(CGarnebexDataCls* cls)
@@ -377,6 +391,7 @@ public unsafe partial class Engine
 		c.Fields.Clear();
 		for (int i = 0; i < stru->FieldNum; i++)
 			c.Fields.Add(stru->Heads[i]);
+		c.FieldsChanged();
 		return 1;
 	}
 
@@ -422,9 +437,30 @@ public unsafe partial class Engine
 	public static void AptGlobalRelease() { }
 
 	// feature classes: extent, features, spatial index, batch writing
-	public static void dbj(CGarnebexDataCls* cls, RectEnvelope* rect) { throw new NotImplementedException(Later); }
-	public static int day(CGarnebexDataCls* cls) { throw new NotImplementedException(Later); }
-	public static int dbh(CGarnebexDataCls* cls) { throw new NotImplementedException(Later); }
+	/// <summary>The box of all the class's points; zero for a class without any.</summary>
+	public static void dbj(CGarnebexDataCls* cls, RectEnvelope* rect)
+	{
+		D_3DOT[] dots = ClassOf(cls).Records.SelectMany(r => r.Parts).SelectMany(p => p).ToArray();
+		*rect = new RectEnvelope();
+		if (dots.Length == 0)
+			return;
+		rect->MinX = dots.Min(d => d.dX);
+		rect->MinY = dots.Min(d => d.dY);
+		rect->MaxX = dots.Max(d => d.dX);
+		rect->MaxY = dots.Max(d => d.dY);
+	}
+
+	/// <summary>Removes all features.</summary>
+	public static int day(CGarnebexDataCls* cls)
+	{
+		EngineClass c = ClassOf(cls);
+		c.Records.Clear();
+		c.Dirty = true;
+		return 1;
+	}
+
+	/// <summary>1 when the accessor took over an open object space (attach mode).</summary>
+	public static int dbh(CGarnebexDataCls* cls) { lock (attachMode) return attachMode.Contains((IntPtr)cls) ? 1 : 0; }
 	public static int dax(CGarnebexDataCls* cls, int which) { throw new NotImplementedException(Later); }
 	public static int daw(CGarnebexDataCls* cls, short indexType) { throw new NotImplementedException(Later); }
 	public static int dat(CGarnebexDataCls* cls, short indexType) { throw new NotImplementedException(Later); }
@@ -432,10 +468,53 @@ public unsafe partial class Engine
 	public static int dav(CGarnebexDataCls* cls) { throw new NotImplementedException(Later); }
 	public static int daj(CGarnebexDataCls* cls, int batch) { throw new NotImplementedException(Later); }
 	public static void dac(CGarnebexDataCls* cls) { throw new NotImplementedException(Later); }
-	public static int cur(CGarnebexDataCls* cls, long oid, int flag) { throw new NotImplementedException(Later); }
-	public static int daz(CGarnebexDataCls* cls, long oid, CRecord* rcd, int onlyValue) { throw new NotImplementedException(Later); }
-	public static long dah(CGarnebexDataCls* cls, CGeomBase* geom, CRecord* rcd, PNTSYMBOL_INFOstruct* symbol, int flag) { throw new NotImplementedException(Later); }
-	public static long daf(CGarnebexDataCls* cls, CGeomBase* geom, CRecord* rcd, LINSTYLE_INFOstruct* symbol, int flag) { throw new NotImplementedException(Later); }
+	/// <summary>Deletes a feature; 0 when there is none of that id.</summary>
+	public static int cur(CGarnebexDataCls* cls, long oid, int flag)
+	{
+		EngineClass c = ClassOf(cls);
+		EngineRecord r = c.Find(oid);
+		if (r == null)
+			return 0;
+		c.Records.Remove(r);
+		c.Dirty = true;
+		return 1;
+	}
+
+	/// <summary>Fills rcd with a feature's values, laid out by the class's fields (onlyValue: by
+	/// the record's own structure); 0 when there is no feature of that id.</summary>
+	public static int daz(CGarnebexDataCls* cls, long oid, CRecord* rcd, int onlyValue)
+	{
+		EngineClass c = ClassOf(cls);
+		EngineRecord r = c.Find(oid);
+		if (r == null || rcd == null)
+			return 0;
+		if (onlyValue == 0)
+			CRecord_SetStru(rcd, c.Stru);
+		SetRecordValues(rcd, r.Values);
+		return 1;
+	}
+
+	/// <summary>Adds a point or multipoint feature (geom is a CPoints); its new id.</summary>
+	public static long dah(CGarnebexDataCls* cls, CGeomBase* geom, CRecord* rcd, PNTSYMBOL_INFOstruct* symbol, int flag)
+	{
+		return Add(cls, NewRecord("point", (CPoints*)geom), rcd, symbol, EngineRecord.PntLayout);
+	}
+
+	/// <summary>Adds a line feature (geom is a CVarLine); its new id.</summary>
+	public static long daf(CGarnebexDataCls* cls, CGeomBase* geom, CRecord* rcd, LINSTYLE_INFOstruct* symbol, int flag)
+	{
+		CVarLine* line = (CVarLine*)geom;
+		int dim = DimOf(line);
+		D_3DOT[] dots = new D_3DOT[line->Count];
+		double* d = (double*)line->Dots;
+		for (int i = 0; i < dots.Length; i++, d += dim)
+		{
+			dots[i].dX = d[0];
+			dots[i].dY = d[1];
+			if (dim == 3) dots[i].dZ = d[2];
+		}
+		return Add(cls, NewRecord("line", dots, dim), rcd, symbol, EngineRecord.LinLayout);
+	}
 
 	// the batch write queue
 	public static void cfx(CBlockedQueue* queue) { throw new NotImplementedException(Later); }

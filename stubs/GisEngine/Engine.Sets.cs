@@ -3,6 +3,8 @@
 // of a field (FieldPresetValueCollection) call beyond those of the first commit.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 
 public unsafe partial class Engine
 {
@@ -42,7 +44,18 @@ public unsafe partial class Engine
 
 	/// <summary>Creates a class of the given SpaceType and ClassGeomType numbers, laid out by stru,
 	/// in the data set at dsUrl; its CObjectSpace, or null when it can't be made.</summary>
-	public static CObjectSpace* CGDataBase_CreateClass(string dsUrl, string name, int type, int geomType, CATT_STRU* stru) { throw new NotImplementedException(Later); }
+	public static CObjectSpace* CGDataBase_CreateClass(string dsUrl, string name, int type, int geomType, CATT_STRU* stru)
+	{
+		string path = System.IO.Path.Combine(dsUrl, name + ".cls");
+		if (!Directory.Exists(dsUrl) || File.Exists(path))
+			return null;
+		EngineClass c = new EngineClass { Name = name, Path = path, SpaceType = type, GeomType = geomType };
+		c.Id = Directory.GetFiles(dsUrl, "*.cls").Select(EngineClass.IdOf).DefaultIfEmpty(0).Max() + 1;
+		for (int i = 0; stru != null && i < stru->FieldNum; i++)
+			c.Fields.Add(stru->Heads[i]);
+		c.Save();
+		return EngineClass.Get(path).Space;
+	}
 
 	// class metadata: category and data type, and the field codes (automatic values) of a class
 	public static string CSFeatureCls_GetCategory(CSFeatureCls* cls) { throw new NotImplementedException(Later); }

@@ -311,8 +311,8 @@ public struct CGarnebexSymbol { }
 [StructLayout(LayoutKind.Sequential, Size = 16)]
 public unsafe struct CGarnebexDataSet
 {
-	public CObjectSpace* GetModel() { throw new System.NotImplementedException("A conversion runs end to end"); }
-	public void Combine(CGarnebexDataSet* other) { throw new System.NotImplementedException("A conversion runs end to end"); }
-	public void Intersection(CGarnebexDataSet* other) { throw new System.NotImplementedException("A conversion runs end to end"); }
-	public static void op_Assign(CGarnebexDataSet* target, CGarnebexDataSet* source) { throw new System.NotImplementedException("A conversion runs end to end"); }
+	public CObjectSpace* GetModel() { fixed (CGarnebexDataSet* self = &this) return Engine.DataSet_GetModel(self); }
+	public void Combine(CGarnebexDataSet* other) { fixed (CGarnebexDataSet* self = &this) Engine.DataSet_Combine(self, other); }
+	public void Intersection(CGarnebexDataSet* other) { fixed (CGarnebexDataSet* self = &this) Engine.DataSet_Intersection(self, other); }
+	public static void op_Assign(CGarnebexDataSet* target, CGarnebexDataSet* source) { Engine.DataSet_Assign(target, source); }
 }

@@ -52,6 +52,16 @@ namespace City.Data
             }
         }
 
+        /// <summary>
+        /// Appends a copy of the field's head as the last field.
+        /// </summary>
+        public virtual void Add(Field field)
+        {
+            field.SyncHead();
+            Module1.CATT_STRU_AddField(_stru, field._head);
+            CacheItems();
+        }
+
         public virtual int Count
         {
             get { return _items.Count; }
