@@ -454,37 +454,4 @@ public unsafe partial class Engine
 	public static int cxl(CGeomNetCls* net) { throw new NotImplementedException(Later); }
 	public static int cxk(CGeomNetCls* net, int clsId, int flag) { throw new NotImplementedException(Later); }
 	public static int cxj(CGeomNetCls* net, int clsId) { throw new NotImplementedException(Later); }
-
-	// symbols
-	public static void coa(CGarnebexSymbol* symbol, int flags) { if ((flags & 1) != 0) Unwrap(symbol); }
-	public static int dez(CGarnebexSymbol* symbol) { throw new NotImplementedException(Later); }
-	public static int dey(CGarnebexSymbol* symbol) { throw new NotImplementedException(Later); }
-	public static int dex(CGarnebexSymbol* symbol) { throw new NotImplementedException(Later); }
-	public static int dew(CGarnebexSymbol* symbol) { throw new NotImplementedException(Later); }
-	public static void deu(CGarnebexSymbol* symbol, RectEnvelope* rect) { throw new NotImplementedException(Later); }
-	public static int det(CGarnebexSymbol* symbol) { throw new NotImplementedException(Later); }
-	public static int des(CGarnebexSymbol* symbol, short index, CGarnebexSymbolItem* item) { throw new NotImplementedException(Later); }
-	public static int der(CGarnebexSymbol* symbol, CGarnebexSymbolItem* item) { throw new NotImplementedException(Later); }
-	public static int deq(CGarnebexSymbol* symbol, short index, CGarnebexSymbolItem* item) { throw new NotImplementedException(Later); }
-	public static int dep(CGarnebexSymbol* symbol, short index) { throw new NotImplementedException(Later); }
-	public static void deo(CGarnebexSymbol* symbol) { throw new NotImplementedException(Later); }
-
-	// symbol libraries
-	/// <summary>The symbol manager window is not rebuilt: it shows nothing.</summary>
-	public static void _SYMLibManage() { }
-	public static void CGarnebexSymbolLib__scalar_deleting_destructor_(CGarnebexSymbolLib* lib, uint flags) { if ((flags & 1) != 0) Unwrap(lib); }
-	public static int CGarnebexSymbolLib_Close(CGarnebexSymbolLib* lib) { throw new NotImplementedException(Later); }
-	public static int CGarnebexSymbolLib_Save(CGarnebexSymbolLib* lib) { throw new NotImplementedException(Later); }
-	public static int CGarnebexSymbolLib_ClassNum(CGarnebexSymbolLib* lib) { throw new NotImplementedException(Later); }
-	public static int CGarnebexSymbolLib_GetClass(CGarnebexSymbolLib* lib, short index) { throw new NotImplementedException(Later); }
-	public static int CGarnebexSymbolLib_DelClass(CGarnebexSymbolLib* lib, short classCode) { throw new NotImplementedException(Later); }
-	public static int CGarnebexSymbolLib_SymbolNum(CGarnebexSymbolLib* lib) { throw new NotImplementedException(Later); }
-	public static int CGarnebexSymbolLib_GetBaseNum(CGarnebexSymbolLib* lib, enum_SymbolType type) { throw new NotImplementedException(Later); }
-	public static int CGarnebexSymbolLib_GetSymbol(CGarnebexSymbolLib* lib, int id, enum_SymbolType type, CGarnebexSymbol* symbol, int linkedClass, int related) { throw new NotImplementedException(Later); }
-	public static int CGarnebexSymbolLib_DeleteSymbol(CGarnebexSymbolLib* lib, int id, enum_SymbolType type, int linkedClass) { throw new NotImplementedException(Later); }
-	public static int CGarnebexSymbolLib_SetDefaultSymbol(CGarnebexSymbolLib* lib, int id, enum_SymbolType type, int linkedClass) { throw new NotImplementedException(Later); }
-	public static int CGarnebexSymbolLib_CancelDefaultSymbol(CGarnebexSymbolLib* lib, enum_SymbolType type) { throw new NotImplementedException(Later); }
-	public static int CGarnebexSymbolLib_ReUseSymbol(CGarnebexSymbolLib* lib, int id, enum_SymbolType type, int linkedClass) { throw new NotImplementedException(Later); }
-	public static int CGarnebexSymbolLib_ClearRecycle(CGarnebexSymbolLib* lib) { throw new NotImplementedException(Later); }
-	public static int CGarnebexSymbolLib_ReCreateIndex(CGarnebexSymbolLib* lib) { throw new NotImplementedException(Later); }
 }

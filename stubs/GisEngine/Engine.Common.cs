@@ -382,7 +382,8 @@ public unsafe partial class Engine
 	/// <summary>Draws a symbol into a device context.</summary>
 	public static void _uiDrawSymbol(nint hdc, void* symbol, int kind, int left, int top, int width, int height)
 	{
-		throw new NotImplementedException(Later);
+		lock (kerdrv) kerdrv.Add(hdc);
+		DrawRecord(kind, symbol, hdc, left, top, width, height);
 	}
 
 	/// <summary>The stand-in's colour numbers are COLORREF values (red low byte, blue high).</summary>

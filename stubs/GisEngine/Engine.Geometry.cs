@@ -63,14 +63,4 @@ public unsafe partial class Engine
 	{
 		return (CGarnebexSymbol*)Wrap(null, sizeof(CGarnebexSymbol));
 	}
-
-	/// <summary>Fills symbol with the index-th symbol of the library of the given type (Unknown:
-	/// of any type), in library order; 0 when there is none.</summary>
-	public static int CGarnebexSymbolLib_GetSymbolAt(CGarnebexSymbolLib* lib, enum_SymbolType type, int index, CGarnebexSymbol* symbol) { throw new NotImplementedException(Later); }
-
-	// symbol drawing: the renderer is not rebuilt, so these leave the device context (and the
-	// bitmap behind it) as it is
-	public static void LINSTYLE_INFOstruct_Draw(LINSTYLE_INFOstruct* info, nint hdc, int width, int height) { }
-	public static void PNTSYMBOL_INFOstruct_Draw(PNTSYMBOL_INFOstruct* info, nint hdc, int width, int height) { }
-	public static void PATTERN_INFOstruct_Draw(PATTERN_INFOstruct* info, nint hdc, int width, int height) { }
 }

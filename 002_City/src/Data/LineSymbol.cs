@@ -301,7 +301,7 @@ namespace City.Data
             }
             set
             {
-                *((sbyte*) ((byte*) this._linInfo + 0x21)) = (sbyte) (*((sbyte*) ((byte*) this._linInfo + 0x21)) | 2);
+                *((sbyte*) ((byte*) this._linInfo + 0x21)) = (sbyte) ((*((sbyte*) ((byte*) this._linInfo + 0x21)) & ~2) | ((int) value & 2));
             }
         }
 

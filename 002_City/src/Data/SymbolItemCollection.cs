@@ -122,15 +122,15 @@ namespace City.Data
         }
 
         /// <summary>
-        /// Copies to the same index in the array as in the symbol, and stops at Count minus index.
-        /// With 5 items and index 2, only items 2 to 4 are copied, into slots 2 to 4.
+        /// Copies to the same index in the array as in the symbol, from index to the last item.
+        /// With 5 items and index 2, items 2 to 4 are copied, into slots 2 to 4.
         /// </summary>
         public virtual void CopyTo(SymbolItem [] arr, int index)
         {
             // An out-of-range start or a null array returns quietly instead of throwing.
             if (index > Count - 1 || arr == null) return;
             int i = 0;
-            int endIndex = Count - index;
+            int endIndex = Count;
             for( i = index; i < endIndex && i < arr.Length; i++)
             {
                 arr[i]=pSymbol.GetItem(i);
