@@ -151,21 +151,21 @@ namespace City.Data
         return line;
     }
     /// <summary>
-    /// Samples the cubic curve at pointNum evenly spaced parameter values, from FromPoint to
-    /// ToPoint inclusive; the inner handles 1 and 2 pull the curve but it does not pass through
-    /// them.
+    /// Samples the cubic curve in stepNum even parameter steps, so stepNum + 1 vertices from
+    /// FromPoint to ToPoint inclusive; the inner handles 1 and 2 pull the curve but it does not
+    /// pass through them.
     /// </summary>
-    public virtual VarLine ToVarLine(int pointNum)
+    public virtual VarLine ToVarLine(int stepNum)
     {
-        if (pointNum < 2)
+        if (stepNum < 1)
         {
-            throw new Exception("pointNum must be above 1");
+            throw new Exception("stepNum must be above 0");
         }
         VarLine line = new VarLine();
         Point2DCollection vertices = line.Vertices;
-        for (int i = 0; i < pointNum; i++)
+        for (int i = 0; i <= stepNum; i++)
         {
-            double t = (double)i / (pointNum - 1);
+            double t = (double)i / stepNum;
             double s = 1.0 - t;
             double b0 = s * s * s;
             double b1 = 3.0 * s * s * t;

@@ -53,8 +53,8 @@ namespace City.Data {
 		}
 		
 		/// <summary>
-		/// Compares the first and last segment objects by reference, so a path with exactly one
-		/// segment is reported as closed.
+		/// Closed when the first segment's start point has the coordinates of the last segment's
+		/// end point (Point2D ==); an empty path is open.
 		/// </summary>
 		public virtual bool IsClosed {
 			[return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -63,7 +63,7 @@ namespace City.Data {
 					return false;
 				}
 				else {
-					if ((_segments[0] == this._segments[(this._segments.Count - 1)])) {
+					if ((this.FromPoint == this.ToPoint)) {
 						return true;
 					}
 					else {

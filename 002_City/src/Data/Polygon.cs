@@ -32,6 +32,7 @@ namespace City.Data
             Point2DCollection points = null;
             Polygon polygon2 = null;
             int dotIndex;
+            int offset = 0;
             Point2D location = null;
             polygon2 = new Polygon();
             polygon = polygonk9._polygon;
@@ -40,13 +41,14 @@ namespace City.Data
                 points = new Point2DCollection();
                 for (vertexIndex = 0; vertexIndex < ((int*) CModule.cze(polygon))[index]; vertexIndex++)
                 {
-                    // The offset is ring index times the current ring's size, which matches a
-                    // packed layout only when every ring has the same vertex count.
-                    dotIndex = (index * ((int*) CModule.cze(polygon))[index]) + vertexIndex;
+                    // The rings lie back to back, so ring index starts after the vertices of the
+                    // rings before it.
+                    dotIndex = offset + vertexIndex;
                     location = new Point2D(((double*) CModule.czd(polygon))[dotIndex * 2], ((double*) CModule.czd(polygon))[(dotIndex * 2) + 1]);
                     points.Add(location);
                 }
                 polygon2.Rings.Add(new Ring(points));
+                offset += ((int*) CModule.cze(polygon))[index];
             }
             return polygon2;
         }

@@ -18,6 +18,7 @@ namespace City.Data {
 			this._pathsptr = new PathCollection();
 			CPolyLine* pPolyLine = ((CPolyLine*)(pCPolyLine.ToPointer()));
 			int i = 0;
+			int offset = 0;
 			for (
 ; (i < NativeMethods.LY_getPartNum(pPolyLine)); 
 ) {
@@ -32,22 +33,16 @@ namespace City.Data {
 					line = new Line();
 					if ((NativeMethods.LY_getDim(pPolyLine) == 2)) {
 						D_DOT* pDot = ((D_DOT*)(NativeMethods.LY_getDotPtr(pPolyLine)));
-						// The index is part number times this part's own dot count plus j, so it
-						// equals a running offset only when parts before it have the same dot
-						// count. Example: with 4 dots per part, part 1 dot 2 is index 1 * 4 + 2 =
-						// 6.
-						int index = ((i 
-									* ((int*)(NativeMethods.LY_getDotNumPtr(pPolyLine)))[i]) 
-									+ j);
+						// The parts lie back to back, so part i starts after the dots of the parts
+						// before it. Example: parts of 3 and 4 dots put part 1 dot 2 at 3 + 2 = 5.
+						int index = (offset + j);
 						NativeMethods.memcpy(line.FromPoint._dot, (pDot + index), 16);
 						NativeMethods.memcpy(line.ToPoint._dot, ((pDot + index) 
 									+ 1), 16);
 					}
 					else {
 						D_3DOT* pDot = ((D_3DOT*)(NativeMethods.LY_getDotPtr(pPolyLine)));
-						int index = ((i 
-									* ((int*)(NativeMethods.LY_getDotNumPtr(pPolyLine)))[i]) 
-									+ j);
+						int index = (offset + j);
 						// Only 16 bytes are copied per point, which is two doubles, so a third
 						// coordinate is never carried into the managed point.
 						NativeMethods.memcpy(line.FromPoint._dot, (pDot + index), 16);
@@ -58,6 +53,7 @@ namespace City.Data {
 					j = (j + 1);
 				}
 				_pathsptr.Add(path);
+				offset = (offset + ((int*)(NativeMethods.LY_getDotNumPtr(pPolyLine)))[i]);
 				i = (i + 1);
 			}
 		}

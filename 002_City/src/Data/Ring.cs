@@ -14,10 +14,9 @@ namespace City.Data {
 				for (
 ; (i < points.Count); 
 				) {
-					// Points are taken in pairs (0-1, 2-3, ...), not as a chain; an odd last point
-					// is ignored. Example: 5 points give lines 0-1 and 2-3.
-					if (((((i % 2) == 0) 
-								&& ((i + 1) < points.Count)) == true)) {
+					// Points are joined as a chain (0-1, 1-2, ...); Close then adds the edge back to
+					// point 0. Example: 5 points give lines 0-1, 1-2, 2-3, 3-4 and 4-0.
+					if ((((i + 1) < points.Count) == true)) {
 						this._segments.Add(new Line(points[i], points[(i + 1)]));
 					}
 					i = (i + 1);
@@ -36,15 +35,15 @@ namespace City.Data {
 		}
 		
 		/// <summary>
-		/// Endpoints are compared by reference, so equal coordinates in different point objects
-		/// still get a closing line.
+		/// Endpoints are compared by coordinates (Point2D ==); when they differ a line from the last
+		/// point back to the first is added.
 		/// </summary>
 		public virtual void Close() {
 			Line line = null;
 			if ((this.FromPoint == this.ToPoint)) {
 			}
 			else {
-				line = new Line(this.FromPoint, this.ToPoint);
+				line = new Line(this.ToPoint, this.FromPoint);
 				this._segments.Add(line);
 			}
 		}
