@@ -99,5 +99,7 @@ public class GeometryTests
             Assert.Equal(Xy(new[] { curves[i].FromPoint, curves[i].ToPoint }), Xy(new[] { lines[i].FromPoint, lines[i].ToPoint }));
         Assert.Equal(new double[] { 1.5, 0.75 }, Xy(new[] { lines[2].Vertices[2] }));
         Assert.Equal(new double[] { 1, 1, 2, 0 }, Xy(new[] { lines[3].Vertices[16], lines[3].Vertices[32] }));
+        // An arc's box reaches the circle's right side, where it crosses angle 0.
+        Assert.Equal(3, circular.Envelope.XMax, 2);
     }
 }

@@ -40,7 +40,7 @@ namespace City.Data
     {
         get
         {
-            throw new Exception("no implement");
+            return ToVarLine().Envelope;
         }
     }
     public virtual GeometryType GeometryType

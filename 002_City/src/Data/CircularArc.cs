@@ -108,13 +108,13 @@ namespace City.Data
         }
 
         /// <summary>
-        /// This always throws, so callers such as GeometryFeature.Extent fail for circular arcs.
+        /// The box of the vertices ToVarLine samples.
         /// </summary>
         public virtual Envelope Envelope
         {
             get
             {
-                throw new Exception("no implement");
+                return ToVarLine().Envelope;
             }
         }
 

@@ -116,13 +116,13 @@ namespace City.Data
         }
 
         /// <summary>
-        /// This always throws, so a feature holding an elliptic arc has no extent.
+        /// The box of the vertices ToVarLine samples.
         /// </summary>
         public virtual Envelope Envelope
         {
             get
             {
-                throw new Exception("no implement");
+                return ToVarLine().Envelope;
             }
         }
 

@@ -57,13 +57,13 @@ namespace City.Data
         }
 
         /// <summary>
-        /// This always throws, so there is no spline extent.
+        /// The box of the vertices ToVarLine samples.
         /// </summary>
         public virtual Envelope Envelope
         {
             get
             {
-                throw new Exception("no implement");
+                return ToVarLine().Envelope;
             }
         }
 
