@@ -527,12 +527,22 @@ public unsafe partial class Engine
 	public static void cgg(PNT_BUFFER* buffer, int flags) { throw new NotImplementedException(Later); }
 	public static void cgi(LIN_BUFFER* buffer, int flags) { throw new NotImplementedException(Later); }
 
-	// geometry networks
-	public static int cxi(CGeomNetCls* net) { throw new NotImplementedException(Later); }
-	public static int cxm(CGeomNetCls* net, CGDataBase* gdb, int id, int flag) { throw new NotImplementedException(Later); }
-	public static int cxl(CGeomNetCls* net) { throw new NotImplementedException(Later); }
-	public static int cxk(CGeomNetCls* net, int clsId, int flag) { throw new NotImplementedException(Later); }
-	public static int cxj(CGeomNetCls* net, int clsId) { throw new NotImplementedException(Later); }
+	// geometry networks (EngineNetwork)
+	public static int cxi(CGeomNetCls* net) { return NetOf(net).Opened ? 1 : 0; }
+	/// <summary>Opens the database's network of that id; 0 when there is none.</summary>
+	public static int cxm(CGeomNetCls* net, CGDataBase* gdb, int id, int flag) { return NetOf(net).Open(FolderOf(gdb), id); }
+
+	public static int cxl(CGeomNetCls* net)
+	{
+		EngineNetwork n = NetOf(net);
+		int was = n.Opened ? 1 : 0;
+		n.Opened = false;
+		return was;
+	}
+
+	/// <summary>Adds the database's class of that id to the open network; 0 when it can't.</summary>
+	public static int cxk(CGeomNetCls* net, int clsId, int flag) { return NetOf(net).Add(clsId); }
+	public static int cxj(CGeomNetCls* net, int clsId) { return NetOf(net).Remove(clsId); }
 
 	// symbols
 	public static void coa(CGarnebexSymbol* symbol, int flags) { if ((flags & 1) != 0) Unwrap(symbol); }

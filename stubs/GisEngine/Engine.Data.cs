@@ -532,12 +532,23 @@ public unsafe partial class Engine
 		t.Pos = -1;
 	}
 
-	// geometric networks
-	public static CGeomNetCls* CGeomNetCls_New() { return (CGeomNetCls*)Wrap(null, sizeof(CGeomNetCls)); }
+	// geometric networks: a CGeomNetCls block leads to its EngineNetwork
+	static EngineNetwork NetOf(CGeomNetCls* net) { return Unwrap<EngineNetwork>(net); }
+
+	public static CGeomNetCls* CGeomNetCls_New() { return (CGeomNetCls*)Wrap(new EngineNetwork(), sizeof(CGeomNetCls)); }
 	public static void CGeomNetCls_Delete(CGeomNetCls* net) { Unwrap(net); }
-	public static void CGeomNetCls_AddClass(CGeomNetCls* net, CObjectSpace* cls) { throw new NotImplementedException(Later); }
-	public static int CGeomNetCls_Create(CGeomNetCls* net, CGDataBase* gdb, string name, int dsId, double tolerance) { throw new NotImplementedException(Later); }
-	public static string CGeomNetCls_GetName(CGeomNetCls* net) { throw new NotImplementedException(Later); }
-	public static int CGeomNetCls_GetClassCount(CGeomNetCls* net) { throw new NotImplementedException(Later); }
-	public static CObjectSpace* CGeomNetCls_GetClass(CGeomNetCls* net, int index) { throw new NotImplementedException(Later); }
+	/// <summary>Names a class to join the network when it is created.</summary>
+	public static void CGeomNetCls_AddClass(CGeomNetCls* net, CObjectSpace* cls) { NetOf(net).Members.Add(Unwrap<EngineClass>(cls).Id); }
+	/// <summary>Creates the network in the database folder (the data set id is not kept); 0 when
+	/// the database has a network of that name.</summary>
+	public static int CGeomNetCls_Create(CGeomNetCls* net, CGDataBase* gdb, string name, int dsId, double tolerance) { return NetOf(net).Create(FolderOf(gdb), name, tolerance); }
+	public static string CGeomNetCls_GetName(CGeomNetCls* net) { return NetOf(net).Name; }
+	public static int CGeomNetCls_GetClassCount(CGeomNetCls* net) { return NetOf(net).Members.Count; }
+
+	/// <summary>The member class at index; null when there is none.</summary>
+	public static CObjectSpace* CGeomNetCls_GetClass(CGeomNetCls* net, int index)
+	{
+		EngineClass c = NetOf(net).Member(index);
+		return c == null ? null : c.Space;
+	}
 }

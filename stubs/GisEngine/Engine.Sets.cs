@@ -37,15 +37,41 @@ public unsafe partial class Engine
 	}
 
 	// class sets: the classes of a database or data set URL
-	/// <summary>The CObjectSpace of each class at url (a database, or a data set "…/ds/name") in a
-	/// csz-allocated array the caller frees with crm; count receives their number. Null when url
-	/// names no database or data set.</summary>
-	public static CObjectSpace** CGDataBase_GetClassList(string url, int* count) { throw new NotImplementedException(Later); }
+	/// <summary>The CObjectSpace of each class at url (a database or a data set, FolderOfUrl), in
+	/// the order of their file names, in a csz-allocated array the caller frees with crm; count
+	/// receives their number. Null when url names no database or data set.</summary>
+	public static CObjectSpace** CGDataBase_GetClassList(string url, int* count)
+	{
+		string folder = FolderOfUrl(url);
+		*count = 0;
+		if (!Directory.Exists(folder))
+			return null;
+		string[] files = Directory.GetFiles(folder, "*.cls").OrderBy(f => f, StringComparer.Ordinal).ToArray();
+		CObjectSpace** list = (CObjectSpace**)csz((uint)(files.Length * sizeof(CObjectSpace*)));
+		for (int i = 0; i < files.Length; i++)
+			list[i] = EngineClass.Get(files[i]).Space;
+		*count = files.Length;
+		return list;
+	}
+
+	/// <summary>The folder a database or data set URL names: a folder path as it is; a URL
+	/// GDBP://MapGISLocal/db[/ds/set] the folder db (and its subfolder set) in the local server's
+	/// folder, given by the GISENGINE_LOCAL environment variable.</summary>
+	static string FolderOfUrl(string url)
+	{
+		const string local = "GDBP://MapGISLocal/";
+		if (!url.StartsWith(local, StringComparison.OrdinalIgnoreCase))
+			return url;
+		string root = Environment.GetEnvironmentVariable("GISENGINE_LOCAL")
+			?? System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "MapGISLocal");
+		return System.IO.Path.Combine(root, url.Substring(local.Length).Replace("/ds/", "/"));
+	}
 
 	/// <summary>Creates a class of the given SpaceType and ClassGeomType numbers, laid out by stru,
 	/// in the data set at dsUrl; its CObjectSpace, or null when it can't be made.</summary>
 	public static CObjectSpace* CGDataBase_CreateClass(string dsUrl, string name, int type, int geomType, CATT_STRU* stru)
 	{
+		dsUrl = FolderOfUrl(dsUrl);
 		string path = System.IO.Path.Combine(dsUrl, name + ".cls");
 		if (!Directory.Exists(dsUrl) || File.Exists(path))
 			return null;
