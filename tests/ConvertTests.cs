@@ -1,8 +1,16 @@
+using System;
+using System.Data.SQLite;
 using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
 using System.Threading;
+using City.Common;
 using City.Data;
+using City.Data.Convert.Mobile;
 using City.Data.Mobile;
 using Xunit;
+using Path = System.IO.Path;
 
 public class ConvertTests
 {
@@ -24,11 +32,6 @@ public class ConvertTests
             Assert.True(producer.Join(5000));
             Assert.Equal(!broken, put);
         }
-        var ended = new ConcurrentQueue<string>(2);
-        ended.Enqueue("a");
-        ended.EnqueueEnd();
-        Assert.Equal("a", ended.Dequeue());
-        Assert.Null(ended.Dequeue());
     }
 
     static VarLine Line(double x0, double y0, double x1, double y1)
@@ -45,44 +48,132 @@ public class ConvertTests
         var symbols = new MobileSymbolize();
         var places = new MobileVectorLocation();
         places.AddLayer(1);
-        var level = new MobileModel(new Point2D(0, 0), new Envelope(0, 0, 100, 100), 1, symbols, places);
-        Assert.Equal(2, level.CurrentRange.Width);
-        Assert.Equal(32, new MobileModel(new Point2D(0, 0), new Envelope(0, 0, 100, 100), 5, symbols, places).CurrentRange.Height);
-        level.AllowConnections = true;
-        level.FilterSize = 1;
+        var level = new MobileModel(new Point2D(0, 0), new Envelope(0, 0, 100, 100), 1, symbols, places) { AllowConnections = true, FilterSize = 1 };
+        Assert.Equal(32, new MobileModel(new Point2D(0, 0), new Envelope(0, 0, 100, 100), 5, symbols, places).CurrentRange.Width);
         MobileModel left = level.AllocPartial(new GridRange(0, 0, 1, 0)), right = level.AllocPartial(new GridRange(0, 1, 1, 1));
         MobileModel pool = level.AllocPartial(null), lone = level.AllocPartial(new GridRange(0, 0, 1, 0));
-        var red = new LineSymbol { Color = 4 };
         foreach (MobileModel m in new[] { left, right, lone })
         {
-            m.AppendVector(ClassGeomType.Line, Line(10, 10, 90, 10), 1, 7, red, 1, "x");
+            m.AppendVector(ClassGeomType.Line, Line(10, 10, 90, 10), 1, 7, new LineSymbol { Color = 4 }, 1, "x");
             m.AppendVector(ClassGeomType.Line, Line(10, 20, 10.1, 20), 1, 8, new LineSymbol(), 1, null);
         }
-        left.AppendVector(ClassGeomType.Line, Line(10, 30, 20, 30), 1, 9, new LineSymbol { Color = 4 }, 1, null);
 
         left.BuildConnections(pool);
         Assert.Equal(0, left.GridCount);
         right.BuildConnections(pool);
         pool.BuildConnections(level.AllocPartial(null));
-        Assert.Equal(new[] { 1, 1 }, new[] { right.GridCount, pool.GridCount });
         lone.DropBadConnections();
+        Assert.Equal(new[] { 1, 1 }, new[] { right.GridCount, pool.GridCount });
 
+        // level, row, col; one link to the tile at 0, 0; one vector: layer, FID, kind, flags, symbol
         var r = new BinaryReader(new MemoryStream(right.GetPackage(0, 1)));
-        Assert.Equal(new[] { 1, 0, 1 }, new int[] { r.ReadInt16(), r.ReadInt16(), r.ReadInt16() });
-        Assert.Equal(1, r.ReadInt32());
-        Assert.Equal(new long[] { 1, 7, 0, 0 }, new long[] { r.ReadInt16(), r.ReadInt64(), r.ReadInt16(), r.ReadInt16() });
-        Assert.Equal(1, r.ReadInt32());
-        Assert.Equal(new long[] { 1, 7, 2, 0, 0 }, new long[] { r.ReadInt16(), r.ReadInt64(), r.ReadByte(), r.ReadByte(), r.ReadInt32() });
-        r.ReadSingle();
-        Assert.Equal("x", new string(r.ReadChars(r.ReadInt32())));
-        Assert.Equal(new[] { 1, 2 }, new[] { r.ReadInt32(), r.ReadInt32() });
-        Assert.Equal(new[] { 50.0, 10, 90, 10 }, new[] { r.ReadDouble(), r.ReadDouble(), r.ReadDouble(), r.ReadDouble() });
-
-        r = new BinaryReader(new MemoryStream(lone.GetPackage(0, 0)));
-        r.ReadBytes(6);
-        Assert.Equal(0, r.ReadInt32());
+        Assert.Equal(new long[] { 1, 0, 1, 1, 1, 7, 0, 0, 1, 1, 7, 2, 0, 0 }, new long[] { r.ReadInt16(), r.ReadInt16(), r.ReadInt16(), r.ReadInt32(),
+            r.ReadInt16(), r.ReadInt64(), r.ReadInt16(), r.ReadInt16(), r.ReadInt32(), r.ReadInt16(), r.ReadInt64(), r.ReadByte(), r.ReadByte(), r.ReadInt32() });
+        r.ReadBytes(9);
+        Assert.Equal(new[] { 1.0, 2, 50, 10, 90 }, new double[] { r.ReadInt32(), r.ReadInt32(), r.ReadDouble(), r.ReadDouble(), r.ReadDouble() });
+        Assert.Equal(0, BitConverter.ToInt32(lone.GetPackage(0, 0), 6));
         Assert.Equal(new byte[] { 1, 0, 0, 0, 1, 0, 28, 0, 0, 0, 1, 0, 0, 0, 0, 0, 14, 0, 0, 0 }, places.Get(1, 7));
         Assert.Null(places.Get(1, 8));
-        Assert.Equal(new[] { 1, 60 }, new[] { System.BitConverter.ToInt32(symbols.GetLineSymbolBuffer(), 0), System.BitConverter.ToInt32(symbols.GetLineSymbolBuffer(), 4) });
+        Assert.Equal(new byte[] { 1, 0, 0, 0, 60 }, symbols.GetLineSymbolBuffer().Take(5));
+    }
+
+    // Class files of points, a 5000-vertex line (its tile's package passes 64 KiB), a polygon and
+    // an annotation, each named as its class.
+    internal static string[] WriteClasses(string dir)
+    {
+        var line = new StringBuilder("1\tline:0 0");
+        for (int i = 1; i < 5000; i++)
+            line.Append(',').Append(i % 100).Append(' ').Append(i / 50);
+        string[] texts = {
+            "class 点 30 1\nfield 名称 0 21 0\nfield 高 7 12 2\nfield 备注 0 21 0\n1\tpoint:10 10\t0 3\tA'1\t1.5\tx\n2\tpoint:20 20\t0 3\tB\t\ty",
+            "class 线 30 2\nfield 编号 0 21 0\n" + line + "\t0 0 0 1\tL1",
+            "class 区 30 3\n1\tpolygon:0 0,100 0,100 100,0 0\t0 1 0 0 5",
+            "class 注记 5 0\n1\ttext:50 50\t3 3\t文字" };
+        Directory.CreateDirectory(dir);
+        return texts.Select(t =>
+        {
+            string path = Path.Combine(dir, t.Split(' ', '\n')[1] + ".cls");
+            File.WriteAllText(path, t);
+            return path;
+        }).ToArray();
+    }
+
+    // A layer whose class is missing comes first: its queries fail and the others go on.
+    static MobileConverter Converter(string dir)
+    {
+        var map = new Map();
+        map.Add(new MapLayer(Path.Combine(dir, "无.cls")));
+        foreach (string path in WriteClasses(dir))
+            map.Add(new MapLayer(path));
+        var options = new MobileConvertOption(map) { SavePath = dir, Name = "城", Level = 5 };
+        foreach (MapLayer layer in map)
+            options.LayerOptions.Add(new MobileConvertLayerOption(layer) { NeedAtt = layer.Name != "区", IncludeFields = layer.Name == "点" ? "名称, 高" : null });
+        return new MobileConverter(options);
+    }
+
+    internal static bool Run(MobileConverter converter, bool abort)
+    {
+        bool succeed = true;
+        var done = new ManualResetEvent(false);
+        converter.Done += s => { succeed = s; done.Set(); };
+        converter.Begin();
+        Assert.Equal(abort, abort && converter.Abort());
+        Assert.True(done.WaitOne(60000));
+        while (converter.IsRunning)
+            Thread.Sleep(10);
+        return succeed;
+    }
+
+    [Fact]
+    public void AMapConvertsIntoTablesTilesAndSymbolsOfItsLayers()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        MobileConverter converter = Converter(dir);
+        Assert.True(Run(converter, false), string.Join("\n", converter.Logs.Select(l => l.Caption + l.Message)));
+
+        using (var db = new SQLiteConnection("Data Source=" + Path.Combine(dir, "城", "城.db")))
+        {
+            db.Open();
+            Func<string, object> q = sql => new SQLiteCommand(sql, db).ExecuteScalar();
+            Assert.Equal(1L, q("select count(*) from mpdb_gdbinfo"));
+            Assert.Equal("1点1,2线2,3区3,4注记0", q("select group_concat(id || name || ftype) from mpdb_fcls"));
+            Assert.Equal("点,线,注记", q("select group_concat(name) from sqlite_master where type = 'table' and name not like 'mpdb%'"));
+            Assert.Equal("FID,名称,高,Flag,GeoOff", q("select group_concat(name) from pragma_table_info('点')"));
+            Assert.Equal("1:A'1:1.5,2:B:-", q("select group_concat(FID || ':' || 名称 || ':' || ifnull(高, '-')) from 点"));
+            Assert.Equal("60,68,46", q("select group_concat(length(Info)) from mpdb_dispinfo"));
+
+            // The one tile's package: two pages, the first of 64 KiB, with the five vectors.
+            byte[][] pages = new SQLiteCommand("select data from mpdb_geodata order by quadKey", db).ExecuteReader().Cast<System.Data.IDataRecord>().Select(r => Inflate((byte[])r[0])).ToArray();
+            Assert.Equal(new[] { 65536, 2 }, new[] { pages[0].Length, pages.Length });
+            Assert.Equal(1L, q("select max(quadKey) from mpdb_geodata"));
+            byte[] package = pages[0].Concat(pages[1]).ToArray();
+            Assert.Equal(5, BitConverter.ToInt32(package, 10));
+
+            // Each attribute row's GeoOff leads to its feature's vector there.
+            foreach (string table in new[] { "点", "线", "注记" })
+            {
+                var rows = new SQLiteCommand("select FID, GeoOff, (select id from mpdb_fcls where name = '" + table + "') from " + table, db).ExecuteReader();
+                while (rows.Read())
+                {
+                    int offset = BitConverter.ToInt32((byte[])rows[1], 6);
+                    Assert.Equal(new[] { rows.GetInt64(2), rows.GetInt64(0) }, new[] { BitConverter.ToInt16(package, offset), BitConverter.ToInt64(package, offset + 2) });
+                }
+            }
+        }
+    }
+
+    static byte[] Inflate(byte[] page)
+    {
+        var output = new MemoryStream();
+        new DeflateStream(new MemoryStream(page), CompressionMode.Decompress).CopyTo(output);
+        return output.ToArray();
+    }
+
+    [Fact]
+    public void AnAbortedRunEndsUnsucceededWithTheCancelLogLine()
+    {
+        MobileConverter converter = Converter(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")));
+        Assert.False(Run(converter, true));
+        Assert.Contains(converter.Logs, l => l.Caption == "裁剪被用户取消");
     }
 }

@@ -117,7 +117,7 @@ namespace City.Data.Mobile
 
 		/// <summary>
 		/// 生成 INSERT 语句 VALUES 中的属性值部分 (按 fieldIndexs 的顺序，用逗号分开)。
-		/// 字段类型决定写法: 字符串加单引号 (引号双写)，数值用不变区域性，二进制写成 X'..'，空值为 NULL。
+		/// 字段类型决定写法: 字符串加单引号 (引号双写)，时间写成 'yyyy-MM-dd HH:mm:ss'，数值用不变区域性，二进制写成 X'..'，空值为 NULL。
 		/// </summary>
 		public static string BuildSQLiteInsertAttributeCommand(IntPtr attributeStruct, Record attributes, int[] fieldIndexs)
 		{
@@ -141,8 +141,10 @@ namespace City.Data.Mobile
 
 				switch (fields[index].Type)
 				{
-					case FieldType.String:
 					case FieldType.DateTime:
+						sql.Append(string.Format(CultureInfo.InvariantCulture, "'{0:yyyy-MM-dd HH:mm:ss}'", value));
+						break;
+					case FieldType.String:
 						sql.Append("'").Append(System.Convert.ToString(value, CultureInfo.InvariantCulture).Replace("'", "''")).Append("'");
 						break;
 					case FieldType.Binary:

@@ -21,7 +21,7 @@ namespace City.Data.Mobile
 		}
 
 		/// <summary>
-		/// 从要素复制裁剪要用的内容: 点的坐标和符号是引擎借出的内存，在这里复制，其他几何本来就是副本。
+		/// 取出要素的内容; 符号复制下来，它的编号在裁剪线程里才查。
 		/// </summary>
 		internal MobileDataSourceItem(IFeature feature, ClassGeomType type, bool readGeometry, bool readAttributes, string[] labelFields)
 		{
@@ -32,19 +32,7 @@ namespace City.Data.Mobile
 
 			if (readGeometry)
 			{
-				IPoint point = feature.Shape as IPoint;
-				if (point != null)
-				{
-					Point copy = new Point();
-					copy.X = point.X;
-					copy.Y = point.Y;
-					copy.Z = point.Z;
-					Geometry = copy;
-				}
-				else
-				{
-					Geometry = feature.Shape;
-				}
+				Geometry = feature.Shape;
 
 				if (IsAnnotation)
 					Symbol = MobileSymbol.From(annotation.Annotation);
