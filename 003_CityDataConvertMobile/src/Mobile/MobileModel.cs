@@ -212,28 +212,30 @@ namespace City.Data.Mobile
 
 			if (type != ClassGeomType.Point && Math.Max(maxX - minX, maxY - minY) < FilterSize * tileSize / TilePixels) return;
 
+			if (range == null) return;
+
 			// 连接要看本范围外相邻的一圈瓦片
 			int border = AllowConnections ? 1 : 0;
-			if (range == null) return;
 			int minRow = Math.Max(RowOf(minY), range.MinRow - border);
 			int maxRow = Math.Min(RowOf(maxY), range.MaxRow + border);
 			int minCol = Math.Max(ColOf(minX), range.MinCol - border);
 			int maxCol = Math.Min(ColOf(maxX), range.MaxCol + border);
 
 			Dictionary<int, List<double[]>> pieces = new Dictionary<int, List<double[]>>();
-			for (int row = minRow; row <= maxRow; row++)
+			if (type == ClassGeomType.Line)
 			{
-				for (int col = minCol; col <= maxCol; col++)
+				CutLines(parts, pieces, minRow, minCol, maxRow, maxCol);
+			}
+			else
+			{
+				for (int row = minRow; row <= maxRow; row++)
 				{
-					double x0 = originX + col * tileSize, y0 = originY + row * tileSize;
-					List<double[]> piece;
-					switch (type)
+					for (int col = minCol; col <= maxCol; col++)
 					{
-						case ClassGeomType.Line: piece = ClipLines(parts, x0, y0, x0 + tileSize, y0 + tileSize); break;
-						case ClassGeomType.Polygon: piece = ClipRings(parts, x0, y0, x0 + tileSize, y0 + tileSize); break;
-						default: piece = parts; break;
+						double x0 = originX + col * tileSize, y0 = originY + row * tileSize;
+						List<double[]> piece = type == ClassGeomType.Polygon ? ClipRings(parts, x0, y0, x0 + tileSize, y0 + tileSize) : parts;
+						if (piece.Count > 0) pieces.Add(Key(row, col), piece);
 					}
-					if (piece.Count > 0) pieces.Add(Key(row, col), piece);
 				}
 			}
 
@@ -511,44 +513,72 @@ namespace City.Data.Mobile
 		}
 
 		/// <summary>
-		/// 线在矩形内的各段 (Liang-Barsky)。
+		/// 线在瓦片的边上切开，每一小段归入它所在的瓦片 (窗口之外的不要); 连续落在同一瓦片的小段连成一串。
 		/// </summary>
-		private static List<double[]> ClipLines(List<double[]> parts, double x0, double y0, double x1, double y1)
+		private void CutLines(List<double[]> parts, Dictionary<int, List<double[]>> pieces, int minRow, int minCol, int maxRow, int maxCol)
 		{
-			List<double[]> result = new List<double[]>();
+			List<double> cuts = new List<double>();
 			foreach (double[] part in parts)
 			{
-				List<double> run = new List<double>();
+				int runKey = 0;
+				List<double> run = null;
 				for (int i = 0; i + 3 < part.Length; i += 2)
 				{
 					double ax = part[i], ay = part[i + 1], dx = part[i + 2] - ax, dy = part[i + 3] - ay;
-					double t0 = 0, t1 = 1;
-					double[] p = { -dx, dx, -dy, dy }, q = { ax - x0, x1 - ax, ay - y0, y1 - ay };
-					bool inside = true;
-					for (int k = 0; k < 4 && inside; k++)
+					cuts.Clear();
+					cuts.Add(0);
+					cuts.Add(1);
+					AddCuts(cuts, ax, dx, originX);
+					AddCuts(cuts, ay, dy, originY);
+					cuts.Sort();
+
+					for (int k = 0; k + 1 < cuts.Count; k++)
 					{
-						if (p[k] == 0) { inside = q[k] >= 0; continue; }
-						double t = q[k] / p[k];
-						if (p[k] < 0) t0 = Math.Max(t0, t); else t1 = Math.Min(t1, t);
-						inside = t0 <= t1;
+						double t = (cuts[k] + cuts[k + 1]) / 2;
+						int row = RowOf(ay + t * dy), col = ColOf(ax + t * dx);
+						if (run != null && Key(row, col) != runKey)
+						{
+							EndRun(pieces, runKey, run);
+							run = null;
+						}
+						if (row < minRow || row > maxRow || col < minCol || col > maxCol) continue;
+
+						if (run == null)
+						{
+							run = new List<double>();
+							runKey = Key(row, col);
+							AppendPoint(run, ax + cuts[k] * dx, ay + cuts[k] * dy);
+						}
+						AppendPoint(run, ax + cuts[k + 1] * dx, ay + cuts[k + 1] * dy);
 					}
-
-					if (!inside || t0 > 0) EndRun(result, ref run);
-					if (!inside) continue;
-
-					AppendPoint(run, ax + t0 * dx, ay + t0 * dy);
-					AppendPoint(run, ax + t1 * dx, ay + t1 * dy);
-					if (t1 < 1) EndRun(result, ref run);
 				}
-				EndRun(result, ref run);
+				if (run != null) EndRun(pieces, runKey, run);
 			}
-			return result;
 		}
 
-		private static void EndRun(List<double[]> result, ref List<double> run)
+		/// <summary>
+		/// 从 a 走 d 时穿过的瓦片边 (只看一个坐标) 在这一段上的位置 (0 到 1)。
+		/// </summary>
+		private void AddCuts(List<double> cuts, double a, double d, double origin)
 		{
-			if (run.Count >= 4) result.Add(run.ToArray());
-			run = new List<double>();
+			double from = (a - origin) / tileSize, to = (a + d - origin) / tileSize;
+			for (double k = Math.Floor(Math.Min(from, to)) + 1; k < Math.Max(from, to); k++)
+			{
+				cuts.Add((origin + k * tileSize - a) / d);
+			}
+		}
+
+		private static void EndRun(Dictionary<int, List<double[]>> pieces, int key, List<double> run)
+		{
+			if (run.Count < 4) return;
+
+			List<double[]> piece;
+			if (!pieces.TryGetValue(key, out piece))
+			{
+				piece = new List<double[]>();
+				pieces.Add(key, piece);
+			}
+			piece.Add(run.ToArray());
 		}
 
 		/// <summary>
