@@ -249,11 +249,9 @@ namespace City.Data.Mobile
 				List<Link> links = new List<Link>();
 				if (AllowConnections)
 				{
-					int[,] sides = { { -1, 0 }, { 1, 0 }, { 0, -1 }, { 0, 1 } };
-					for (int i = 0; i < 4; i++)
+					foreach (int side in new int[] { Key(row - 1, col), Key(row + 1, col), Key(row, col - 1), Key(row, col + 1) })
 					{
-						short r = (short)(row + sides[i, 0]), c = (short)(col + sides[i, 1]);
-						if (pieces.ContainsKey(Key(r, c))) links.Add(new Link { Layer = layerId, Fid = fid, Row = r, Col = c });
+						if (pieces.ContainsKey(side)) links.Add(new Link { Layer = layerId, Fid = fid, Row = (short)(side >> 16), Col = (short)side });
 					}
 				}
 				Add(row, col, vector, links);
