@@ -461,13 +461,52 @@ public unsafe partial class Engine
 
 	/// <summary>1 when the accessor took over an open object space (attach mode).</summary>
 	public static int dbh(CGarnebexDataCls* cls) { lock (attachMode) return attachMode.Contains((IntPtr)cls) ? 1 : 0; }
-	public static int dax(CGarnebexDataCls* cls, int which) { throw new NotImplementedException(Later); }
-	public static int daw(CGarnebexDataCls* cls, short indexType) { throw new NotImplementedException(Later); }
-	public static int dat(CGarnebexDataCls* cls, short indexType) { throw new NotImplementedException(Later); }
-	public static int dau(CGarnebexDataCls* cls, short indexType) { throw new NotImplementedException(Later); }
-	public static int dav(CGarnebexDataCls* cls) { throw new NotImplementedException(Later); }
-	public static int daj(CGarnebexDataCls* cls, int batch) { throw new NotImplementedException(Later); }
-	public static void dac(CGarnebexDataCls* cls) { throw new NotImplementedException(Later); }
+	/// <summary>The number of the class's features (which is -1, all of them, in every call).</summary>
+	public static int dax(CGarnebexDataCls* cls, int which) { return ClassOf(cls).Records.Count; }
+
+	// spatial indexes: the class keeps the SpaceIndexType numbers of those it has (RTree 8,
+	// UnionRect 11, Frame 17, the kinds the engine builds); its features are searched alike either way
+	static readonly int[] indexKinds = { 8, 11, 17 };
+
+	/// <summary>Gives the class a spatial index of the kind; 0 for a kind the engine doesn't build.</summary>
+	public static int daw(CGarnebexDataCls* cls, short indexType)
+	{
+		EngineClass c = ClassOf(cls);
+		if (Array.IndexOf(indexKinds, (int)indexType) < 0)
+			return 0;
+		c.SpaceIndexes.Add(indexType);
+		c.Dirty = true;
+		return 1;
+	}
+
+	public static int dat(CGarnebexDataCls* cls, short indexType) { return ClassOf(cls).SpaceIndexes.Contains(indexType) ? 1 : 0; }
+
+	/// <summary>Drops the class's spatial index of the kind; 0 when it has none.</summary>
+	public static int dau(CGarnebexDataCls* cls, short indexType)
+	{
+		EngineClass c = ClassOf(cls);
+		if (!c.SpaceIndexes.Remove(indexType))
+			return 0;
+		c.Dirty = true;
+		return 1;
+	}
+
+	/// <summary>Brings the class's indexes up to date; as they hold no copy of the features, there
+	/// is nothing to redo: 1 when the class has one, 0 when it has none.</summary>
+	public static int dav(CGarnebexDataCls* cls) { return ClassOf(cls).SpaceIndexes.Count > 0 ? 1 : 0; }
+
+	/// <summary>Starts batch writing of batch features at a time; 0 when no class is open. Features
+	/// are kept in memory as they are added, so a batch needs no buffer of its own.</summary>
+	public static int daj(CGarnebexDataCls* cls, int batch) { return Unwrap<EngineClass>(cls) == null ? 0 : 1; }
+
+	/// <summary>Ends batch writing: the class is written back to its file when it changed.</summary>
+	public static void dac(CGarnebexDataCls* cls)
+	{
+		EngineClass c = ClassOf(cls);
+		if (c.Dirty)
+			c.Save();
+	}
+
 	/// <summary>Deletes a feature; 0 when there is none of that id.</summary>
 	public static int cur(CGarnebexDataCls* cls, long oid, int flag)
 	{
@@ -516,16 +555,119 @@ public unsafe partial class Engine
 		return Add(cls, NewRecord("line", dots, dim), rcd, symbol, EngineRecord.LinLayout);
 	}
 
-	// the batch write queue
-	public static void cfx(CBlockedQueue* queue) { throw new NotImplementedException(Later); }
-	public static void cfy(CBlockedQueue* queue) { throw new NotImplementedException(Later); }
-	public static void cft(CBlockedQueue* queue) { throw new NotImplementedException(Later); }
-	public static int cfr(CBlockedQueue* queue) { throw new NotImplementedException(Later); }
-	public static PNT_BUFFER* cfz(CBlockedQueue* queue) { throw new NotImplementedException(Later); }
-	public static LIN_BUFFER* cga(CBlockedQueue* queue) { throw new NotImplementedException(Later); }
-	public static void cge(CBlockedQueue* queue, int flags) { throw new NotImplementedException(Later); }
-	public static void cgg(PNT_BUFFER* buffer, int flags) { throw new NotImplementedException(Later); }
-	public static void cgi(LIN_BUFFER* buffer, int flags) { throw new NotImplementedException(Later); }
+	// the batch write queue: point (kind 1) or line (kind 2) buffers handed from the caller to the
+	// worker that writes them; it holds at most Capacity of them
+	sealed class BlockedQueue
+	{
+		public int Kind, Capacity;
+		public readonly System.Collections.Generic.Queue<IntPtr> Items = new System.Collections.Generic.Queue<IntPtr>();
+		public bool Closed, Done;
+	}
+
+	public static CBlockedQueue* CBlockedQueue_New(int kind, int capacity)
+	{
+		return (CBlockedQueue*)Wrap(new BlockedQueue { Kind = kind, Capacity = capacity }, sizeof(CBlockedQueue));
+	}
+
+	/// <summary>Hands a buffer to the worker, waiting while the queue is full; the queue owns it then.</summary>
+	public static void CBlockedQueue_Add(CBlockedQueue* queue, PNT_BUFFER* buffer) { Enqueue(queue, buffer); }
+	public static void CBlockedQueue_Add(CBlockedQueue* queue, LIN_BUFFER* buffer) { Enqueue(queue, buffer); }
+
+	static void Enqueue(CBlockedQueue* queue, void* buffer)
+	{
+		BlockedQueue q = Unwrap<BlockedQueue>(queue);
+		lock (q)
+		{
+			while (q.Items.Count >= q.Capacity)
+				System.Threading.Monitor.Wait(q);
+			q.Items.Enqueue((IntPtr)buffer);
+			System.Threading.Monitor.PulseAll(q);
+		}
+	}
+
+	/// <summary>The next buffer, waiting while the queue is empty and open; null once it is closed
+	/// and empty.</summary>
+	static void* Dequeue(CBlockedQueue* queue)
+	{
+		BlockedQueue q = Unwrap<BlockedQueue>(queue);
+		lock (q)
+		{
+			while (q.Items.Count == 0 && !q.Closed)
+				System.Threading.Monitor.Wait(q);
+			if (q.Items.Count == 0)
+				return null;
+			IntPtr buffer = q.Items.Dequeue();
+			System.Threading.Monitor.PulseAll(q);
+			return (void*)buffer;
+		}
+	}
+
+	/// <summary>The worker starts draining; the queue needs no preparing.</summary>
+	public static void cfx(CBlockedQueue* queue) { }
+
+	/// <summary>The worker has drained the queue: wakes the caller waiting in cft.</summary>
+	public static void cfy(CBlockedQueue* queue)
+	{
+		BlockedQueue q = Unwrap<BlockedQueue>(queue);
+		lock (q)
+		{
+			q.Done = true;
+			System.Threading.Monitor.PulseAll(q);
+		}
+	}
+
+	/// <summary>Closes the queue to new buffers and waits until the worker has drained it (cfy).</summary>
+	public static void cft(CBlockedQueue* queue)
+	{
+		BlockedQueue q = Unwrap<BlockedQueue>(queue);
+		lock (q)
+		{
+			q.Closed = true;
+			System.Threading.Monitor.PulseAll(q);
+			while (!q.Done)
+				System.Threading.Monitor.Wait(q);
+		}
+	}
+
+	public static int cfr(CBlockedQueue* queue) { return Unwrap<BlockedQueue>(queue).Kind; }
+	public static PNT_BUFFER* cfz(CBlockedQueue* queue) { return (PNT_BUFFER*)Dequeue(queue); }
+	public static LIN_BUFFER* cga(CBlockedQueue* queue) { return (LIN_BUFFER*)Dequeue(queue); }
+
+	/// <summary>Frees the buffers left in the queue and, with bit 1 of flags, the queue itself.</summary>
+	public static void cge(CBlockedQueue* queue, int flags)
+	{
+		BlockedQueue q = Unwrap<BlockedQueue>(queue);
+		lock (q)
+			while (q.Items.Count > 0)
+			{
+				void* buffer = (void*)q.Items.Dequeue();
+				if (q.Kind == 1) cgg((PNT_BUFFER*)buffer, 1);
+				else cgi((LIN_BUFFER*)buffer, 1);
+			}
+		if ((flags & 1) != 0)
+			Unwrap(queue);
+	}
+
+	/// <summary>Frees what the buffer holds and, with bit 1 of flags, the buffer itself.</summary>
+	public static void cgg(PNT_BUFFER* buffer, int flags)
+	{
+		crm(buffer->points.Dots);
+		crm(buffer->rcd.Buffer);
+		if ((flags & 1) != 0)
+			crm(buffer);
+		else
+			memset(buffer, 0, (uint)sizeof(PNT_BUFFER));
+	}
+
+	public static void cgi(LIN_BUFFER* buffer, int flags)
+	{
+		crm(buffer->line.Dots);
+		crm(buffer->rcd.Buffer);
+		if ((flags & 1) != 0)
+			crm(buffer);
+		else
+			memset(buffer, 0, (uint)sizeof(LIN_BUFFER));
+	}
 
 	// geometry networks
 	public static int cxi(CGeomNetCls* net) { throw new NotImplementedException(Later); }

@@ -3,6 +3,7 @@
 // of a field (FieldPresetValueCollection) call beyond those of the first commit.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -36,6 +37,67 @@ public unsafe partial class Engine
 		}
 	}
 
+	static tagComboFieldItem[] ComboItemsOf(CFIELD_HEAD* head)
+	{
+		tagComboFieldItem[] items;
+		int key = *(int*)((byte*)head + ComboKeyOffset);
+		lock (comboItems)
+			return key != 0 && comboItems.TryGetValue(key, out items) ? items : new tagComboFieldItem[0];
+	}
+
+	/// <summary>A copy of the head's preset values the caller frees with crm (null when it has
+	/// none); count receives their number.</summary>
+	public static tagComboFieldItem* CFIELD_HEAD_GetComboItems(CFIELD_HEAD* head, int* count)
+	{
+		tagComboFieldItem[] items = ComboItemsOf(head);
+		*count = items.Length;
+		if (items.Length == 0)
+			return null;
+		tagComboFieldItem* copy = (tagComboFieldItem*)csz((uint)(items.Length * sizeof(tagComboFieldItem)));
+		for (int i = 0; i < items.Length; i++)
+			copy[i] = items[i];
+		return copy;
+	}
+
+	// a preset value in a class file (README): "<value>\t<title>", escaped as record values; the
+	// value is the item's text for string and date fields, its Int64 for Int64 fields, else its number
+	static bool ComboText(int type) { return type == 0 || type >= 9; }
+
+	/// <summary>The head's preset values as class file text, one item each.</summary>
+	public static List<string> ComboItemLines(CFIELD_HEAD* head)
+	{
+		List<string> lines = new List<string>();
+		tagComboFieldItem[] items = ComboItemsOf(head);
+		fixed (tagComboFieldItem* first = items)
+			for (tagComboFieldItem* p = first; p < first + items.Length; p++)
+			{
+				string value = head->Type == 5 ? p->Int64.ToString(CultureInfo.InvariantCulture)
+					: ComboText(head->Type) ? MarshalString(p->Text) : p->Number.ToString("R", CultureInfo.InvariantCulture);
+				lines.Add(EngineRecord.JoinValues(new[] { value, MarshalString(p->Title) }));
+			}
+		return lines;
+	}
+
+	/// <summary>Appends the preset value a line of class file text gives to the head's.</summary>
+	public static void AddComboItem(CFIELD_HEAD* head, string line)
+	{
+		string[] cols = EngineRecord.SplitValues(line);
+		tagComboFieldItem[] old = ComboItemsOf(head);
+		tagComboFieldItem* items = (tagComboFieldItem*)@new((uint)((old.Length + 1) * sizeof(tagComboFieldItem)));
+		for (int i = 0; i < old.Length; i++)
+			items[i] = old[i];
+		tagComboFieldItem* item = items + old.Length;
+		UnmarshalAndCopyString(item->Title, cols.Length > 1 ? cols[1] : "", 512);
+		if (head->Type == 5)
+			item->Int64 = long.Parse(cols[0], CultureInfo.InvariantCulture);
+		else if (ComboText(head->Type))
+			UnmarshalAndCopyString(item->Text, cols[0], 512);
+		else
+			item->Number = double.Parse(cols[0], NumberStyles.Float, CultureInfo.InvariantCulture);
+		CFIELD_HEAD_SetComboItems(head, items, old.Length + 1);
+		crm(items);
+	}
+
 	// class sets: the classes of a database or data set URL
 	/// <summary>The CObjectSpace of each class at url (a database, or a data set "…/ds/name") in a
 	/// csz-allocated array the caller frees with crm; count receives their number. Null when url
@@ -57,13 +119,47 @@ public unsafe partial class Engine
 		return EngineClass.Get(path).Space;
 	}
 
-	// class metadata: category and data type, and the field codes (automatic values) of a class
-	public static string CSFeatureCls_GetCategory(CSFeatureCls* cls) { throw new NotImplementedException(Later); }
-	public static string CSFeatureCls_GetDataType(CSFeatureCls* cls) { throw new NotImplementedException(Later); }
-	public static int CSFeatureCls_SetDataType(CSFeatureCls* cls, string category, string type) { throw new NotImplementedException(Later); }
-	public static int CSFeatureCls_GetFieldCodeNum(CSFeatureCls* cls) { throw new NotImplementedException(Later); }
+	// class metadata: category and data type, and the field codes (automatic values) of a class;
+	// a CSFeatureCls is a class's CObjectSpace block
+	public static string CSFeatureCls_GetCategory(CSFeatureCls* cls)
+	{
+		EngineClass c = Unwrap<EngineClass>(cls);
+		return c == null ? null : c.Category;
+	}
+
+	public static string CSFeatureCls_GetDataType(CSFeatureCls* cls)
+	{
+		EngineClass c = Unwrap<EngineClass>(cls);
+		return c == null ? null : c.DataType;
+	}
+
+	/// <summary>Files the class under category and type; 0 for a block that is no class.</summary>
+	public static int CSFeatureCls_SetDataType(CSFeatureCls* cls, string category, string type)
+	{
+		EngineClass c = Unwrap<EngineClass>(cls);
+		if (c == null)
+			return 0;
+		c.Category = category ?? "";
+		c.DataType = type ?? "";
+		c.Dirty = true;
+		return 1;
+	}
+
+	public static int CSFeatureCls_GetFieldCodeNum(CSFeatureCls* cls)
+	{
+		EngineClass c = Unwrap<EngineClass>(cls);
+		return c == null ? 0 : c.FieldCodes.Count;
+	}
 
 	/// <summary>The field name of the class's index-th field code; code receives its stored
 	/// expression or device name, type its City.Data.FieldCodeType number, unique and auto 1 or 0.</summary>
-	public static string CSFeatureCls_GetFieldCode(CSFeatureCls* cls, int index, out string code, out int type, out int unique, out int auto) { throw new NotImplementedException(Later); }
+	public static string CSFeatureCls_GetFieldCode(CSFeatureCls* cls, int index, out string code, out int type, out int unique, out int auto)
+	{
+		EngineClass.FieldCode f = Unwrap<EngineClass>(cls).FieldCodes[index];
+		code = f.Code;
+		type = f.Type;
+		unique = f.Unique;
+		auto = f.Auto;
+		return f.Field;
+	}
 }

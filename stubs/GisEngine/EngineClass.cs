@@ -27,6 +27,20 @@ public unsafe sealed class EngineClass
 	public int Accessors;
 	public readonly List<CFIELD_HEAD> Fields = new List<CFIELD_HEAD>();
 	public readonly List<EngineRecord> Records = new List<EngineRecord>();
+	/// <summary>The metadata's category and data type the class is filed under.</summary>
+	public string Category = "", DataType = "";
+	/// <summary>The field codes: the automatic values of fields.</summary>
+	public readonly List<FieldCode> FieldCodes = new List<FieldCode>();
+	/// <summary>The City.Data.SpaceIndexType numbers of the class's spatial indexes.</summary>
+	public readonly SortedSet<int> SpaceIndexes = new SortedSet<int>();
+
+	/// <summary>A field code: the field, its expression or device name, its City.Data.FieldCodeType
+	/// number, and unique and auto as 1 or 0.</summary>
+	public sealed class FieldCode
+	{
+		public string Field, Code;
+		public int Type, Unique, Auto;
+	}
 
 	CObjectSpace* space;
 
@@ -143,12 +157,19 @@ public unsafe sealed class EngineClass
 		Modified = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 		if (Created.Length == 0) Created = Modified;
 		b.Append("created ").Append(Created).Append('\n').Append("modified ").Append(Modified).Append('\n');
+		if (Category.Length > 0) b.Append("category ").Append(Category).Append('\n');
+		if (DataType.Length > 0) b.Append("datatype ").Append(DataType).Append('\n');
+		if (SpaceIndexes.Count > 0) b.Append("index ").Append(string.Join(" ", SpaceIndexes)).Append('\n');
 		foreach (CFIELD_HEAD h in Fields)
 		{
 			CFIELD_HEAD f = h;
 			int length = f.Type == 6 || f.Type == 7 ? f.MaskLength : f.Length;
 			b.AppendFormat(CultureInfo.InvariantCulture, "field {0} {1} {2} {3}\n", Engine.MarshalString(f.Name), f.Type, length, f.Precision);
+			foreach (string preset in Engine.ComboItemLines(&f))
+				b.Append("preset ").Append(preset).Append('\n');
 		}
+		foreach (FieldCode c in FieldCodes)
+			b.AppendFormat(CultureInfo.InvariantCulture, "fieldcode {0} {1} {2} {3} {4}\n", c.Field, c.Type, c.Unique, c.Auto, c.Code);
 		foreach (EngineRecord r in Records)
 			b.Append(r.ToLine()).Append('\n');
 		File.WriteAllText(Path, b.ToString(), new UTF8Encoding(false));
@@ -173,6 +194,25 @@ public unsafe sealed class EngineClass
 				else if (word == "id") cls.Id = int.Parse(rest, CultureInfo.InvariantCulture);
 				else if (word == "created") cls.Created = rest;
 				else if (word == "modified") cls.Modified = rest;
+				else if (word == "category") cls.Category = rest;
+				else if (word == "datatype") cls.DataType = rest;
+				else if (word == "index")
+				{
+					foreach (string t in rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+						cls.SpaceIndexes.Add(int.Parse(t, CultureInfo.InvariantCulture));
+				}
+				else if (word == "preset")
+				{
+					CFIELD_HEAD h = cls.Fields[cls.Fields.Count - 1];
+					Engine.AddComboItem(&h, line.Substring(7));
+					cls.Fields[cls.Fields.Count - 1] = h;
+				}
+				else if (word == "fieldcode")
+				{
+					string[] t = rest.Split(new[] { ' ' }, 5);
+					cls.FieldCodes.Add(new FieldCode { Field = t[0], Type = int.Parse(t[1], CultureInfo.InvariantCulture),
+						Unique = int.Parse(t[2], CultureInfo.InvariantCulture), Auto = int.Parse(t[3], CultureInfo.InvariantCulture), Code = t.Length > 4 ? t[4] : "" });
+				}
 				else if (line.StartsWith("class ") || line.StartsWith("field "))
 				{
 					string[] t = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);

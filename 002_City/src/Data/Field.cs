@@ -35,6 +35,7 @@ namespace City.Data
 			_index = 0;
 
 			this._presetValues = new FieldPresetValueCollection();
+			this._presetValues.AttachHead(this._head);
 		}
 
 		public virtual void AttachHandle(IntPtr pCFIELD_HEAD)
@@ -44,6 +45,7 @@ namespace City.Data
 			this._head = (CFIELD_HEAD*)pCFIELD_HEAD.ToPointer();
 			this._needFree = false;
 			this._stru = (CATT_STRU*)0;
+			this._presetValues.AttachHead(this._head);
 		}
 
 		/// <summary>
@@ -645,6 +647,9 @@ namespace City.Data
             if (this._stru != null)
             {
                 this._head = (CFIELD_HEAD*)(*(byte**)((nint)_stru + 0x10) + _index * 52);
+                // The preset values follow the slot: taken on first use and after the array moved.
+                if (this._presetValues._head != this._head)
+                    this._presetValues.AttachHead(this._head);
             }
 		}
 	}

@@ -232,9 +232,9 @@ namespace City.Data
                 if (i == except)
                     continue;
 
-                // Object == compares references for boxed values, so two boxed 5s are not treated
-                // as equal here.
-                if (_list[i]._value == val)
+                // Values are compared with object.Equals, so two boxed 5s or two equal strings
+                // match.
+                if (object.Equals(_list[i]._value, val))
                     return i;
             }
 
@@ -269,6 +269,31 @@ namespace City.Data
         {
             if (!_isCaching)
                 FlushItems ();
+        }
+
+        /// <summary>
+        /// Takes the field head the items belong to and loads the items it holds in place of the
+        /// list's; a null head holds none.
+        /// </summary>
+        internal void AttachHead(CFIELD_HEAD* head)
+        {
+            _head = head;
+            _list.Clear();
+            if (head == null)
+                return;
+
+            int count = 0;
+            tagComboFieldItem* crcf = Module1.CFIELD_HEAD_GetComboItems(head, &count);
+            // Caching loads the stored items as they are, with no checks and no flush.
+            _isCaching = true;
+            for (int i = 0; i < count; i++)
+            {
+                FieldPresetValue item = new FieldPresetValue();
+                CrcfToItem(crcf + i, item);
+                Add(item);
+            }
+            _isCaching = false;
+            Module1.crm(crcf);
         }
 
         /// <summary>

@@ -1292,35 +1292,86 @@ namespace City.Data
         /// </summary>
         protected int AddPointRange(IDataReader reader)
         {
-            int count = 0;
-            while (reader.Read())
-            {
-                Point point = new Point();
-                point.X = reader.GetDouble(0);
-                point.Y = reader.GetDouble(1);
-                AddPoint(point, NewRecord(), null);
-                count++;
-            }
-            return count;
+            return AddRangeAsync(reader, 1);
         }
 
         /// <summary>
-        /// Each row gives one line as its columns taken in pairs, X then Y of each vertex; the
-        /// count of lines added.
+        /// Each row gives one line as its columns taken in pairs, X then Y of each vertex, up to the
+        /// first pair with a null; the count of lines added.
         /// </summary>
         protected int AddLineRange(IDataReader reader)
         {
-            int count = 0;
-            while (reader.Read())
+            return AddRangeAsync(reader, 2);
+        }
+
+        /// <summary>
+        /// Hands the rows to the background writer (OnAsyncWrite) through a blocked queue of point
+        /// (kind 1) or line (kind 2) buffers, each with an empty record of the class's fields and
+        /// the default symbol, and returns once the writer is done. StepHandler hears the count
+        /// after each row and stops the run by returning false; a row with too few vertices is
+        /// skipped with a warning; LogHandler hears the total.
+        /// </summary>
+        private unsafe int AddRangeAsync(IDataReader reader, int kind)
+        {
+            FieldCollection fields = GetFields();
+            PointSymbol pntSymbol = PointSymbol.Default;
+            LineSymbol linSymbol = LineSymbol.Default;
+            int count = 0, row = 0;
+            _queueBuffer = NativeMethods.CBlockedQueue_New(kind, 1000);
+            _batchWriteWorker = new BackgroundWorker();
+            _batchWriteWorker.DoWork += new DoWorkEventHandler(OnAsyncWrite);
+            _batchWriteWorker.RunWorkerAsync();
+            try
             {
-                VarLine varline = new VarLine();
-                for (int i = 0; i + 1 < reader.FieldCount; i += 2)
+                while (reader.Read())
                 {
-                    varline.Vertices.Add(new Point2D(reader.GetDouble(i), reader.GetDouble(i + 1)));
+                    row++;
+                    double[] xy = new double[reader.FieldCount];
+                    int n = 0;
+                    for (int i = 0; i + 1 < (kind == 1 ? 2 : reader.FieldCount) && !reader.IsDBNull(i) && !reader.IsDBNull(i + 1); i += 2, n++)
+                    {
+                        xy[i] = reader.GetDouble(i);
+                        xy[i + 1] = reader.GetDouble(i + 1);
+                    }
+                    // A point needs one vertex and a line two: the kind's own number.
+                    if (n < kind)
+                    {
+                        if (WarningHandler != null)
+                            WarningHandler(string.Format("第 {0} 行的坐标不足，已跳过", row));
+                        continue;
+                    }
+                    if (kind == 1)
+                    {
+                        PNT_BUFFER* pnt = (PNT_BUFFER*)NativeMethods.@new((uint)sizeof(PNT_BUFFER));
+                        D_3DOT dot = new D_3DOT();
+                        dot.dX = xy[0];
+                        dot.dY = xy[1];
+                        NativeMethods.czb(&pnt->points, &dot);
+                        NativeMethods.CRecord_SetStru(&pnt->rcd, fields._stru);
+                        pnt->symbol = *pntSymbol._pntInfo;
+                        NativeMethods.CBlockedQueue_Add(_queueBuffer, pnt);
+                    }
+                    else
+                    {
+                        LIN_BUFFER* lin = (LIN_BUFFER*)NativeMethods.@new((uint)sizeof(LIN_BUFFER));
+                        fixed (double* dots = xy)
+                            NativeMethods.ctr(&lin->line, dots, n, 2, 0);
+                        NativeMethods.CRecord_SetStru(&lin->rcd, fields._stru);
+                        lin->symbol = *linSymbol._linInfo;
+                        NativeMethods.CBlockedQueue_Add(_queueBuffer, lin);
+                    }
+                    count++;
+                    if (StepHandler != null && !StepHandler(count))
+                        break;
                 }
-                AddVarLine(varline, NewRecord(), null);
-                count++;
             }
+            finally
+            {
+                EndAsyncWrite();
+                fields.Dispose();
+            }
+            if (LogHandler != null)
+                LogHandler(string.Format("已写入 {0} 个要素", count));
             return count;
         }
 
