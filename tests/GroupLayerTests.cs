@@ -29,4 +29,18 @@ public unsafe class GroupLayerTests
 			Assert.Same(g2, root.FindGroup("G1").FindGroup("G2"));
 		}
 	}
+
+	[Fact]
+	public void SettingAChildByIndexDetachesTheOldOneAndAdoptsTheNewOne()
+	{
+		using (GroupLayer root = new GroupLayer("root"))
+		using (MapLayer a = new MapLayer("A.txt"))
+		{
+			MapLayer b = new MapLayer("B.txt");
+			root.Add(a);
+			root[0] = b;
+			Assert.Null(a.Parent);
+			Assert.Same(root, b.Parent);
+		}
+	}
 }

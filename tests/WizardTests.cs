@@ -1,9 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using City.Data.Convert.Mobile;
 using DevExpress.XtraEditors;
+using DevExpress.XtraTreeList;
+using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraWizard;
 using Xunit;
 
@@ -60,5 +64,28 @@ public class WizardTests
         }
         if (Directory.Exists(saveDir))
             Directory.Delete(saveDir, true);
+    }
+
+    [Fact]
+    public void WelcomeNextOnADocumentFillsTheLayerTreeOneNodeALayer()
+    {
+        string path = MapDocumentTests.WriteDocument();
+        using (FormWizard form = new FormWizard())
+        {
+            form.Show();
+            WizardControl wizard = Field<WizardControl>(form, "wizardControl");
+            // Typed into the box, as a user does: that marks the document as changed.
+            Field<ButtonEdit>(form, "editMapPath").Controls[0].Text = path;
+            Field<ButtonEdit>(form, "editSavePath").Text = Path.Combine(Path.GetDirectoryName(path), "out");
+            FindButton(wizard, wizard.NextText).PerformClick();
+            Application.DoEvents();
+
+            Assert.True(Field<WizardPage>(form, "pageOption").Visible);
+            Func<TreeListNode, string> tree = null;
+            tree = n => ((MobileConvertLayerOption)n.Tag).MapLayer.Name + (n.HasChildren ? "[" + string.Join(",", n.Nodes.Select(tree)) + "]" : "");
+            List<TreeListNode> roots = Field<List<TreeListNode>>(Field<TreeList>(form, "treeListLayers"), "roots");
+            Assert.Equal("G1[管线,G2[缺失]],点", string.Join(",", roots.Select(tree)));
+        }
+        Directory.Delete(Path.GetDirectoryName(path), true);
     }
 }

@@ -205,14 +205,16 @@ namespace City.Common
                 MapLayer result = this.m_layers[i];
                 return result;
             }
-            // Unlike Add, this does not check or set the Parent of the incoming layer, and it does
-            // not clear the Parent of the outgoing one.
+            // Like RemoveAt and Add, the outgoing layer is detached and the incoming one gets this
+            // group as its Parent.
             set
             {
                 MapLayer old = null;
                 old = this.m_layers[i];
                 this.UnregisterLayerEvents(old);
+                old.m_parent = null;
                 this.m_layers[i] = value;
+                value.m_parent = this;
                 this.RegisterLayerEvents(value);
                 // Order is Removed, then sync to native, then Added. LayerRemoved handlers see the
                 // old native layout; LayerAdded handlers see the new one.

@@ -809,9 +809,9 @@ namespace City.Common
             }
             else
             {
-                // Fires only on a real change. Raising with an orig equal to the current handle is
-                // a no-op.
-                if ((this.Handle != orig))
+                // Fires only on a real change of the changed layer, which may be a child a group
+                // forwards: raising with an orig equal to its current handle is a no-op.
+                if ((layer.Handle != orig))
                 {
                     this.raise_HandleChanged(layer, orig);
                 }
@@ -825,7 +825,7 @@ namespace City.Common
             }
             else
             {
-                if ((this.Name != orig))
+                if ((layer.Name != orig))
                 {
                     this.raise_NameChanged(layer, orig);
                 }
@@ -839,7 +839,7 @@ namespace City.Common
             }
             else
             {
-                if ((this.Url != orig))
+                if ((layer.Url != orig))
                 {
                     this.raise_UrlChanged(layer, orig);
                 }
@@ -853,9 +853,9 @@ namespace City.Common
             }
             else
             {
-                // This compares against this.State, not the sender's. When a group forwards a
-                // child's change, the group's own state is what gets compared with orig.
-                if ((this.State != orig))
+                // The changed layer's state is compared with orig, so a child's change a group
+                // forwards is kept whatever the group's own state.
+                if ((layer.State != orig))
                 {
                     this.raise_StateChanged(layer, orig);
                 }

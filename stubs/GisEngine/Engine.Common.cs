@@ -40,10 +40,13 @@ public unsafe partial class Engine
 		return d.Current < d.Maps.Count ? (IMap*)d.Maps[d.Current].Block : null;
 	}
 
-	/// <summary>Reads a *.map document file into the document.</summary>
+	/// <summary>Reads a *.map document file into the document; 0 when there is no such file.</summary>
 	public static int GisDoc_Open(IGisDocument* doc, char* fileName)
 	{
-		throw new NotImplementedException(Later);
+		string path = Str(fileName);
+		if (!File.Exists(path)) return 0;
+		EngineObject.Of<EngineDocument>(doc).Open(Path.GetFullPath(path));
+		return 1;
 	}
 
 	/// <summary>Drops the document's maps and file; it is left with one new empty map.</summary>
@@ -140,13 +143,19 @@ public unsafe partial class Engine
 		return false;
 	}
 
-	/// <summary>The union of the extents of the classes the map's layers show; 0 and an empty
-	/// envelope when none has a point.</summary>
+	/// <summary>The extent the map's document gives, else the union of the extents of the classes
+	/// the map's layers show; 0 and an empty envelope when none has a point.</summary>
 	public static int GetMapBound(IMap* map, RectEnvelope* env)
 	{
+		EngineMap m = EngineObject.Of<EngineMap>(map);
+		if (m.Extent != null)
+		{
+			env->MinX = m.Extent[0]; env->MinY = m.Extent[1]; env->MaxX = m.Extent[2]; env->MaxY = m.Extent[3];
+			return 1;
+		}
 		bool any = false;
 		double minX = 0, minY = 0, maxX = 0, maxY = 0;
-		foreach (EngineLayer leaf in EngineObject.Of<EngineMap>(map).Leaves())
+		foreach (EngineLayer leaf in m.Leaves())
 		{
 			EngineClass cls = leaf.Class;
 			if (cls == null) continue;

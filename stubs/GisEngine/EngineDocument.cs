@@ -1,12 +1,15 @@
 // Part of the stand-in for the native GIS engine: its managed model of documents, maps and layers
-// (City.Common's GisDocument, Map, GroupLayer and MapLayer wrap them). A document holds maps; a map
+// (City.Common's GisDocument, Map, GroupLayer and MapLayer wrap them), read from plain text map
+// documents (format in stubs/GisEngine/README.md). A document holds maps; a map
 // is a group layer; a group holds a list of group and class layers; a class layer points at a
 // feature class (EngineClass) by its url. Each object is counted the COM way: the creator, each
 // wrapper and each group holding it own one reference, and the last release frees its block.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Text;
 
 /// <summary>A counted engine object and the native block that leads back to it.</summary>
 public unsafe class EngineObject
@@ -123,6 +126,9 @@ public unsafe class EngineGroupLayer : EngineLayer
 
 public unsafe class EngineMap : EngineGroupLayer
 {
+	/// <summary>The extent its document gives (minX minY maxX maxY), or null.</summary>
+	public double[] Extent;
+
 	public override int Type { get { return 1; } }
 }
 
@@ -145,6 +151,83 @@ public unsafe class EngineDocument : EngineObject
 	}
 
 	protected override void Free() { Clear(); }
+
+	/// <summary>Reads a map document file (format in stubs/GisEngine/README.md, "Map documents") in
+	/// place of the document's maps: its one map becomes the current map.</summary>
+	public void Open(string path)
+	{
+		string dir = Path.GetDirectoryName(path);
+		EngineMap map = new EngineMap { Name = Path.GetFileNameWithoutExtension(path) };
+		Stack<EngineGroupLayer> groups = new Stack<EngineGroupLayer>();
+		groups.Push(map);
+		int lineNo = 0;
+		try
+		{
+			foreach (string raw in File.ReadAllLines(path, new UTF8Encoding(false)))
+			{
+				lineNo++;
+				string line = raw.TrimStart();
+				if (line.Length == 0 || line.StartsWith("#"))
+					continue;
+				string[] t = line.Split('\t');
+				if (t[0] == "map")
+				{
+					map.Name = t[1];
+					map.Extent = t.Length > 2 ? Array.ConvertAll(t[2].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries), Number) : null;
+					if (map.Extent != null && map.Extent.Length != 4)
+						throw new FormatException("an extent is 4 numbers");
+				}
+				else if (t[0] == "group")
+				{
+					EngineGroupLayer group = new EngineGroupLayer { Name = t[1] };
+					groups.Peek().Add(group);
+					group.Release();
+					groups.Push(group);
+				}
+				else if (t[0] == "end")
+				{
+					if (groups.Count == 1)
+						throw new FormatException("end without group");
+					groups.Pop();
+				}
+				else if (t[0] == "layer")
+				{
+					EngineLayer layer = new EngineLayer { Name = t[1] };
+					layer.SetUrl(Path.GetFullPath(Path.Combine(dir, t[2])));
+					layer.State = (uint)Column(t, 3, 1) & 15u;
+					layer.MinScale = Column(t, 4, 0);
+					layer.MaxScale = Column(t, 5, 0);
+					layer.SymbolScale = Column(t, 6, 0);
+					if (t.Length > 7 && t[7].Length > 0)
+					{
+						layer.DynamicLabel = true;
+						layer.Labels = new EngineLabelInfo();
+						char* label = layer.Labels.Text->mSzLabel;
+						int n = Math.Min(t[7].Length, 255);
+						for (int i = 0; i < n; i++) label[i] = t[7][i];
+						label[n] = '\0';
+					}
+					groups.Peek().Add(layer);
+					layer.Release();
+				}
+				else
+					throw new FormatException("unknown item " + t[0]);
+			}
+		}
+		catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is OverflowException)
+		{
+			map.Release();
+			throw new FormatException(string.Format("{0}({1}): {2}", path, lineNo, e.Message), e);
+		}
+		Clear();
+		FileName = path;
+		Maps.Add(map);
+	}
+
+	static double Number(string s) { return double.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture); }
+
+	/// <summary>The number in column i; def when the column is missing or empty.</summary>
+	static double Column(string[] t, int i, double def) { return i < t.Length && t[i].Length > 0 ? Number(t[i]) : def; }
 }
 
 /// <summary>A layer's label settings: the text, region, line and point records, one after the
