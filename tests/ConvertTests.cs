@@ -52,7 +52,7 @@ public class ConvertTests
         Assert.Equal(32, new MobileModel(new Point2D(0, 0), new Envelope(0, 0, 100, 100), 5, symbols, places).CurrentRange.Width);
         MobileModel left = level.AllocPartial(new GridRange(0, 0, 1, 0)), right = level.AllocPartial(new GridRange(0, 1, 1, 1));
         MobileModel pool = level.AllocPartial(null), lone = level.AllocPartial(new GridRange(0, 0, 1, 0));
-        foreach (MobileModel m in new[] { left, right, lone })
+        foreach (MobileModel m in new[] { left, right, lone, lone })
         {
             m.AppendVector(ClassGeomType.Line, Line(10, 10, 90, 10), 1, 7, new LineSymbol { Color = 4 }, 1, "x");
             m.AppendVector(ClassGeomType.Line, Line(10, 20, 10.1, 20), 1, 8, new LineSymbol(), 1, null);

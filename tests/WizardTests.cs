@@ -91,4 +91,35 @@ public class WizardTests
         }
         Directory.Delete(Path.GetDirectoryName(path), true);
     }
+
+    [Fact]
+    public void TheWizardConvertsADocumentAndItsLogLinkWritesTheLog()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "wizard-test-" + Guid.NewGuid().ToString("N"));
+        ConvertTests.WriteClasses(dir);
+        File.WriteAllText(Path.Combine(dir, "城.map"), "map\t城\t0 0 100 100\nlayer\t无\t无.cls\nlayer\t线\t线.cls\nlayer\t注记\t注记.cls\n");
+        string bin = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/bin"));
+        Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
+        using (FormWizard form = new FormWizard())
+        {
+            form.Show();
+            WizardControl wizard = Field<WizardControl>(form, "wizardControl");
+            Field<ButtonEdit>(form, "editMapPath").Controls[0].Text = Path.Combine(dir, "城.map");
+            Field<ButtonEdit>(form, "editSavePath").Text = dir;
+            FindButton(wizard, wizard.NextText).PerformClick();
+            Field<TrackBarControl>(form, "trackLevel").Value = 5;
+            FindButton(wizard, "开始裁剪(&N)>").PerformClick();
+            Assert.True(Field<WizardPage>(form, "pageProgress").Visible);
+            for (DateTime end = DateTime.Now.AddSeconds(60); wizard.FinishText != "查看文件(&V)" && DateTime.Now < end; )
+                Application.DoEvents();
+            Assert.Equal("查看文件(&V)", wizard.FinishText);
+
+            HyperLinkEdit link = Field<HyperLinkEdit>(form, "hyperLinkLog");
+            typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(null) });
+            string log = File.ReadAllText(Path.Combine(dir, "城", "城.log"));
+            Assert.True(log.IndexOf("裁剪过程中曾产生以下警告信息:") < log.IndexOf("裁剪日志:"));
+            Assert.Contains("打开图层失败: 无", log);
+        }
+    }
 }
+

@@ -436,6 +436,9 @@ namespace City.Data.Mobile
 			return row >= range.MinRow && row <= range.MaxRow && col >= range.MinCol && col <= range.MaxCol;
 		}
 
+		/// <summary>
+		/// 把矢量放进瓦片; 瓦片里已有这个要素时不再放 (粗一级的模型会从下面的每一块收到同一要素)。
+		/// </summary>
 		private void Add(short row, short col, Vector vector, List<Link> links)
 		{
 			lock (tiles)
@@ -446,8 +449,9 @@ namespace City.Data.Mobile
 					tile = new Tile();
 					tiles.Add(Key(row, col), tile);
 				}
+				if (!tile.Features.Add(FeatureKey(vector.Layer, vector.Fid))) return;
+
 				tile.Vectors.Add(vector);
-				tile.Features.Add(FeatureKey(vector.Layer, vector.Fid));
 				tile.Links.AddRange(links);
 			}
 		}
