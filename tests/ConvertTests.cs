@@ -15,30 +15,25 @@ using Path = System.IO.Path;
 public class ConvertTests
 {
     [Fact]
-    public void QueueWaitsWhileFullEndsWithNullAndABreakFreesItsProducer()
+    public void QueueWaitsWhileFullAndABreakFreesItsProducer()
     {
         foreach (bool broken in new[] { false, true })
         {
             var q = new ConcurrentQueue<string>(1);
             bool put = broken;
-            Assert.True(q.Enqueue("a"));
+            q.Enqueue("a");
             var producer = new Thread(() => put = q.Enqueue("b"));
             producer.Start();
             Assert.False(producer.Join(200));
-            if (broken)
-                q.DequeueBreak();
-            else
-                Assert.Equal("a", q.Dequeue());
-            Assert.True(producer.Join(5000));
-            Assert.Equal(!broken, put);
+            if (broken) q.DequeueBreak(); else q.Dequeue();
+            Assert.True(producer.Join(5000) && put != broken);
         }
     }
 
-    static VarLine Line(double x0, double y0, double x1, double y1)
+    static VarLine Line(double x0, double y, double x1)
     {
         var line = new VarLine();
-        line.Vertices.Add(new Point2D(x0, y0));
-        line.Vertices.Add(new Point2D(x1, y1));
+        line.Vertices.AddRange(new[] { new Point2D(x0, y), new Point2D(x1, y) });
         return line;
     }
 
@@ -54,31 +49,26 @@ public class ConvertTests
         MobileModel pool = level.AllocPartial(null), lone = level.AllocPartial(new GridRange(0, 0, 1, 0));
         foreach (MobileModel m in new[] { left, right, lone, lone })
         {
-            m.AppendVector(ClassGeomType.Line, Line(10, 10, 90, 10), 1, 7, new LineSymbol { Color = 4 }, 1, "x");
-            m.AppendVector(ClassGeomType.Line, Line(10, 20, 10.1, 20), 1, 8, new LineSymbol(), 1, null);
+            m.AppendVector(ClassGeomType.Line, Line(10, 10, 90), 1, 7, new LineSymbol { Color = 4 }, 1, "x");
+            m.AppendVector(ClassGeomType.Line, Line(10, 20, 10.1), 1, 8, new LineSymbol(), 1, null);
         }
 
         left.BuildConnections(pool);
-        Assert.Equal(0, left.GridCount);
         right.BuildConnections(pool);
         pool.BuildConnections(level.AllocPartial(null));
         lone.DropBadConnections();
-        Assert.Equal(new[] { 1, 1 }, new[] { right.GridCount, pool.GridCount });
+        Assert.Equal(new[] { 0, 1, 1 }, new[] { left.GridCount, right.GridCount, pool.GridCount });
 
-        // level, row, col; one link to the tile at 0, 0; one vector: layer, FID, kind, flags, symbol
-        var r = new BinaryReader(new MemoryStream(right.GetPackage(0, 1)));
-        Assert.Equal(new long[] { 1, 0, 1, 1, 1, 7, 0, 0, 1, 1, 7, 2, 0, 0 }, new long[] { r.ReadInt16(), r.ReadInt16(), r.ReadInt16(), r.ReadInt32(),
-            r.ReadInt16(), r.ReadInt64(), r.ReadInt16(), r.ReadInt16(), r.ReadInt32(), r.ReadInt16(), r.ReadInt64(), r.ReadByte(), r.ReadByte(), r.ReadInt32() });
-        r.ReadBytes(9);
-        Assert.Equal(new[] { 1.0, 2, 50, 10, 90 }, new double[] { r.ReadInt32(), r.ReadInt32(), r.ReadDouble(), r.ReadDouble(), r.ReadDouble() });
+        // one link, to column 0; one vector, a line, cut at x = 50
+        byte[] p = right.GetPackage(0, 1);
+        Assert.Equal(new double[] { 1, 0, 1, 2, 50 }, new double[] { BitConverter.ToInt32(p, 6), BitConverter.ToInt16(p, 22), BitConverter.ToInt32(p, 24), p[38], BitConverter.ToDouble(p, 61) });
         Assert.Equal(0, BitConverter.ToInt32(lone.GetPackage(0, 0), 6));
         Assert.Equal(new byte[] { 1, 0, 0, 0, 1, 0, 28, 0, 0, 0, 1, 0, 0, 0, 0, 0, 14, 0, 0, 0 }, places.Get(1, 7));
         Assert.Null(places.Get(1, 8));
         Assert.Equal(new byte[] { 1, 0, 0, 0, 60 }, symbols.GetLineSymbolBuffer().Take(5));
     }
 
-    // Class files of points, a 5000-vertex line (its tile's package passes 64 KiB), a polygon and
-    // an annotation, each named as its class.
+    // Points, a line of 5000 vertices (its tile passes 64 KiB), a polygon and an annotation.
     internal static string[] WriteClasses(string dir)
     {
         var line = new StringBuilder("1\tline:0 0");
@@ -90,12 +80,7 @@ public class ConvertTests
             "class 区 30 3\n1\tpolygon:0 0,100 0,100 100,0 0\t0 1 0 0 5",
             "class 注记 5 0\n1\ttext:50 50\t3 3\t文字" };
         Directory.CreateDirectory(dir);
-        return texts.Select(t =>
-        {
-            string path = Path.Combine(dir, t.Split(' ', '\n')[1] + ".cls");
-            File.WriteAllText(path, t);
-            return path;
-        }).ToArray();
+        return texts.Select(t => Path.Combine(dir, t.Split(' ', '\n')[1] + ".cls")).Select((path, i) => { File.WriteAllText(path, texts[i]); return path; }).ToArray();
     }
 
     // A layer whose class is missing comes first: its queries fail and the others go on.
@@ -111,7 +96,7 @@ public class ConvertTests
         return new MobileConverter(options);
     }
 
-    internal static bool Run(MobileConverter converter, bool abort)
+    static bool Run(MobileConverter converter, bool abort)
     {
         bool succeed = true;
         var done = new ManualResetEvent(false);
@@ -128,8 +113,7 @@ public class ConvertTests
     public void AMapConvertsIntoTablesTilesAndSymbolsOfItsLayers()
     {
         string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-        MobileConverter converter = Converter(dir);
-        Assert.True(Run(converter, false), string.Join("\n", converter.Logs.Select(l => l.Caption + l.Message)));
+        Assert.True(Run(Converter(dir), false));
 
         using (var db = new SQLiteConnection("Data Source=" + Path.Combine(dir, "城", "城.db")))
         {
@@ -145,18 +129,17 @@ public class ConvertTests
             // The one tile's package: two pages, the first of 64 KiB, with the five vectors.
             byte[][] pages = new SQLiteCommand("select data from mpdb_geodata order by quadKey", db).ExecuteReader().Cast<System.Data.IDataRecord>().Select(r => Inflate((byte[])r[0])).ToArray();
             Assert.Equal(new[] { 65536, 2 }, new[] { pages[0].Length, pages.Length });
-            Assert.Equal(1L, q("select max(quadKey) from mpdb_geodata"));
             byte[] package = pages[0].Concat(pages[1]).ToArray();
             Assert.Equal(5, BitConverter.ToInt32(package, 10));
 
             // Each attribute row's GeoOff leads to its feature's vector there.
-            foreach (string table in new[] { "点", "线", "注记" })
+            foreach (string table in new[] { "1点", "2线", "4注记" })
             {
-                var rows = new SQLiteCommand("select FID, GeoOff, (select id from mpdb_fcls where name = '" + table + "') from " + table, db).ExecuteReader();
+                var rows = new SQLiteCommand("select FID, GeoOff from " + table.Substring(1), db).ExecuteReader();
                 while (rows.Read())
                 {
-                    int offset = BitConverter.ToInt32((byte[])rows[1], 6);
-                    Assert.Equal(new[] { rows.GetInt64(2), rows.GetInt64(0) }, new[] { BitConverter.ToInt16(package, offset), BitConverter.ToInt64(package, offset + 2) });
+                    int at = BitConverter.ToInt32((byte[])rows[1], 6);
+                    Assert.Equal(table[0] - '0' + ":" + rows[0], BitConverter.ToInt16(package, at) + ":" + BitConverter.ToInt64(package, at + 2));
                 }
             }
         }

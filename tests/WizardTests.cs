@@ -97,9 +97,8 @@ public class WizardTests
     {
         string dir = Path.Combine(Path.GetTempPath(), "wizard-test-" + Guid.NewGuid().ToString("N"));
         ConvertTests.WriteClasses(dir);
-        File.WriteAllText(Path.Combine(dir, "城.map"), "map\t城\t0 0 100 100\nlayer\t无\t无.cls\nlayer\t线\t线.cls\nlayer\t注记\t注记.cls\n");
-        string bin = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/bin"));
-        Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
+        File.WriteAllText(Path.Combine(dir, "城.map"), "map\t城\nlayer\t无\t无.cls\nlayer\t线\t线.cls\n");
+        Environment.SetEnvironmentVariable("PATH", Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/bin")) + ":" + Environment.GetEnvironmentVariable("PATH"));
         using (FormWizard form = new FormWizard())
         {
             form.Show();
@@ -114,12 +113,10 @@ public class WizardTests
                 Application.DoEvents();
             Assert.Equal("查看文件(&V)", wizard.FinishText);
 
-            HyperLinkEdit link = Field<HyperLinkEdit>(form, "hyperLinkLog");
-            typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(null) });
+            typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Field<HyperLinkEdit>(form, "hyperLinkLog"), new object[] { null });
             string log = File.ReadAllText(Path.Combine(dir, "城", "城.log"));
-            Assert.True(log.IndexOf("裁剪过程中曾产生以下警告信息:") < log.IndexOf("裁剪日志:"));
-            Assert.Contains("打开图层失败: 无", log);
+            Assert.InRange(log.IndexOf("裁剪过程中曾产生以下警告信息:\n\n  "), 0, log.IndexOf("打开图层失败: 无"));
+            Assert.True(log.IndexOf("打开图层失败: 无") < log.IndexOf("裁剪日志:"));
         }
     }
 }
-
