@@ -7,7 +7,7 @@ using Xunit;
 public class FeatureClassTests
 {
     // A class file name.cls in a new database folder.
-    static string WriteClass(string name, string text, string dir = null)
+    internal static string WriteClass(string name, string text, string dir = null)
     {
         dir = dir ?? Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
         string path = System.IO.Path.Combine(dir, name + ".cls");

@@ -99,6 +99,31 @@ namespace City.Common
 
         #region 类成员
 
+        #region 构造函数
+
+        /// <summary>
+        /// 创建空URL
+        /// </summary>
+        public GarnebexDataUrl()
+            : this(null)
+        {
+        }
+
+        /// <summary>
+        /// 由URL字符串创建，句柄由本对象托管
+        /// </summary>
+        /// <param name="url">URL字符串</param>
+        public unsafe GarnebexDataUrl(String url)
+        {
+            fixed (char* text = url)
+            {
+                this.handle = Module1.DataUrl_Create(text);
+            }
+            this.Init();
+        }
+
+        #endregion 构造函数
+
         #region 特有成员方法
 
         /// <summary>

@@ -10,6 +10,20 @@ namespace City.Common
     {
         #region 类成员
 
+        #region 构造函数
+
+        /// <summary>
+        /// 创建指定类型的字体库，句柄由本对象托管
+        /// </summary>
+        /// <param name="type">字体库类型</param>
+        public unsafe GarnebexFontLib(FontLibType type)
+        {
+            this.handle = Module1.FontLib_Create((int)type);
+            this.Init();
+        }
+
+        #endregion 构造函数
+
         #region 特有成员方法
 
         public unsafe void Open()

@@ -91,6 +91,17 @@ namespace City.Common
 			}
 		}
 
+		/// <summary>
+		/// The project's map, made by CreateNew; null until then and after Close.
+		/// </summary>
+		public Map Map
+		{
+			get
+			{
+				return this.map;
+			}
+		}
+
 		[return: MarshalAs(UnmanagedType.U1)]
 		public unsafe bool CreateNew()
 		{
@@ -98,6 +109,10 @@ namespace City.Common
 
 			if (Module1.CXCreateProject(m_garnebexData, null, 0) != 0)
 			{
+				// The project follows the layers added to and removed from its map.
+				this.map = new Map();
+				this.map.LayerAdded += new GroupLayer.EventLayerAdded(this.OnLayerAdded);
+				this.map.LayerRemoved += new GroupLayer.EventLayerRemoved(this.OnLayerRemoved);
 				flag = true;
 			}
 			else

@@ -2,7 +2,7 @@ namespace City.Common;
 
 public partial class Utilties
 {
-	public unsafe static int CSGetXClsIDByPtr(int pXCls)
+	public unsafe static int CSGetXClsIDByPtr(nint pXCls)
 	{
 		void* cls = (void*)pXCls;
 		int result = Module1.CSGetXClsIDByPtr(cls);
@@ -225,7 +225,7 @@ public partial class Utilties
 	/// Returns true when CSFreeXClsPtr returns a nonzero value.
 	/// </summary>
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-	public unsafe static bool FreeXClsByUrl(int handleCls, int nXClsType)
+	public unsafe static bool FreeXClsByUrl(nint handleCls, int nXClsType)
 	{
 		void* cls = (void*)handleCls;
 		int type = nXClsType;

@@ -399,6 +399,14 @@ public unsafe partial class Engine
 	public static int ColorNoFromRGB(int r, int g, int b) { return (r & 255) | (g & 255) << 8 | (b & 255) << 16; }
 	public static void ColorNoToRGB(int colorNo, int* r, int* g, int* b) { *r = colorNo & 255; *g = colorNo >> 8 & 255; *b = colorNo >> 16 & 255; }
 
+	/// <summary>A font library of a FontLibType number (1 MapCAD, 2 Windows TrueType).</summary>
+	public static CMapFontLib* FontLib_Create(int type)
+	{
+		EngineWindow lib = new EngineWindow();
+		lib.Flags["type"] = type;
+		return (CMapFontLib*)lib.Block;
+	}
+
 	public static void FontLib_Release(CMapFontLib* lib) { if (lib != null) EngineObject.Of<EngineWindow>(lib).Release(); }
 	/// <summary>Opens and closes the font library; the stand-in's fonts are the system's.</summary>
 	public static void dnu(CMapFontLib* lib) { EngineObject.Of<EngineWindow>(lib).Flags["open"] = 1; }
@@ -756,17 +764,11 @@ public unsafe partial class Engine
 
 	// ---- feature classes as City.Common uses them ----
 
-	static readonly Dictionary<EngineClass, int> classIds = new Dictionary<EngineClass, int>();
-
-	/// <summary>A class's id: the engine numbers classes from 1 as they are asked for; 0 for an
-	/// unknown block.</summary>
+	/// <summary>A class's id within its database (its file's id line); 0 for an unknown block.</summary>
 	public static int CSGetXClsIDByPtr(void* cls)
 	{
 		EngineClass c = Unwrap<EngineClass>(cls);
-		if (c == null) return 0;
-		int id;
-		lock (classIds) if (!classIds.TryGetValue(c, out id)) classIds[c] = id = classIds.Count + 1;
-		return id;
+		return c == null ? 0 : c.Id;
 	}
 
 	/// <summary>CMSetProp for a class pointer carried in an int.</summary>
@@ -784,22 +786,43 @@ public unsafe partial class Engine
 
 	public static int EHUpdateCharacters(CSFeatureCls* cls, long objId, CRecord* rcd, uint what) { return rcd == null ? 0 : EHUpdateCharacters(cls, objId, what); }
 
-	/// <summary>The network a feature class belongs to; the stand-in has no networks.</summary>
-	public static CGeomNetCls* dkv(CSFeatureCls* cls) { return null; }
+	/// <summary>The network a feature class belongs to (its NetId), opened in a new block; null
+	/// for a class in no network.</summary>
+	public static CGeomNetCls* dkv(CSFeatureCls* cls)
+	{
+		EngineClass c = Unwrap<EngineClass>(cls);
+		if (c == null || c.NetId == 0) return null;
+		CGeomNetCls* net = CGeomNetCls_New();
+		if (NetOf(net).Open(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(c.Path)), c.NetId) != 0) return net;
+		CGeomNetCls_Delete(net);
+		return null;
+	}
 
-	// networks: topology editing sessions
-	public static int EHUpdateCharacters(CGeomNetCls* net, int what) { throw new NotImplementedException(Later); }
-	public static int dky(int reserved) { throw new NotImplementedException(Later); }
-	public static int dkw(int reserved) { throw new NotImplementedException(Later); }
-	public static void dkz(CGeomNetCls* net, sbyte mode) { throw new NotImplementedException(Later); }
-	public static int dkm(nint net) { throw new NotImplementedException(Later); }
+	// network edits: the stand-in keeps no topology and no pending network edits, so ending an
+	// attribute or tolerance session (dky, dkw) and a network's edit mode (dkz) have nothing to
+	// write. Updating a network's characters needs it open; pushing its topology to its classes
+	// reaches each member class: their count.
+	public static int EHUpdateCharacters(CGeomNetCls* net, int what) { EngineNetwork n = NetOf(net); return n != null && n.Opened ? 1 : 0; }
+	public static int dky(int reserved) { return 1; }
+	public static int dkw(int reserved) { return 1; }
+	public static void dkz(CGeomNetCls* net, sbyte mode) { }
+
+	public static int dkm(nint net)
+	{
+		EngineNetwork n = NetOf((CGeomNetCls*)net);
+		if (n == null || !n.Opened) return 0;
+		int reached = 0;
+		for (int i = 0; i < n.Members.Count; i++) if (n.Member(i) != null) reached++;
+		return reached;
+	}
 
 	/// <summary>The name of the field the engine keeps edit flags in.</summary>
 	public static char* dku() { return (char*)flagFieldName; }
 	static readonly IntPtr flagFieldName = Marshal.StringToHGlobalUni("_EditFlag");
 
-	// batch writing: a handle per class being written, records every interval appends
-	sealed class Batch { public EngineClass Class; public short Interval; }
+	// batch writing: a handle per class being written, through an accessor of its own; the class is
+	// written to its file every interval appends and when the batch ends
+	sealed class Batch { public EngineClass Class; public short Interval; public int Count; public CGarnebexDataCls* Accessor; }
 	static readonly Dictionary<int, Batch> batches = new Dictionary<int, Batch>();
 	static int lastBatch;
 
@@ -808,21 +831,61 @@ public unsafe partial class Engine
 	{
 		EngineClass c = Unwrap<EngineClass>(space);
 		if (c == null) return 0;
-		lock (batches) { batches[++lastBatch] = new Batch { Class = c, Interval = interval }; return lastBatch; }
+		CGarnebexDataCls* accessor = CGarnebexDataCls_New();
+		dbs(accessor, space);
+		lock (batches) { batches[++lastBatch] = new Batch { Class = c, Interval = interval, Accessor = accessor }; return lastBatch; }
 	}
 
-	public static int dks(int batch) { lock (batches) return batches.Remove(batch) ? 1 : 0; }
-	public static long dkp(int batch, CGeomBase* geom, CRecord* rcd, PATTERN_INFOstruct* info) { throw new NotImplementedException(Later); }
-	public static long dkn(int batch, CRecord* rcd) { throw new NotImplementedException(Later); }
+	public static int dks(int batch)
+	{
+		Batch b;
+		lock (batches) { if (!batches.TryGetValue(batch, out b)) return 0; batches.Remove(batch); }
+		if (b.Class.Dirty) b.Class.Save();
+		CGarnebexDataCls_Delete(b.Accessor);
+		return 1;
+	}
 
-	/// <summary>Merges the regions of a class (spatial analysis).</summary>
-	public static int sf_MergeRegion0(CSFeatureCls* cls, void* condition, void* result, int flag, void* progress) { throw new NotImplementedException(Later); }
+	static Batch BatchOf(int batch) { Batch b; lock (batches) return batches.TryGetValue(batch, out b) ? b : null; }
 
-	// ---- data urls: eight text slots (int handles of engine texts) and a class type ----
-	//
-	// The stand-in's url is "[user[:password]@]server[/database[/dataset[/class]]]"; its level is the
-	// number of parts: 1 server, 2 database, 3 dataset, 4 class (dataset empty for a class outside any
-	// dataset).
+	static long Appended(Batch b, long id)
+	{
+		if (b.Interval > 0 && ++b.Count % b.Interval == 0) b.Class.Save();
+		return id;
+	}
+
+	/// <summary>Appends a region (geom is a CPolygon) with its attributes and fill; its new id, 0
+	/// for an unknown batch.</summary>
+	public static long dkp(int batch, CGeomBase* geom, CRecord* rcd, PATTERN_INFOstruct* info)
+	{
+		Batch b = BatchOf(batch);
+		return b == null ? 0 : Appended(b, CGarnebexDataCls_AddPolygon(b.Accessor, (CPolygon*)geom, rcd, info));
+	}
+
+	/// <summary>Appends a record of attributes only (an empty geometry); its new id, 0 for an
+	/// unknown batch.</summary>
+	public static long dkn(int batch, CRecord* rcd)
+	{
+		Batch b = BatchOf(batch);
+		return b == null ? 0 : Appended(b, Add(b.Accessor, new EngineRecord { Kind = "" }, rcd, null, null));
+	}
+
+	/// <summary>Merges the regions of a polygon class into its first region, which then holds all
+	/// their rings; the others are removed. 1, or 0 when the class has no regions. City.Common
+	/// passes no query condition, result class or progress.</summary>
+	public static int sf_MergeRegion0(CSFeatureCls* cls, void* condition, void* result, int flag, void* progress)
+	{
+		EngineClass c = Unwrap<EngineClass>(cls);
+		if (c == null || c.GeomType != 3 || c.Records.Count == 0) return 0;
+		EngineRecord first = c.Records[0];
+		for (int i = 1; i < c.Records.Count; i++) first.Parts.AddRange(c.Records[i].Parts);
+		c.Records.RemoveRange(1, c.Records.Count - 1);
+		first.Geometry = null;
+		c.Dirty = true;
+		return 1;
+	}
+
+	// ---- data urls: eight text slots (int handles of engine texts) and a class type; the url
+	// text as README.md "Data URLs" writes it down ----
 
 	static readonly Dictionary<int, IntPtr> texts = new Dictionary<int, IntPtr>();
 	static int lastText;
@@ -849,24 +912,60 @@ public unsafe partial class Engine
 		lock (texts) return (char*)(slot->text != 0 && texts.TryGetValue(slot->text, out p) ? p : emptyText);
 	}
 
-	static string[] UrlParts(CGarnebexDataUrl* url, out string user, out string password)
+	/// <summary>A url's parts; Level 0 empty, 1 server, 2 database, 3 data set, 4 class.</summary>
+	sealed class UrlParts { public string User = "", Password = "", Server, Gdb, Ds, Cls; public int Level; }
+
+	const string UrlScheme = "GDBP://";
+
+	/// <summary>The parts of the url's text; null when it is not well formed.</summary>
+	static UrlParts Parse(CGarnebexDataUrl* url)
 	{
 		string u = new string(djn(&url->url)).Trim();
-		user = password = "";
-		int at = u.LastIndexOf('@');
+		UrlParts r = new UrlParts();
+		if (u.Length == 0) return r;
+		if (!u.StartsWith(UrlScheme, StringComparison.OrdinalIgnoreCase)) return null;
+		u = u.Substring(UrlScheme.Length);
+		int at = u.IndexOf('@');
 		if (at >= 0)
 		{
 			string cred = u.Substring(0, at);
 			int colon = cred.IndexOf(':');
-			user = colon < 0 ? cred : cred.Substring(0, colon);
-			password = colon < 0 ? "" : cred.Substring(colon + 1);
+			r.User = colon < 0 ? cred : cred.Substring(0, colon);
+			r.Password = colon < 0 ? "" : cred.Substring(colon + 1);
 			u = u.Substring(at + 1);
 		}
-		string[] parts = u.Length == 0 ? new string[0] : u.Split('/');
-		return parts.Length > 4 || (parts.Length > 0 && parts[0].Length == 0) ? null : parts;
+		string[] p = u.Split('/');
+		int i = 0;
+		r.Server = p[i++];
+		r.Level = 1;
+		if (i < p.Length) { r.Gdb = p[i++]; r.Level = 2; }
+		if (i + 1 < p.Length && p[i] == "ds") { r.Ds = p[i + 1]; i += 2; r.Level = 3; }
+		if (i < p.Length) { r.Cls = p[i++]; r.Level = 4; }
+		return i < p.Length || Array.IndexOf(p, "") >= 0 ? null : r;
 	}
 
-	static int UrlLevel(CGarnebexDataUrl* url) { string user, pw; string[] p = UrlParts(url, out user, out pw); return p == null ? -1 : p.Length; }
+	static int UrlLevel(CGarnebexDataUrl* url) { UrlParts u = Parse(url); return u == null ? -1 : u.Level; }
+
+	/// <summary>The url up to a level (1 server, 2 database, 3 data set if any, 4 class if any),
+	/// without the password when noPsw is set.</summary>
+	static string Compose(UrlParts u, int noPsw, int upTo)
+	{
+		StringBuilder b = new StringBuilder(UrlScheme);
+		if (u.User.Length > 0) b.Append(u.User).Append(noPsw == 0 && u.Password.Length > 0 ? ":" + u.Password : "").Append('@');
+		b.Append(u.Server);
+		if (upTo >= 2 && u.Gdb != null) b.Append('/').Append(u.Gdb);
+		if (upTo >= 3 && u.Ds != null) b.Append("/ds/").Append(u.Ds);
+		if (upTo >= 4 && u.Cls != null) b.Append('/').Append(u.Cls);
+		return b.ToString();
+	}
+
+	/// <summary>A new url block holding the text (null: an empty url).</summary>
+	public static CGarnebexDataUrl* DataUrl_Create(char* text)
+	{
+		CGarnebexDataUrl* url = (CGarnebexDataUrl*)@new((uint)sizeof(CGarnebexDataUrl));
+		SetText(&url->url, text == null ? null : new string(text));
+		return url;
+	}
 
 	/// <summary>Destroys a url's texts; flags bit 1 also frees its block.</summary>
 	public static void cni(CGarnebexDataUrl* url, int flags)
@@ -879,20 +978,19 @@ public unsafe partial class Engine
 	/// <summary>1 when the url is well formed.</summary>
 	public static int dmu(CGarnebexDataUrl* url) { return UrlLevel(url) > 0 ? 1 : 0; }
 
-	/// <summary>Splits the url into its server, user, password, database, dataset, class name and
-	/// class type slots; 0 when it is not well formed.</summary>
+	/// <summary>Splits the url into its server, user, password, database, data set, class name and
+	/// class type slots (the parts it lacks empty); 0 when it is not well formed.</summary>
 	public static int dmv(CGarnebexDataUrl* url)
 	{
-		string user, password;
-		string[] p = UrlParts(url, out user, out password);
-		if (p == null || p.Length == 0) return 0;
-		SetText(&url->server, p[0]);
-		SetText(&url->user, user);
-		SetText(&url->password, password);
-		SetText(&url->gdb, p.Length > 1 ? p[1] : "");
-		SetText(&url->ds, p.Length > 2 ? p[2] : "");
-		SetText(&url->xcls, p.Length > 3 ? p[3] : "");
-		SetText(&url->xclsType, p.Length > 3 ? url->type.ToString() : "");
+		UrlParts u = Parse(url);
+		if (u == null || u.Level == 0) return 0;
+		SetText(&url->server, u.Server);
+		SetText(&url->user, u.User);
+		SetText(&url->password, u.Password);
+		SetText(&url->gdb, u.Gdb ?? "");
+		SetText(&url->ds, u.Ds ?? "");
+		SetText(&url->xcls, u.Cls ?? "");
+		SetText(&url->xclsType, u.Cls != null ? url->type.ToString() : "");
 		return 1;
 	}
 
@@ -901,27 +999,29 @@ public unsafe partial class Engine
 	public static int dnk(CGarnebexDataUrl* url) { int l = UrlLevel(url); return l == 2 || l == 3 ? 1 : 0; }
 	public static int dnj(CGarnebexDataUrl* url) { return UrlLevel(url) == 3 ? 1 : 0; }
 	public static int dni(CGarnebexDataUrl* url) { return UrlLevel(url) == 4 ? 1 : 0; }
-	/// <summary>The stand-in serves no databases, so no url names something that exists.</summary>
-	public static int dnh(CGarnebexDataUrl* url) { return 0; }
+
+	/// <summary>1 when the folder of the server, database or data set, or the class file, the url
+	/// names is there.</summary>
+	public static int dnh(CGarnebexDataUrl* url)
+	{
+		UrlParts u = Parse(url);
+		if (u == null || u.Level == 0) return 0;
+		string folder = FolderOfUrl(Compose(u, 1, 3) + (u.Gdb == null ? "/" : ""));
+		return (u.Cls != null ? File.Exists(System.IO.Path.Combine(folder, u.Cls + ".cls")) : Directory.Exists(folder)) ? 1 : 0;
+	}
+
 	public static int dng(CGarnebexDataUrl* url) { return UrlLevel(url) == 0 ? 1 : 0; }
 	public static int dnf(CGarnebexDataUrl* url) { return dmu(url); }
 	public static int dne(CGarnebexDataUrl* url) { return url->type; }
 	public static void dnd(CGarnebexDataUrl* url, int type) { url->type = type; }
 
-	/// <summary>The url cut to a level (1 server .. 4 class), the password left out when noPsw is
-	/// set; empty when the url doesn't reach that level. The text is valid until the next call.</summary>
-	static char* FormatUrl(CGarnebexDataUrl* url, int level, int noPsw, bool upToDs)
+	/// <summary>The url up to a level (Compose), empty when it lacks the part of level need; the
+	/// text is valid until the next call.</summary>
+	static char* FormatUrl(CGarnebexDataUrl* url, int noPsw, int upTo, int need)
 	{
-		string user, password;
-		string[] p = UrlParts(url, out user, out password);
-		if (upToDs && p != null) level = Math.Min(p.Length, 3);
-		string s = "";
-		if (p != null && p.Length >= level && level > 0)
-		{
-			if (user.Length > 0) s = user + (noPsw == 0 && password.Length > 0 ? ":" + password : "") + "@";
-			s += string.Join("/", p, 0, level);
-		}
-		return FormatText(s);
+		UrlParts u = Parse(url);
+		bool has = u != null && (need == 3 ? u.Ds != null : need == 4 ? u.Cls != null : u.Level >= need);
+		return FormatText(has ? Compose(u, noPsw, upTo) : "");
 	}
 
 	static char* FormatText(string s)
@@ -935,10 +1035,10 @@ public unsafe partial class Engine
 		}
 	}
 
-	public static char* dns(CGarnebexDataUrl* url, int noPsw) { return FormatUrl(url, 1, noPsw, false); }
-	public static char* dnr(CGarnebexDataUrl* url, int noPsw) { return FormatUrl(url, 2, noPsw, false); }
-	public static char* dnq(CGarnebexDataUrl* url, int noPsw) { return FormatUrl(url, 2, noPsw, true); }
-	public static char* dnp(CGarnebexDataUrl* url, int noPsw) { return FormatUrl(url, 3, noPsw, false); }
-	public static char* dno(CGarnebexDataUrl* url, int noPsw) { return FormatUrl(url, 4, noPsw, false); }
-	public static char* dnn(CGarnebexDataUrl* url, int noPsw) { int l = UrlLevel(url); return FormatUrl(url, Math.Max(l, 1), noPsw, false); }
+	public static char* dns(CGarnebexDataUrl* url, int noPsw) { return FormatUrl(url, noPsw, 1, 1); }
+	public static char* dnr(CGarnebexDataUrl* url, int noPsw) { return FormatUrl(url, noPsw, 2, 2); }
+	public static char* dnq(CGarnebexDataUrl* url, int noPsw) { return FormatUrl(url, noPsw, 3, 2); }
+	public static char* dnp(CGarnebexDataUrl* url, int noPsw) { return FormatUrl(url, noPsw, 3, 3); }
+	public static char* dno(CGarnebexDataUrl* url, int noPsw) { return FormatUrl(url, noPsw, 4, 4); }
+	public static char* dnn(CGarnebexDataUrl* url, int noPsw) { return FormatUrl(url, noPsw, 4, 1); }
 }
