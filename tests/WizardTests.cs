@@ -112,6 +112,7 @@ public class WizardTests
             for (DateTime end = DateTime.Now.AddSeconds(60); wizard.FinishText != "查看文件(&V)" && DateTime.Now < end; )
                 Application.DoEvents();
             Assert.Equal("查看文件(&V)", wizard.FinishText);
+            Assert.Equal("map 城\nextent 0 0 99 99\nlayer 无\nlayer 线\n", File.ReadAllText(Path.Combine(dir, "城", "城.mapx")));
 
             typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Field<HyperLinkEdit>(form, "hyperLinkLog"), new object[] { null });
             string log = File.ReadAllText(Path.Combine(dir, "城", "城.log"));
