@@ -924,8 +924,8 @@ namespace City.Data.Convert.Mobile
             }
 
             // The log is opened in Notepad after the writers are disposed, so the file is complete
-            // on disk.
-            System.Diagnostics.Process.Start("notepad.exe", logFullName);
+            // on disk. The path is quoted so that spaces and backslashes in it reach Notepad whole.
+            System.Diagnostics.Process.Start("notepad.exe", "\"" + logFullName + "\"");
         }
 
 
