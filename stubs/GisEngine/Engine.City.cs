@@ -9,8 +9,6 @@ using System.Text;
 
 public unsafe partial class Engine
 {
-	const string Later = "A conversion runs end to end";
-
 	/// <summary>Points a block made by Wrap at another object (null: at nothing).</summary>
 	static void Rebind(void* p, object o)
 	{

@@ -1,5 +1,5 @@
 // Part of the stand-in for the native GIS engine: the functions City.Data's geometry, annotation
-// and symbol wrappers use to free the native objects they own, and the symbol drawing they call.
+// and symbol wrappers use to free the native objects they own (symbol drawing is in EngineSymbol.cs).
 // A zeroed block is a valid empty value of each of these objects (see Types.cs), so owners make
 // them with @new and free them here.
 using System;
