@@ -60,18 +60,15 @@ namespace City.Data
         }
 
         /// <summary>
-        /// Vertices from the start angle to the end angle at stepAngle apart; the last one is the
-        /// end point itself. The span is the one the parameterless ToVarLine measures, and a
-        /// reversed arc runs from end to start.
+        /// The angles an arc from startAngle to endAngle is sampled at, stepAngle apart, the end
+        /// angle included; an end below the start runs across angle 0, equal ones a whole turn.
         /// </summary>
-        public virtual VarLine ToVarLine(double stepAngle)
+        internal static double[] SampleAngles(double startAngle, double endAngle, double stepAngle)
         {
             if (stepAngle <= double.Epsilon)
             {
                 throw new Exception("stepAngle must be above 0");
             }
-            double startAngle = this._startAngle;
-            double endAngle = this._endAngle;
             if (startAngle > endAngle)
             {
                 startAngle -= 6.2831853071795862;
@@ -82,11 +79,25 @@ namespace City.Data
             {
                 steps = 1;
             }
-            VarLine line = new VarLine();
-            Point2DCollection vertices = line.Vertices;
+            double[] angles = new double[steps + 1];
             for (int i = 0; i <= steps; i++)
             {
-                double angle = (i == steps) ? (startAngle + sweep) : (startAngle + (i * stepAngle));
+                angles[i] = (i == steps) ? (startAngle + sweep) : (startAngle + (i * stepAngle));
+            }
+            return angles;
+        }
+
+        /// <summary>
+        /// Vertices from the start angle to the end angle at stepAngle apart; the last one is the
+        /// end point itself. The span is the one the parameterless ToVarLine measures, and a
+        /// reversed arc runs from end to start.
+        /// </summary>
+        public virtual VarLine ToVarLine(double stepAngle)
+        {
+            VarLine line = new VarLine();
+            Point2DCollection vertices = line.Vertices;
+            foreach (double angle in SampleAngles(this._startAngle, this._endAngle, stepAngle))
+            {
                 // Add copies the point into the line, so the temporary is freed at once.
                 Point2D vertex = new Point2D(this._center.X + (this._radius * CModule.cos(angle)), this._center.Y + (this._radius * CModule.sin(angle)));
                 vertices.Add(vertex);

@@ -70,29 +70,12 @@ namespace City.Data
         /// </summary>
         public virtual VarLine ToVarLine(double stepAngle)
         {
-            if (stepAngle <= double.Epsilon)
-            {
-                throw new Exception("stepAngle must be above 0");
-            }
-            double startAngle = this._startAngle;
-            double endAngle = this._endAngle;
-            if (startAngle > endAngle)
-            {
-                startAngle -= 6.2831853071795862;
-            }
-            double sweep = (CModule.abs(endAngle - startAngle) < double.Epsilon) ? 6.2831853071795862 : (endAngle - startAngle);
-            int steps = (int) Math.Ceiling((sweep / stepAngle) - 1E-09);
-            if (steps < 1)
-            {
-                steps = 1;
-            }
             double cosOblique = CModule.cos(this._obliqueAngle);
             double sinOblique = CModule.sin(this._obliqueAngle);
             VarLine line = new VarLine();
             Point2DCollection vertices = line.Vertices;
-            for (int i = 0; i <= steps; i++)
+            foreach (double angle in CircularArc.SampleAngles(this._startAngle, this._endAngle, stepAngle))
             {
-                double angle = (i == steps) ? (startAngle + sweep) : (startAngle + (i * stepAngle));
                 double x = this._majorRadius * CModule.cos(angle);
                 double y = this._minorRadius * CModule.sin(angle);
                 // Add copies the point into the line, so the temporary is freed at once.
