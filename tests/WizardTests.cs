@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using City.Data.Convert.Mobile;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList;
+using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraWizard;
 using Xunit;
@@ -97,7 +98,7 @@ public class WizardTests
     {
         string dir = Path.Combine(Path.GetTempPath(), "wizard-test-" + Guid.NewGuid().ToString("N"));
         ConvertTests.WriteClasses(dir);
-        File.WriteAllText(Path.Combine(dir, "城.map"), "map\t城\nlayer\t无\t无.cls\nlayer\t线\t线.cls\n");
+        File.WriteAllText(Path.Combine(dir, "城.map"), "map\t城\nlayer\t无\t无.cls\ngroup\t组\n\tlayer\t线\t线.cls\nend\n");
         Environment.SetEnvironmentVariable("PATH", Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/bin")) + ":" + Environment.GetEnvironmentVariable("PATH"));
         using (FormWizard form = new FormWizard())
         {
@@ -107,17 +108,22 @@ public class WizardTests
             Field<ButtonEdit>(form, "editSavePath").Text = dir;
             FindButton(wizard, wizard.NextText).PerformClick();
             Field<TrackBarControl>(form, "trackLevel").Value = 5;
+            // The group ticked, as a click on its check cell does: its layer's attributes go along.
+            TreeList treeList = Field<TreeList>(form, "treeListLayers");
+            typeof(TreeList).GetMethod("SetCellValue", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(treeList,
+                new object[] { Field<List<TreeListNode>>(treeList, "roots")[1], Field<TreeListColumn>(form, "treeListColumnNeedAtt"), true });
             FindButton(wizard, "开始裁剪(&N)>").PerformClick();
             Assert.True(Field<WizardPage>(form, "pageProgress").Visible);
             for (DateTime end = DateTime.Now.AddSeconds(60); wizard.FinishText != "查看文件(&V)" && DateTime.Now < end; )
                 Application.DoEvents();
             Assert.Equal("查看文件(&V)", wizard.FinishText);
-            Assert.Equal("map 城\nextent 0 0 99 99\nlayer 无\nlayer 线\n", File.ReadAllText(Path.Combine(dir, "城", "城.mapx")));
+            Assert.Equal("map 城\nextent 0 0 99 99\nlayer 无\ngroup 组\n  layer 线\n", File.ReadAllText(Path.Combine(dir, "城", "城.mapx")));
 
             typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Field<HyperLinkEdit>(form, "hyperLinkLog"), new object[] { null });
             string log = File.ReadAllText(Path.Combine(dir, "城", "城.log"));
             Assert.InRange(log.IndexOf("裁剪过程中曾产生以下警告信息:\n\n  "), 0, log.IndexOf("打开图层失败: 无"));
             Assert.True(log.IndexOf("打开图层失败: 无") < log.IndexOf("裁剪日志:"));
+            Assert.DoesNotContain("图层 组", log);
         }
     }
 }

@@ -158,7 +158,9 @@ namespace City.Data.Convert.Mobile
         private TreeListNode insertToMapLayerTreeList(MapLayer mapLayer, TreeListNode parentNode)
         {
             MobileConvertLayerOption mapLayerItem = new MobileConvertLayerOption(mapLayer);
-            convertOptions.LayerOptions.Add(mapLayerItem);
+            // Only class layers go to the converter; a group node keeps its option as its Tag alone.
+            if (!mapLayer.IsGroupLayer)
+                convertOptions.LayerOptions.Add(mapLayerItem);
 
             // All visible fields are selected at first, so the fields column reads (所有字段)
             // until the user narrows the list.
