@@ -59,13 +59,14 @@ public class CommonTests
     }
 
     [Fact]
-    public void MergeRegJoinsTheSquaresIntoOneRegionHoldingBoth()
+    public void MergeRegJoinsSquaresSharingAnEdgeIntoOneRing()
     {
-        SpaceClass cls = new SpaceClass(WriteSquares());
+        SpaceClass cls = new SpaceClass(FeatureClassTests.WriteClass("区", "class 区 30 3\n1\tpolygon:0 0,40 0,40 40,0 40\n2\tpolygon:40 0,80 0,80 40,40 40\n"));
         Assert.True(SpatialAnalysis.MergeReg(cls));
         Assert.Equal(1, cls.ObjectCount);
         Polygon merged = (Polygon)cls.GetGeometryFeature(1).Shape;
-        Assert.Equal((2, 30.0), (merged.Rings.Count, merged.Envelope.XMax));
+        Envelope box = merged.Envelope;
+        Assert.Equal((1, 0.0, 0.0, 80.0, 40.0), (merged.Rings.Count, box.XMin, box.YMin, box.XMax, box.YMax));
     }
 
     [Fact]

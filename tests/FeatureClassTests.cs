@@ -47,6 +47,18 @@ public class FeatureClassTests
     }
 
     [Fact]
+    public void LineWithZReadsItsXAndY()
+    {
+        // The stand-in README's example class, whose second line carries a z.
+        SpaceClass cls = new SpaceClass(WriteClass("给水管线", "class 给水管线 30 2\nfield 编号 0 21 0\nfield 管径 7 12 2\n" +
+            "1\tline:100.5 200.25,130 210.75\t0 12 0 0.5\tGS-001\t300\n2\tline:130 210.75,150 260 3.5\t\tGS-002\t200\n"));
+        VarLine line = (VarLine)cls.GetGeometryFeature(2).Shape;
+        Assert.Equal("130,210.75 150,260", string.Join(" ", line.Vertices.Select(p => p.X + "," + p.Y)));
+        Envelope box = line.Envelope;
+        Assert.Equal(new[] { 130, 210.75, 150, 260 }, new[] { box.XMin, box.YMin, box.XMax, box.YMax });
+    }
+
+    [Fact]
     public void AddedFeaturesReadBackByIdWithShapeValuesAndSymbol()
     {
         string lines = WriteClass("管线", Pipes);

@@ -83,4 +83,22 @@ public class NetworkTests
         Device found = template.GetDevice("阀门");
         Assert.Equal((name, url, "口径"), (template.Name, found.Url, found.GetFields().Single().Name));
     }
+
+    [Fact]
+    public void DeviceLibraryListsADeviceGroupForEachDataSetAndSeesANewOneAfterReload()
+    {
+        string root = NewFolder(), lib = Path.Combine(root, "CIVDEVICELIB");
+        Environment.SetEnvironmentVariable("GISENGINE_LOCAL", root);
+        WriteClass(Directory.CreateDirectory(Path.Combine(lib, "阀门")).FullName, "闸阀", 1, 30);
+        WriteClass(Directory.CreateDirectory(Path.Combine(lib, "管件")).FullName, "弯头", 1, 30);
+        DeviceLibManager manager = DeviceLibManager.GetInstance();
+        Assert.Same(manager, DeviceLibManager.GetInstance());
+        Func<string> groups = () => string.Join(" ", manager.DeviceGroups.Select(g => g.Name + ":" + g.DsUrl.Substring(g.DsUrl.IndexOf("/CIVDEVICELIB")) + ":" + g.ClsList.Single().Name));
+        Assert.Equal("管件:/CIVDEVICELIB/ds/管件:弯头 阀门:/CIVDEVICELIB/ds/阀门:闸阀", groups());
+
+        WriteClass(Directory.CreateDirectory(Path.Combine(lib, "仪表")).FullName, "水表", 1, 30);
+        manager.Reload();
+        Assert.Equal("仪表:/CIVDEVICELIB/ds/仪表:水表 管件:/CIVDEVICELIB/ds/管件:弯头 阀门:/CIVDEVICELIB/ds/阀门:闸阀", groups());
+        Assert.IsType<Device>(manager.DeviceGroups[0].ClsList[0]);
+    }
 }

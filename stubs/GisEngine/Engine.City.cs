@@ -136,10 +136,11 @@ public unsafe partial class Engine
 		return line->Count;
 	}
 
+	/// <summary>The points of source as a line of the target's dimension (a zeroed target is 2D).</summary>
 	public static void ctu(CVarLine* target, CVarLine* source)
 	{
 		if (target != source)
-			SetDots(target, source->Dots, source->Count, DimOf(source), DimOf(source));
+			SetDots(target, source->Dots, source->Count, DimOf(source), DimOf(target));
 	}
 
 	/// <summary>The points as a line of the target's dimension (a zeroed target is 2D).</summary>

@@ -4,9 +4,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
+using Clipper2Lib;
 
 public unsafe partial class Engine
 {
@@ -869,15 +871,21 @@ public unsafe partial class Engine
 		return b == null ? 0 : Appended(b, Add(b.Accessor, new EngineRecord { Kind = "" }, rcd, null, null));
 	}
 
-	/// <summary>Merges the regions of a polygon class into its first region, which then holds all
-	/// their rings; the others are removed. 1, or 0 when the class has no regions. City.Common
-	/// passes no query condition, result class or progress.</summary>
+	/// <summary>Merges the regions of a polygon class into its first region, which becomes their
+	/// union (Clipper2), its outer rings first; the others are removed. 1, or 0 when the class has
+	/// no regions. City.Common passes no query condition, result class or progress.</summary>
 	public static int sf_MergeRegion0(CSFeatureCls* cls, void* condition, void* result, int flag, void* progress)
 	{
 		EngineClass c = Unwrap<EngineClass>(cls);
 		if (c == null || c.GeomType != 3 || c.Records.Count == 0) return 0;
+		// each region by itself first (even-odd), so that regions of either orientation add up
+		PathsD regions = new PathsD();
+		foreach (EngineRecord r in c.Records)
+			regions.AddRange(Clipper.Union(new PathsD(r.Parts.Select(p => new PathD(p.Select(d => new PointD(d.dX, d.dY))))), null, FillRule.EvenOdd, 8));
 		EngineRecord first = c.Records[0];
-		for (int i = 1; i < c.Records.Count; i++) first.Parts.AddRange(c.Records[i].Parts);
+		first.Parts.Clear();
+		first.Parts.AddRange(Clipper.Union(regions, null, FillRule.NonZero, 8).OrderByDescending(p => Clipper.Area(p))
+			.Select(p => p.Select(d => new D_3DOT { dX = d.x, dY = d.y }).ToArray()));
 		c.Records.RemoveRange(1, c.Records.Count - 1);
 		first.Geometry = null;
 		c.Dirty = true;

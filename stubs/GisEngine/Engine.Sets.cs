@@ -116,6 +116,14 @@ public unsafe partial class Engine
 		return list;
 	}
 
+	/// <summary>The names of the data sets of the database at url, in order; none when url names no
+	/// database.</summary>
+	public static string[] CGDataBase_GetDataSetNames(string url)
+	{
+		string folder = FolderOfUrl(url);
+		return Directory.Exists(folder) ? Directory.GetDirectories(folder).Select(System.IO.Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal).ToArray() : new string[0];
+	}
+
 	/// <summary>The folder a database or data set URL names: a folder path as it is; a URL
 	/// GDBP://server/db[/ds/set] the folder db (and its subfolder set) in the local server's
 	/// folder, given by the GISENGINE_LOCAL environment variable.</summary>

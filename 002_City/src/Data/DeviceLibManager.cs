@@ -10,11 +10,21 @@ namespace City.Data
         protected static string _gdbUrl = "GDBP://MapGISLocal/CIVDEVICELIB";
       
         /// <summary>
-        /// Always returns null as written, and DeviceGroups is always null too.
+        /// The one manager of the device library at _gdbUrl, made and initialised on first use.
         /// </summary>
         public static DeviceLibManager GetInstance()
         {
-                return null;
+                if (_dicDatabase == null)
+                    _dicDatabase = new Dictionary<string, DeviceLibManager>();
+                DeviceLibManager manager = null;
+                _dicDatabase.TryGetValue(_gdbUrl, out manager);
+                if (manager == null)
+                {
+                    manager = new DeviceLibManager();
+                    manager.Initialize();
+                    _dicDatabase.Add(_gdbUrl, manager);
+                }
+                return manager;
         }
         #endregion
         
@@ -23,11 +33,21 @@ namespace City.Data
 
         public List<DeviceGroup> DeviceGroups
         {
-                get { return null;}
+                get { return _lstDataSet; }
         }
 
+        /// <summary>
+        /// One group for each data set of the library's database, holding that data set's classes.
+        /// </summary>
         protected void Initialize()
         {
+            _lstDataSet = new List<DeviceGroup>();
+            foreach (string name in Module1.CGDataBase_GetDataSetNames(_gdbUrl))
+            {
+                DeviceGroup group = new DeviceGroup();
+                group.Initalize(_gdbUrl + "/ds/" + name);
+                _lstDataSet.Add(group);
+            }
         }
 
         public DeviceLibManager()
@@ -36,7 +56,7 @@ namespace City.Data
 
         public void Reload()
         {
-
+            Initialize();
         }
         
     }

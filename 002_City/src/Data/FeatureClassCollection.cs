@@ -1,3 +1,5 @@
+using System;
+
 namespace City.Data
 {
     /// <summary>
@@ -19,6 +21,21 @@ namespace City.Data
         public string DsUrl
         {
             get { return _dsUrl; }
+        }
+
+        /// <summary>
+        /// Loads the classes of the data set at dsUrl, each wrapped by newClass (a SpaceClass when
+        /// null); the name is the URL's last part, the data set's name.
+        /// </summary>
+        protected unsafe void Initalize(string dsUrl, Converter<IntPtr, SpaceClass> newClass)
+        {
+            int count = 0;
+            _dsUrl = dsUrl;
+            _name = dsUrl.Substring(dsUrl.LastIndexOf('/') + 1);
+            CObjectSpace** arrCls = Module1.CGDataBase_GetClassList(dsUrl, &count);
+            FillClsList(arrCls, count, newClass);
+            if (arrCls != null)
+                Module1.crm(arrCls);
         }
     }
 }

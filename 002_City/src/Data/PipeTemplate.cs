@@ -65,15 +65,9 @@ namespace City.Data
         /// classes among them are the template's devices. The name is the URL's last part, the
         /// template's name.
         /// </summary>
-        public unsafe void Initalize(string dsUrl)
+        public void Initalize(string dsUrl)
         {
-            int count = 0;
-            _dsUrl = dsUrl;
-            _name = dsUrl.Substring(dsUrl.LastIndexOf('/') + 1);
-            CObjectSpace** arrCls = Module1.CGDataBase_GetClassList(dsUrl, &count);
-            FillClsList(arrCls, count, delegate(IntPtr pCObjectSpace) { return new Device(pCObjectSpace); });
-            if (arrCls != null)
-                Module1.crm(arrCls);
+            Initalize(dsUrl, delegate(IntPtr pCObjectSpace) { return new Device(pCObjectSpace); });
             _devices.Clear();
             foreach (SpaceClass cls in _clsList)
             {

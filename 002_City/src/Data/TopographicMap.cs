@@ -46,15 +46,9 @@ namespace City.Data
         /// Loads the classes of the data set at dsUrl; the name is the URL's last part, the data
         /// set's name.
         /// </summary>
-        public unsafe void Initalize(string dsUrl)
+        public void Initalize(string dsUrl)
         {
-            int count = 0;
-            _dsUrl = dsUrl;
-            _name = dsUrl.Substring(dsUrl.LastIndexOf('/') + 1);
-            CObjectSpace** arrCls = Module1.CGDataBase_GetClassList(dsUrl, &count);
-            FillClsList(arrCls, count, null);
-            if (arrCls != null)
-                Module1.crm(arrCls);
+            Initalize(dsUrl, null);
         }
     }
 }
