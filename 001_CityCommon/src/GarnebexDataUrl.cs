@@ -87,6 +87,15 @@ namespace City.Common
         }
 
         /// <summary>
+        /// 与 Equals 一致：忽略大小写
+        /// </summary>
+        /// <returns></returns>
+        public override int GetHashCode()
+        {
+            return StringComparer.CurrentCultureIgnoreCase.GetHashCode(this.Url);
+        }
+
+        /// <summary>
         /// 返回URL字符串
         /// </summary>
         /// <returns></returns>
@@ -132,9 +141,8 @@ namespace City.Common
         /// <param name="handle"></param>
         public unsafe void AttachHandle(Int32 handle)
         {
-            // The old handle is released only when this object owns it and a non-zero handle is
-            // being attached; attaching zero keeps the old pointer alive but still overwrites it.
-            if ((this.handleNeedFree) && (handle != 0))
+            // The old handle is released whenever this object owns it, attaching zero included.
+            if (this.handleNeedFree)
             {
                 if (this.handle != null)
                     Module1.cni(this.handle, 1);

@@ -115,6 +115,7 @@ public class LinInfo : SymbolInfo, System.IDisposable
 	private unsafe void FreeNativeHandle()
 	{
 		Module1.delete((void*)handle);
+		handle = null;
 	}
 
 	public void Dispose()

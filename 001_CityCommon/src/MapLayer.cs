@@ -516,7 +516,7 @@ namespace City.Common
         public virtual unsafe bool Equals(MapLayer other)
         {
             int same;
-            if ((this.Handle == other.Handle))
+            if (((object)other != null) && (this.Handle == other.Handle))
             {
                 same = 1;
             }

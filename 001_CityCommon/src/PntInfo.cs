@@ -121,6 +121,7 @@ public class PntInfo : SymbolInfo, System.IDisposable
 	private unsafe void FreeNativeHandle()
 	{
 		Module1.delete((void*)handle);
+		handle = null;
 	}
 
 	public void Dispose()

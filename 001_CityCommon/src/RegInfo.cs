@@ -108,6 +108,7 @@ public class RegInfo : SymbolInfo, System.IDisposable
 	private unsafe void FreeNativeHandle()
 	{
 		Module1.delete((void*)handle);
+		handle = null;
 	}
 
 	public void Dispose()
