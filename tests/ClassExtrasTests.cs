@@ -31,6 +31,12 @@ public class ClassExtrasTests
 
         FieldPresetValueCollection back = new SpaceClass(path).GetFields()[0].PresetValues;
         Assert.Equal(new object[] { "小", 100, "大", 300 }, back.SelectMany(p => new[] { p.Title, p.Value }).ToArray());
+
+        // The indexer refuses an equal value too, and the item it puts in is checked from then on.
+        Assert.Throws<InvalidOperationException>(() => back[1] = new FieldPresetValue("中", 100));
+        FieldPresetValue middle = new FieldPresetValue("中", 200);
+        back[1] = middle;
+        Assert.Throws<InvalidOperationException>(() => middle.Title = "小");
     }
 
     [Fact]
@@ -50,6 +56,8 @@ public class ClassExtrasTests
         cls.Close();
         cls = new SpaceClass(path);
         Assert.Equal(("给水", "阀门", "实体号"), (mng.GetCategory(cls), mng.GetDataType(cls), mng.GetFieldCodeItem(cls, "编号").Code));
+        mng.Dispose();
+        Assert.NotSame(mng, MetaDataMng.GetInstance());
     }
 
     [Fact]

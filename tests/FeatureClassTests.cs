@@ -44,6 +44,7 @@ public class FeatureClassTests
         Assert.Equal("GS-3", new SpaceClass(gdb, 7).GetGeometryFeature(3).Record[0]);
         Assert.True(new SpaceClass(gdb, SpaceType.SFeatureCls, "管线").IsOpened);
         Assert.False(new SpaceClass(gdb, SpaceType.AnnotationCls, "管线").IsOpened);
+        Assert.False(cls.Equals((object)null) || cls.Equals("管线"));
     }
 
     [Fact]

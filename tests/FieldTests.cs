@@ -6,6 +6,13 @@ using Xunit;
 
 public class FieldTests
 {
+    // Hands out at most 16 bytes a Read, as pipes and sockets may.
+    class Trickle : MemoryStream
+    {
+        public Trickle(byte[] bytes) : base(bytes) { }
+        public override int Read(byte[] buffer, int offset, int count) { return base.Read(buffer, offset, Math.Min(count, 16)); }
+    }
+
     [Fact]
     public unsafe void ClassFieldsReadBackThroughFieldCollection()
     {
@@ -19,6 +26,13 @@ public class FieldTests
         Assert.Equal(new[] { FieldType.String, FieldType.Double, FieldType.Int16 }, fields.Select(f => f.Type).ToArray());
         // A string reports its own length; a double reports its display width.
         Assert.Equal(new[] { 21, 12 }, new[] { fields[0].Length, fields[1].Length });
+
+        // A field saved after other bytes reads back from where the stream stands.
+        MemoryStream saved = new MemoryStream();
+        saved.WriteByte(0);
+        fields[1].Save(saved);
+        Field back = Field.FromStream(new Trickle(saved.ToArray()) { Position = 1 });
+        Assert.Equal(("管径", FieldType.Double, 12), (back.Name, back.Type, back.Length));
         File.Delete(path);
     }
 }

@@ -34,6 +34,45 @@ public class GeometryTests
         Assert.Equal(4, vertices.Count);
         Assert.Equal(new[] { 1.0, 5, 4, 2, 4, 2, -3, 7 },
             new[] { vertices[0].X, vertices[0].Y, vertices[1].X, vertices[1].Y, vertices[2].X, vertices[2].Y, vertices[3].X, vertices[3].Y });
+
+        // Reversed, the path runs from its old end back to its old start.
+        path.ReverseOrientation();
+        Assert.Equal(new double[] { -3, 7, 4, 2, 4, 2, 1, 5 }, Xy(path.ToVarLine().Vertices));
+    }
+
+    [Fact]
+    public void PointCollectionsCopyFromTheArrayIndexAndRefuseIndexesOutsideTheirPoints()
+    {
+        Point2DCollection points = Points(1, 2, 3, 4);
+        Point2D[] copies = new Point2D[3];
+        points.CopyTo(copies, 1);
+        Assert.Null(copies[0]);
+        Assert.Equal(new double[] { 1, 2, 3, 4 }, Xy(copies.Skip(1)));
+        Assert.Throws<Exception>(() => points.RemoveAt(2));
+        Assert.Throws<Exception>(() => points[-1] = new Point2D(0, 0));
+        Assert.Equal(2, points.Count);
+
+        Point3DCollection points3 = new Point3DCollection();
+        points3.Add(new Point3D(1, 2, 3));
+        points3.Add(new Point3D(4, 5, 6));
+        Point3D[] copies3 = new Point3D[3];
+        points3.CopyTo(copies3, 1);
+        Assert.Equal(new double[] { 1, 2, 3, 4, 5, 6 }, copies3.Skip(1).SelectMany(p => new[] { p.X, p.Y, p.Z }).ToArray());
+        Assert.Throws<Exception>(() => points3.RemoveAt(-1));
+        Assert.Throws<Exception>(() => points3[-1] = new Point3D(0, 0, 0));
+        Assert.Equal(2, points3.Count);
+    }
+
+    [Fact]
+    public void PointsCompareWithNullAndFreeTheirBlockOnce()
+    {
+        Point2D p2 = new Point2D(1, 2);
+        Point3D p3 = new Point3D(1, 2, 3);
+        Assert.Equal(new[] { false, true, false, true }, new[] { p2 == null, p2 != null, null == p3, p3 != null });
+        p2.Dispose();
+        p2.Dispose();
+        p3.Dispose();
+        p3.Dispose();
     }
 
     [Fact]
@@ -101,5 +140,7 @@ public class GeometryTests
         Assert.Equal(new double[] { 1, 1, 2, 0 }, Xy(new[] { lines[3].Vertices[16], lines[3].Vertices[32] }));
         // An arc's box reaches the circle's right side, where it crosses angle 0.
         Assert.Equal(3, circular.Envelope.XMax, 2);
+        // Arcs across angle 0 are open; equal angles are the whole ellipse.
+        Assert.Equal(new[] { false, false, true }, new[] { circular.IsClosed, new EllipticArc(new Point2D(0, 0), 2, 1, 0, 5, 1).IsClosed, new EllipticArc(new Point2D(0, 0), 2, 1, 0, 1, 1).IsClosed });
     }
 }

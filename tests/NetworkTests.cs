@@ -35,6 +35,9 @@ public class NetworkTests
 
         Assert.True(net.Open(gdb, id));
         Assert.Equal(new[] { "管线", "阀门" }, net.Items.Select(c => c.Name).ToArray());
+        SpaceClass[] copies = new SpaceClass[3];
+        net.Items.CopyTo(copies, 1);
+        Assert.Equal(new[] { null, "管线", "阀门" }, copies.Select(c => c?.Name).ToArray());
         Assert.True(net.Items.Remove(valves));
         Assert.Equal(0, valves.NetId);
         // Joining twice, and a class the database lacks, are refused.
@@ -82,6 +85,7 @@ public class NetworkTests
         template.Reload();
         Device found = template.GetDevice("阀门");
         Assert.Equal((name, url, "口径"), (template.Name, found.Url, found.GetFields().Single().Name));
+        Assert.False(found.Equals(null) || found.Equals("阀门") || found.Equals((object)new SpaceClass(url)));
     }
 
     [Fact]

@@ -65,10 +65,10 @@ public class SymbolTests
         circle.Geometry = new CircularArc(new Point2D(5, 5), 2);
         items.Add(circle);
         Assert.True(items.Remove(items[1]));
-        // Copying from index 1 takes every item from there to the last.
-        SymbolItem[] copies = new SymbolItem[3];
+        // Copying to index 1 puts every item into the array from slot 1 on.
+        SymbolItem[] copies = new SymbolItem[4];
         items.CopyTo(copies, 1);
-        Assert.Equal(new[] { SymbolItemType.Font, SymbolItemType.Circle }, copies.Skip(1).Select(i => i.Type).ToArray());
+        Assert.Equal(new[] { SymbolItemType.Polylin, SymbolItemType.Font, SymbolItemType.Circle }, copies.Skip(1).Select(i => i.Type).ToArray());
         Assert.True(lib.Save());
         lib.Close();
 
@@ -88,6 +88,17 @@ public class SymbolTests
         symbol.LineType = LineMode.BlokenLine;
         Assert.Equal(LineMode.BlokenLine, symbol.LineType);
         Assert.True(symbol.IsAdjust);
+    }
+
+    [Fact]
+    public void SymbolsTheirFlagsAndInfosFreeTheirRecordsOnce()
+    {
+        IDisposable[] owners = { new LineSymbol(), new PointSymbol(), new PolygonSymbol(), new LineSymbol.PAD(), new PointSymbol.PAD(), new PolygonSymbol.PAD(), new LinInfo(), new PntInfo(), new RegInfo() };
+        foreach (IDisposable owner in owners)
+        {
+            owner.Dispose();
+            owner.Dispose();
+        }
     }
 
     [Fact]

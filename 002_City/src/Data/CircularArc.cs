@@ -179,15 +179,14 @@ namespace City.Data
         }
 
         /// <summary>
-        /// Closed when the fmod of end minus start is below epsilon; any negative difference also
-        /// counts, since fmod keeps the sign.
+        /// Closed when end and start are the same angle modulo 2π, the full sweep ToVarLine draws.
         /// </summary>
         public virtual bool IsClosed
         {
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                if (CModule.fmod(this._endAngle - this._startAngle, 6.2831853071795862) < double.Epsilon)
+                if (CModule.abs(CModule.fmod(this._endAngle - this._startAngle, 6.2831853071795862)) < double.Epsilon)
                 {
                     return true;
                 }

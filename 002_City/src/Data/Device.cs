@@ -54,13 +54,12 @@ namespace City.Data
             return this.Url.Equals(dev.Url);
         }
         /// <summary>
-        /// Throws for any argument whose exact type is not Device, subclasses included; a null obj
-        /// throws as well.
+        /// False for null and for any argument whose exact type is not Device, subclasses included.
         /// </summary>
         public override bool Equals(Object obj)
         {
-            if(String.CompareOrdinal(obj.GetType().FullName, "City.Data.Device") != 0)
-                throw new ArgumentException("object is not a City::Data::Device");
+            if(obj == null || String.CompareOrdinal(obj.GetType().FullName, "City.Data.Device") != 0)
+                return false;
             return this.Equals((Device)obj);
         }
 
@@ -85,7 +84,7 @@ namespace City.Data
         }
         public override int CompareTo(Object obj)
         {
-            if (String.CompareOrdinal(obj.GetType().FullName, "City.Data.Device") != 0)
+            if (obj != null && !(obj is Device))
                 throw new ArgumentException("object is not a City::Data::Device");
             return this.CompareTo((Device)obj);
         }

@@ -148,15 +148,14 @@ namespace City.Data
         }
 
         /// <summary>
-        /// Closed whenever end minus start is below epsilon, which includes every arc with end
-        /// before start, because there is no fmod here.
+        /// Closed when end and start are the same angle modulo 2π, the full sweep ToVarLine draws.
         /// </summary>
         public virtual bool IsClosed
         {
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                if ((this._endAngle - this._startAngle) < double.Epsilon)
+                if (CModule.abs(CModule.fmod(this._endAngle - this._startAngle, 6.2831853071795862)) < double.Epsilon)
                 {
                     return true;
                 }

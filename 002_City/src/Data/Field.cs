@@ -201,11 +201,14 @@ namespace City.Data
             byte[] arr = null;
             Field field = null;
 
-            len = (int)stream.Length;
+            len = (int)(stream.Length - stream.Position);
             arr = new byte[len];
-            // A single Read may return fewer bytes than requested; the count it returns is not
-            // checked.
-            stream.Read(arr, 0, len);
+            // A single Read may return fewer bytes than requested, so it is repeated until the
+            // stream ends.
+            int read = 0, n;
+            while (read < len && (n = stream.Read(arr, read, len - read)) > 0)
+                read += n;
+            len = read;
 
             head = (sbyte*)Module1.csz((uint)len);
             IntPtr intPtr = (IntPtr)head;

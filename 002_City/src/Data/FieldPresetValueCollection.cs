@@ -78,11 +78,11 @@ namespace City.Data
 		}
 
 		/// <summary>
-		/// Handlers added in Add or Insert stay attached, so a removed item can still throw on
-		/// duplicates or trigger a flush.
+		/// The removed item's handlers are detached, so its later edits no longer touch the list.
 		/// </summary>
 		public virtual void RemoveAt(int index)
 		{
+			DetachItem(_list[index]);
 			_list.RemoveAt(index);
 
 			if (!_isCaching)
@@ -100,6 +100,8 @@ namespace City.Data
 
 		public virtual void Clear()
 		{
+			foreach (FieldPresetValue item in _list)
+				DetachItem(item);
 			_list.Clear();
 
 			if (!_isCaching)
@@ -153,8 +155,23 @@ namespace City.Data
 			}
 			set
 			{
-				// The indexer setter does no duplicate check and attaches no item handlers.
+				// The same duplicate rule as Add, the list's own slot excepted; the new item takes
+				// over the handlers of the old one.
+				if (!_isCaching)
+				{
+					if (this.FindTitle(value._title, index) >= 0)
+						throw new InvalidOperationException("The same title already exists.");
+					if (this.FindValue(value._value, index) >= 0)
+						throw new InvalidOperationException("The same value already exists.");
+				}
+
+				DetachItem(_list[index]);
 				_list[index] = value;
+
+				value._titleChanging += new FieldPresetValue.EventTitleChanging(OnItemTitleChanging);
+				value._titleChanged += new FieldPresetValue.EventTitleChanged(OnItemTitleChanged);
+				value._valueChanging += new FieldPresetValue.EventValueChanging(OnItemValueChanging);
+				value._valueChanged += new FieldPresetValue.EventValueChanged(OnItemValueChanged);
 
 				if (!_isCaching)
 					FlushItems ();
@@ -269,6 +286,14 @@ namespace City.Data
         {
             if (!_isCaching)
                 FlushItems ();
+        }
+
+        private void DetachItem(FieldPresetValue item)
+        {
+            item._titleChanging -= new FieldPresetValue.EventTitleChanging(OnItemTitleChanging);
+            item._titleChanged -= new FieldPresetValue.EventTitleChanged(OnItemTitleChanged);
+            item._valueChanging -= new FieldPresetValue.EventValueChanging(OnItemValueChanging);
+            item._valueChanged -= new FieldPresetValue.EventValueChanged(OnItemValueChanged);
         }
 
         /// <summary>

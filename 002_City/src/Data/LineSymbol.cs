@@ -61,6 +61,8 @@ namespace City.Data
             if (this._needFree)
             {
                 Module1.delete(this._linInfo);
+                this._linInfo = null;
+                this._needFree = false;
             }
         }
 
@@ -467,6 +469,7 @@ namespace City.Data
                 if (this._pLIN_PAD != null)
                 {
                     Module1.delete(this._pLIN_PAD);
+                    this._pLIN_PAD = null;
                 }
             }
 

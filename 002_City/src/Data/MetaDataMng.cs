@@ -28,12 +28,13 @@ namespace City.Data
         #region IDisposable 成员
 
         /// <summary>
-        /// Releases the native global state; callers that still hold the shared instance are
-        /// affected as well.
+        /// Releases the native global state; the next GetInstance makes a new instance.
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
             Module1.AptGlobalRelease();
+            if (_sMetaDataMng == this)
+                _sMetaDataMng = null;
         }
         public void Dispose()
         {

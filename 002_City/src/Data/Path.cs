@@ -74,8 +74,8 @@ namespace City.Data {
 		}
 		
 		/// <summary>
-		/// Reverses each segment but keeps their order in the list, so FromPoint and ToPoint of the
-		/// whole path are not swapped.
+		/// Reverses each segment and their order in the list, so FromPoint and ToPoint of the whole
+		/// path are swapped.
 		/// </summary>
 		public virtual void ReverseOrientation() {
 			IEnumerator<ISegment> enumerator = this.GetEnumerator();
@@ -93,6 +93,7 @@ namespace City.Data {
 					disposable.Dispose();
 				}
 			}
+			this._segments.Reverse();
 		}
 		
 		/// <summary>

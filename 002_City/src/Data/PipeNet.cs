@@ -58,13 +58,13 @@ namespace City.Data
         #region IDisposable 成员
 
         /// <summary>
-        /// Frees the native pointer whenever it is non-null; the field is not reset to null
-        /// afterwards.
+        /// Frees the native pointer whenever it is non-null and resets it, so it is freed once.
         /// </summary>
         protected virtual unsafe void Dispose(bool disposing)
         {
             if (_pCGeomNetCls != null)
                 Module1.CSFreeXClsPtr(_pCGeomNetCls, 22);
+            _pCGeomNetCls = null;
         }
         public void Dispose()
         {

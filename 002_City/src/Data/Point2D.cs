@@ -82,7 +82,9 @@ namespace City.Data
         public static bool operator ==(Point2D a, Point2D b)
         {
             // The tolerance is the smallest positive double, so this is exact equality of X and Y.
-            // Null operands throw, because X is read without a check.
+            // A null operand equals only another null.
+            if ((object)a == null || (object)b == null)
+                return (object)a == (object)b;
             return Math.Abs(a.X - b.X) < 4.94065645841247E-324 && Math.Abs(a.Y - b.Y) < 4.94065645841247E-324;
         }
 
@@ -138,9 +140,13 @@ namespace City.Data
         private void Dispose_not_disposing()
         {
             // Borrowed memory is never deleted here. There is no finalizer, so an owned block is
-            // freed only by Dispose.
+            // freed only by Dispose, and only once.
             if (_needFree)
+            {
                 Module1.delete(_dot);
+                _dot = null;
+                _needFree = false;
+            }
         }
 
         public void Dispose()

@@ -99,17 +99,12 @@ namespace City.Data
 
         public virtual void CopyTo(Point2D[] arr, int arrayIndex)
         {
-            Point2D pt = null;
-            // This starts at arrayIndex in both the collection and arr, and runs to arr.Length. It
-            // writes into existing elements instead of storing new ones, so every slot must
-            // already hold a Point2D.
-            for (int i = arrayIndex; i < arr.Length; i++)
+            // Every point goes to arr from arrayIndex on, as the enumerator hands it out.
+            for (int i = 0; i < Count; i++)
             {
                 // The element handed out borrows the native record. Writes through it change the
                 // line directly.
-                pt = this[i];
-                arr[i].X = pt.X;
-                arr[i].Y = pt.Y;
+                arr[arrayIndex + i] = this[i];
             }
         }
 
@@ -148,8 +143,7 @@ namespace City.Data
         {
             get
             {
-                // Only the upper bound is checked. A negative index is not rejected.
-                if (index > Count - 1)
+                if (index < 0 || index > Count - 1)
                     throw (new Exception("out of array"));
                 Point2D result4;
                 D_DOT* dotPtr = (D_DOT*)Module1.cxb(_pCVarLine);
@@ -163,7 +157,7 @@ namespace City.Data
 
             set
             {
-                if (index > Count - 1)
+                if (index < 0 || index > Count - 1)
                     throw (new Exception("out of array"));
                 D_DOT* dotPtr = (D_DOT*)Module1.cxb(_pCVarLine);
                 dotPtr[index].dX = value.X;
@@ -226,14 +220,13 @@ namespace City.Data
             D_DOT* pTemp;
             int j = 0;
             int iCount = Module1.cxa(_pCVarLine);
-            // With an empty line, iCount - 1 wraps to uint.MaxValue and the guard then requests
-            // uint.MaxValue bytes.
+            if (index < 0 || index > iCount - 1)
+                throw (new Exception("out of array"));
             uint uCount = (uint)(iCount - 1);
             pTemp = (D_DOT*)Module1.csz(uCount <= 268435455u ? uCount * 16u : uint.MaxValue);
             D_DOT* pdot = (D_DOT*)Module1.cxb(_pCVarLine);
 
-            // Skips the record at index. If index is out of range, nothing is skipped, but only
-            // iCount - 1 records are written back.
+            // Skips the record at index; iCount - 1 records are written back.
             for (i = 0; i < iCount; i++)
             {
                 if (i == index)

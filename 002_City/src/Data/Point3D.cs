@@ -88,7 +88,9 @@ namespace City.Data
         public static bool operator ==(Point3D a, Point3D b)
         {
             // This is exact equality on all three coordinates, because the tolerance is the
-            // smallest positive double. A null operand throws.
+            // smallest positive double. A null operand equals only another null.
+            if ((object)a == null || (object)b == null)
+                return (object)a == (object)b;
             return Math.Abs(a.X - b.X) < 4.94065645841247E-324 && Math.Abs(a.Y - b.Y) < 4.94065645841247E-324 && Math.Abs(a.Z - b.Z) < 4.94065645841247E-324;
         }
 
@@ -157,9 +159,18 @@ namespace City.Data
 
         private void Dispose_not_disposing()
         {
-            // Only memory this wrapper allocated is deleted.
+            // Only memory this wrapper allocated is deleted, and only once.
             if (_needFree)
+            {
                 Module1.delete(_dot);
+                _dot = null;
+                _needFree = false;
+            }
+        }
+
+        ~Point3D()
+        {
+            Dispose(false);
         }
 
         public void Dispose()

@@ -101,15 +101,10 @@ namespace City.Data
 
         public virtual void CopyTo(Point3D[] arr, int arrayIndex)
         {
-            Point3D pt = null;
-            // This uses arrayIndex both as the source index and as the target index. It fills
-            // existing Point3D slots in arr, so a null slot throws.
-            for (int i = arrayIndex; i < arr.Length; i++)
+            // Every point goes to arr from arrayIndex on, as the enumerator hands it out.
+            for (int i = 0; i < Count; i++)
             {
-                pt = this[i];
-                arr[i].X = pt.X;
-                arr[i].Y = pt.Y;
-                arr[i].Z = pt.Z;
+                arr[arrayIndex + i] = this[i];
             }
         }
 
@@ -148,9 +143,7 @@ namespace City.Data
         {
             get
             {
-                // Only the upper bound is checked. A negative index reaches native memory
-                // unchecked.
-                if (index > Count - 1)
+                if (index < 0 || index > Count - 1)
                     throw (new Exception("out of array"));
                 Point3D result12;
                 D_3DOT* pdot = (D_3DOT*)Module1.cxb(_pCVarLine);
@@ -165,7 +158,7 @@ namespace City.Data
 
             set
             {
-                if (index > Count - 1)
+                if (index < 0 || index > Count - 1)
                     throw (new Exception("out of array"));
                 D_3DOT* pdot = (D_3DOT*)Module1.cxb(_pCVarLine);
                 pdot[index].dX = value.X;
@@ -228,13 +221,13 @@ namespace City.Data
             D_3DOT* pTemp;
             int j = 0;
             int iCount = Module1.cxa(_pCVarLine);
-            // An empty line makes this wrap to uint.MaxValue, which gives a uint.MaxValue request.
+            if (index < 0 || index > iCount - 1)
+                throw (new Exception("out of array"));
             uint uCount = (uint)(iCount - 1);
             pTemp = (D_3DOT*)Module1.csz(uCount <= 178956970u ? uCount * 24u : uint.MaxValue);
             D_3DOT* pdot = (D_3DOT*)Module1.cxb(_pCVarLine);
 
-            // Copies every record except the one at index. An out-of-range index leaves iCount
-            // records in the loop, but only iCount - 1 are written back.
+            // Copies every record except the one at index; iCount - 1 are written back.
             for (i = 0; i < iCount; i++)
             {
                 if (i == index)

@@ -281,11 +281,11 @@ namespace City.Data
                     break;
             }
 
-            // Snaps the signed byte to a multiple of 5. The division is integer division, so 13
-            // becomes 10 and 17 becomes 15.
+            // Rounds the signed byte to the nearest multiple of 5, so 12 becomes 10 and 14 becomes
+            // 15.
             if (*(sbyte*)((byte*)rinf + 6) != 0)
             {
-                *(sbyte*)((byte*)rinf + 6) = (sbyte)(Module1.CTRound(*(sbyte*)((byte*)rinf + 6) / 5) * 5);
+                *(sbyte*)((byte*)rinf + 6) = (sbyte)(Module1.CTRound(*(sbyte*)((byte*)rinf + 6) / 5.0) * 5);
             }
             *(sbyte*)((byte*)rinf+37)= 0;
         }

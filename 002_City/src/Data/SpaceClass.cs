@@ -964,11 +964,10 @@ namespace City.Data
         [return: MarshalAs(UnmanagedType.U1)]
         public override bool Equals(object obj)
         {
-            // The type is compared by full name, so subclasses and other types throw instead of
-            // returning false. A null obj throws NullReferenceException.
-            if (obj.GetType().FullName != "City.Data.SpaceClass")
+            // The type is compared by full name, so null, subclasses and other types are not equal.
+            if (obj == null || obj.GetType().FullName != "City.Data.SpaceClass")
             {
-                throw new ArgumentException("object is not a City::Data::SpaceClass");
+                return false;
             }
             Boolean result = this.Equals((SpaceClass)obj);
             return result;
@@ -998,7 +997,8 @@ namespace City.Data
 
         public virtual int CompareTo(object obj)
         {
-            if (obj.GetType().FullName != "City.Data.SpaceClass")
+            // A null obj sorts as CompareTo(SpaceClass) does; a subclass is ordered by its Url too.
+            if (obj != null && !(obj is SpaceClass))
             {
                 throw new ArgumentException("object is not a City::Data::SpaceClass");
             }
@@ -1414,11 +1414,12 @@ namespace City.Data
             {
                 symbol = LineSymbol.Default;
             }
-            // The given symbol is changed in place: its line type is forced to Curve. A symbol
-            // that is shared, or the Default one, stays changed after this call. The same holds in
-            // the other curve Add methods.
+            // The line type is set to Curve for this feature only; the caller's symbol gets its own
+            // back afterwards. The same holds in the other curve Add methods.
+            LineMode lineType = symbol.LineType;
             symbol.LineType = LineMode.Curve;
             long result = AddVarLine(cirarc.ToVarLine(), rcd, symbol);
+            symbol.LineType = lineType;
             return result;
         }
 
@@ -1431,8 +1432,10 @@ namespace City.Data
             {
                 symbol = LineSymbol.Default;
             }
+            LineMode lineType = symbol.LineType;
             symbol.LineType = LineMode.Curve;
             long result = AddVarLine(ellarc.ToVarLine(), rcd, symbol);
+            symbol.LineType = lineType;
             return result;
         }
 
@@ -1454,8 +1457,10 @@ namespace City.Data
             {
                 symbol = LineSymbol.Default;
             }
+            LineMode lineType = symbol.LineType;
             symbol.LineType = LineMode.Curve;
             long result = AddVarLine(bezier.ToVarLine(), rcd, symbol);
+            symbol.LineType = lineType;
             return result;
         }
 
@@ -1468,8 +1473,10 @@ namespace City.Data
             {
                 symbol = LineSymbol.Default;
             }
+            LineMode lineType = symbol.LineType;
             symbol.LineType = LineMode.Curve;
             long result = AddVarLine(spline.ToVarLine(), rcd, symbol);
+            symbol.LineType = lineType;
             return result;
         }
 

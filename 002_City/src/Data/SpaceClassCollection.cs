@@ -80,11 +80,10 @@ namespace City.Data
                arr = new SpaceClass[this.Count-index];
             
 
-           // Writes to arr[i] rather than arr[i - index], so the array must hold at least Count
-           // elements.
-           for (i = index; i < this.Count; i++)
+           // Every class goes to arr from index on.
+           for (i = 0; i < this.Count; i++)
            {
-               arr[i] = _pGeomNet.GetSpaceClass(i);
+               arr[index + i] = _pGeomNet.GetSpaceClass(i);
            }
         }
 

@@ -122,18 +122,18 @@ namespace City.Data
         }
 
         /// <summary>
-        /// Copies to the same index in the array as in the symbol, from index to the last item.
-        /// With 5 items and index 2, items 2 to 4 are copied, into slots 2 to 4.
+        /// Copies every item into the array from index on, as far as the array reaches. With 5
+        /// items and index 2, items 0 to 4 go into slots 2 to 6.
         /// </summary>
         public virtual void CopyTo(SymbolItem [] arr, int index)
         {
-            // An out-of-range start or a null array returns quietly instead of throwing.
-            if (index > Count - 1 || arr == null) return;
+            // A null array returns quietly instead of throwing.
+            if (arr == null) return;
             int i = 0;
             int endIndex = Count;
-            for( i = index; i < endIndex && i < arr.Length; i++)
+            for( i = 0; i < endIndex && index + i < arr.Length; i++)
             {
-                arr[i]=pSymbol.GetItem(i);
+                arr[index + i]=pSymbol.GetItem(i);
             }
         }
 

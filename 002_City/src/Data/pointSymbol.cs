@@ -62,6 +62,8 @@ namespace City.Data
             if (_needFree)
             {
                 Module1.delete(_pntInfo);
+                _pntInfo = null;
+                _needFree = false;
             }
         }
 
@@ -327,6 +329,7 @@ namespace City.Data
                 if (_pPNT_PAD != null)
                 {
                     Module1.delete((void*)_pPNT_PAD);
+                    _pPNT_PAD = null;
                 }
             }
 

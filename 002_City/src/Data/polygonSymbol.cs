@@ -57,6 +57,8 @@ namespace City.Data
             if (_needFree && _regInfo != null)
             {
                 Module1.delete(_regInfo);
+                _regInfo = null;
+                _needFree = false;
             }
         }
 
@@ -326,6 +328,7 @@ namespace City.Data
                 if (_pREG_PAD != null)
                 {
                     Module1.delete((void*)_pREG_PAD);
+                    _pREG_PAD = null;
                 }
             }
 
