@@ -497,6 +497,7 @@ namespace City.Data.Convert.Mobile
 			catch (Exception e)
 			{
 				WriteWarning("插入矢量数据异常中断", e.Message);
+				workingQueue.DequeueBreak();
 			}
 		}
 
@@ -518,6 +519,7 @@ namespace City.Data.Convert.Mobile
 			catch (Exception e)
 			{
 				WriteWarning("插入矢量数据异常中断", e.Message);
+				workingQueue.DequeueBreak();
 			}
 		}
 
@@ -787,6 +789,7 @@ namespace City.Data.Convert.Mobile
 						// A row that fails conversion is skipped without stopping
 						// watchConvertAttributes, so that stopwatch also counts time until the
 						// next successful row.
+						entry.Item.Dispose();
 						continue;
 					}
 
@@ -1207,6 +1210,7 @@ namespace City.Data.Convert.Mobile
 					if (attributeStruct == IntPtr.Zero)
 					{
 						WriteWarning(string.Format("取属性结构失败: 图层 {0} ", layer.MapLayer.Name), null);
+						dataSource.Dispose();
 						continue;
 					}
 
