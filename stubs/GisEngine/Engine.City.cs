@@ -1,4 +1,4 @@
-// Part of the stand-in for the native GIS engine: the functions City.dll (002_City) calls. Native
+// Part of the stand-in for the native GIS engine: the functions City.dll calls. Native
 // char strings are UTF-8 throughout the stand-in (MarshalString, UnmarshalAndCopyString, field
 // names, annotation text, class files).
 using System;

@@ -1,4 +1,4 @@
-// Part of the stand-in for the native GIS engine: the native types City.dll (002_City) names.
+// Part of the stand-in for the native GIS engine: the native types City.dll names.
 // Structs the libraries read by field or offset have exactly that layout; the others are opaque
 // blocks made by Engine.Wrap that lead back to their managed object. Zeroed memory is a valid
 // empty value of every point container below (CVarLine, CPoints, CPolygon, CPolyLine).
