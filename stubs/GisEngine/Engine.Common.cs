@@ -1,4 +1,4 @@
-// Part of the stand-in for the native GIS engine: the functions City.Common.dll (001_CityCommon)
+// Part of the stand-in for the native GIS engine: the functions City.Common.dll
 // calls. Documents, maps and layers are the counted objects of EngineDocument.cs; native windows
 // and dialogs keep the state the library sets and reads and show nothing.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the native types City.Common.dll (001_CityCommon) names. Opaque engine objects
+// Stand-in for the native types City.Common.dll names. Opaque engine objects
 // (documents, maps, layers, controls, dialogs) are blocks made by Engine.Wrap that lead back to
 // their managed model; the structs below that 001 reads or writes by field or by offset have
 // exactly the layout it uses.
