@@ -32,8 +32,7 @@ namespace City.Data
     {
         get
         {
-            Dimension dimension = Dimension.M2Dimension;
-            return dimension;
+            return Dimension.M2Dimension;
         }
     }
     public virtual Envelope Envelope
@@ -47,8 +46,7 @@ namespace City.Data
     {
         get
         {
-            GeometryType type = GeometryType.BezierCurve;
-            return type;
+            return GeometryType.BezierCurve;
         }
     }
     public virtual bool IsEmpty
@@ -67,8 +65,7 @@ namespace City.Data
             {
                 isEmpty = 0;
             }
-            bool flag = isEmpty != 0;
-            return flag;
+            return isEmpty != 0;
         }
     }
     /// <summary>
@@ -92,16 +89,14 @@ namespace City.Data
         {
             // Returns the stored point itself, not a copy; changing its coordinates changes the
             // curve.
-            Point2D point = _ctrlPntsPtr[0];
-            return point;
+            return _ctrlPntsPtr[0];
         }
     }
     public virtual Point2D ToPoint
     {
         get
         {
-            Point2D point = _ctrlPntsPtr[3];
-            return point;
+            return _ctrlPntsPtr[3];
         }
     }
     public virtual bool IsClosed
@@ -129,26 +124,25 @@ namespace City.Data
     /// </summary>
     public virtual void ReverseOrientation()
     {
-        Point2D point2d2 = null;
-        point2d2 = new Point2D();
-        point2d2.X = _ctrlPntsPtr[0].X;
-        point2d2.Y = _ctrlPntsPtr[0].Y;
+        Point2D tempPoint = null;
+        tempPoint = new Point2D();
+        tempPoint.X = _ctrlPntsPtr[0].X;
+        tempPoint.Y = _ctrlPntsPtr[0].Y;
         _ctrlPntsPtr[0].X = _ctrlPntsPtr[3].X;
         _ctrlPntsPtr[0].Y = _ctrlPntsPtr[3].Y;
-        _ctrlPntsPtr[3].X = point2d2.X;
-        _ctrlPntsPtr[3].Y = point2d2.Y;
-        point2d2.X = _ctrlPntsPtr[1].X;
-        point2d2.Y = _ctrlPntsPtr[1].Y;
+        _ctrlPntsPtr[3].X = tempPoint.X;
+        _ctrlPntsPtr[3].Y = tempPoint.Y;
+        tempPoint.X = _ctrlPntsPtr[1].X;
+        tempPoint.Y = _ctrlPntsPtr[1].Y;
         _ctrlPntsPtr[1].X = _ctrlPntsPtr[2].X;
         _ctrlPntsPtr[1].Y = _ctrlPntsPtr[2].Y;
-        _ctrlPntsPtr[2].X = point2d2.X;
-        _ctrlPntsPtr[2].Y = point2d2.Y;
+        _ctrlPntsPtr[2].X = tempPoint.X;
+        _ctrlPntsPtr[2].Y = tempPoint.Y;
     }
     public virtual VarLine ToVarLine()
     {
         // Uses 256 as the default argument to the overload.
-        VarLine line = ToVarLine(256);
-        return line;
+        return ToVarLine(256);
     }
     /// <summary>
     /// Samples the cubic curve in stepNum even parameter steps, so stepNum + 1 vertices from
@@ -197,8 +191,7 @@ namespace City.Data
         {
             throw new Exception("index must be 0-3");
         }
-        Point2D point = _ctrlPntsPtr[index];
-        return point;
+        return _ctrlPntsPtr[index];
     }
 
     protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)

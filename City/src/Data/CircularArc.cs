@@ -48,15 +48,14 @@ namespace City.Data
         /// </summary>
         public virtual VarLine ToVarLine()
         {
-            double stepOfVertexAngle = this._startAngle;
+            double startAngle = this._startAngle;
             double endAngle = this._endAngle;
-            if (stepOfVertexAngle > endAngle)
+            if (startAngle > endAngle)
             {
-                stepOfVertexAngle -= 6.2831853071795862;
+                startAngle -= 6.2831853071795862;
             }
-            double num3 = (CModule.abs(endAngle - stepOfVertexAngle) < double.Epsilon) ? 6.2831853071795862 : (endAngle - stepOfVertexAngle);
-            double num4 = num3 / 16.0;
-            return this.ToVarLine(num4);
+            double sweep = (CModule.abs(endAngle - startAngle) < double.Epsilon) ? 6.2831853071795862 : (endAngle - startAngle);
+            return this.ToVarLine(sweep / 16.0);
         }
 
         /// <summary>
@@ -137,14 +136,14 @@ namespace City.Data
             get
             {
                 double startAngle;
-                double num3;
+                double fromAngle;
                 if (this._reverse)
                 {
-                    num3 = this._endAngle;
+                    fromAngle = this._endAngle;
                 }
                 else
                 {
-                    num3 = this._startAngle;
+                    fromAngle = this._startAngle;
                 }
                 if (this._reverse)
                 {
@@ -154,7 +153,7 @@ namespace City.Data
                 {
                     startAngle = this._startAngle;
                 }
-                return new Point2D(this._center.X + (this._radius * CModule.cos(num3)), this._center.Y + (this._radius * CModule.sin(startAngle)));
+                return new Point2D(this._center.X + (this._radius * CModule.cos(fromAngle)), this._center.Y + (this._radius * CModule.sin(startAngle)));
             }
         }
 
@@ -218,14 +217,14 @@ namespace City.Data
             get
             {
                 double endAngle;
-                double num3;
+                double toAngle;
                 if (this._reverse)
                 {
-                    num3 = this._startAngle;
+                    toAngle = this._startAngle;
                 }
                 else
                 {
-                    num3 = this._endAngle;
+                    toAngle = this._endAngle;
                 }
                 if (this._reverse)
                 {
@@ -235,7 +234,7 @@ namespace City.Data
                 {
                     endAngle = this._endAngle;
                 }
-                return new Point2D(this._center.X + (this._radius * CModule.cos(num3)), this._center.Y + (this._radius * CModule.sin(endAngle)));
+                return new Point2D(this._center.X + (this._radius * CModule.cos(toAngle)), this._center.Y + (this._radius * CModule.sin(endAngle)));
             }
         }
 

@@ -52,15 +52,14 @@ namespace City.Data
         /// </summary>
         public virtual VarLine ToVarLine()
         {
-            double stepOfVertexAngle = this._startAngle;
+            double startAngle = this._startAngle;
             double endAngle = this._endAngle;
-            if (stepOfVertexAngle > endAngle)
+            if (startAngle > endAngle)
             {
-                stepOfVertexAngle -= 6.2831853071795862;
+                startAngle -= 6.2831853071795862;
             }
-            double num3 = (CModule.abs(endAngle - stepOfVertexAngle) < double.Epsilon) ? 6.2831853071795862 : (endAngle - stepOfVertexAngle);
-            double num4 = num3 / 16.0;
-            return this.ToVarLine(num4);
+            double sweep = (CModule.abs(endAngle - startAngle) < double.Epsilon) ? 6.2831853071795862 : (endAngle - startAngle);
+            return this.ToVarLine(sweep / 16.0);
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace City.Data
 		/// </summary>
 		public Field()
 		{
-			this._head = (CFIELD_HEAD*)Module1.@new(52U);
+			this._head = (CFIELD_HEAD*)Module1.@new((uint)sizeof(CFIELD_HEAD));
 			this._needFree = true;
 			this._stru = (CATT_STRU*)0;
 			_index = 0;
@@ -55,7 +55,7 @@ namespace City.Data
 		{
 			this.SyncHead();
 			IntPtr result = (IntPtr)this._head;
-			this._head = (CFIELD_HEAD*)Module1.@new(52U);
+			this._head = (CFIELD_HEAD*)Module1.@new((uint)sizeof(CFIELD_HEAD));
 			this._needFree = true;
 			this._stru = (CATT_STRU*)0;
 			return result;
@@ -211,8 +211,7 @@ namespace City.Data
             len = read;
 
             head = (sbyte*)Module1.csz((uint)len);
-            IntPtr intPtr = (IntPtr)head;
-            Marshal.Copy(arr, 0, intPtr, len);
+            Marshal.Copy(arr, 0, (IntPtr)head, len);
 
             field = new Field();
             Module1.ctn(field._head, head, (uint)len, 0);
@@ -249,7 +248,7 @@ namespace City.Data
 			item = new Field();
             Module1.ctk(item._head, _head);
 
-			return (object)item;
+			return item;
 		}
 
 		/// <summary>
@@ -390,11 +389,11 @@ namespace City.Data
 			set
             {
                 this.SyncHead();
-                int num = *(sbyte*)((nint)_head + 24);
+                int typeCode = *(sbyte*)((nint)_head + 24);
                 // Precision is kept only for type codes 6 and 7; other types ignore the setter.
-                if (num >= 6)
+                if (typeCode >= 6)
                 {
-                    if (num <= 7)
+                    if (typeCode <= 7)
                     {
                         *(sbyte*)((nint)_head + 36) = (sbyte)value;
                     }
@@ -649,7 +648,7 @@ namespace City.Data
 		{
             if (this._stru != null)
             {
-                this._head = (CFIELD_HEAD*)(*(byte**)((nint)_stru + 0x10) + _index * 52);
+                this._head = (CFIELD_HEAD*)(*(byte**)((nint)_stru + 0x10) + _index * sizeof(CFIELD_HEAD));
                 // The preset values follow the slot: taken on first use and after the array moved.
                 if (this._presetValues._head != this._head)
                     this._presetValues.AttachHead(this._head);

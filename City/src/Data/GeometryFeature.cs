@@ -14,10 +14,10 @@ namespace City.Data
         {
             byte* anyLine = (byte*) pCAnyLine;
             VarLine shape = null;
-            EllipticArc arc = null;
+            EllipticArc ellipticArc = null;
             Point2D center = null;
-            CircularArc arc2 = null;
-            Point2D location2 = null;
+            CircularArc circularArc = null;
+            Point2D ellipseCenter = null;
             Point2D location = null;
             // The fields read below are doubles: offsets 48 and 56 hold the centre, and 64 onward
             // hold radius or axis values and angles, so the layout must match the native record
@@ -35,23 +35,23 @@ namespace City.Data
                     // Kind 1 takes only the centre and radius, so its start and end angles are
                     // both 0.
                     location = new Point2D(*((double*) (anyLine + 48)), *((double*) (anyLine + 56)));
-                    arc2 = new CircularArc(location, *((double*) (anyLine + 64)));
-                    this._geometryptr = arc2;
+                    circularArc = new CircularArc(location, *((double*) (anyLine + 64)));
+                    this._geometryptr = circularArc;
                     break;
                 case 3:
-                    location2 = new Point2D(*((double*) (anyLine + 48)), *((double*) (anyLine + 56)));
+                    ellipseCenter = new Point2D(*((double*) (anyLine + 48)), *((double*) (anyLine + 56)));
                     // Kind 3 passes the three doubles at 64, 72 and 80 as major radius, minor
                     // radius and oblique angle, which gives an arc whose start and end angles are
                     // both 0.
-                    arc = new EllipticArc(location2, *((double*) (anyLine + 64)), *((double*) (anyLine + 72)), *((double*) (anyLine + 80)));
-                    this._geometryptr = arc;
+                    ellipticArc = new EllipticArc(ellipseCenter, *((double*) (anyLine + 64)), *((double*) (anyLine + 72)), *((double*) (anyLine + 80)));
+                    this._geometryptr = ellipticArc;
                     break;
                 case 4:
                     center = new Point2D(*((double*) (anyLine + 48)), *((double*) (anyLine + 56)));
                     // Kind 4 reads the doubles at 64, 72 and 80 as radius, start angle and end
                     // angle, and the constructor reduces both angles modulo 2π.
-                    arc2 = new CircularArc(center, *((double*) (anyLine + 64)), *((double*) (anyLine + 72)), *((double*) (anyLine + 80)));
-                    this._geometryptr = arc2;
+                    circularArc = new CircularArc(center, *((double*) (anyLine + 64)), *((double*) (anyLine + 72)), *((double*) (anyLine + 80)));
+                    this._geometryptr = circularArc;
                     break;
             }
         }

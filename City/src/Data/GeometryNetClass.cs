@@ -13,8 +13,7 @@ namespace City.Data
         /// </summary>
         public static GeometryNetClass Create(GDataBase database, string name, int dsId, SpaceClass[] arrCls)
         {
-             GeometryNetClass pGeomNet = GeometryNetClass.Create(database, name, dsId, arrCls, 0.0015);
-            return pGeomNet;
+            return GeometryNetClass.Create(database, name, dsId, arrCls, 0.0015);
         }
         /// <summary>
         /// Creates the network in the database from the given classes; null when the engine
@@ -49,7 +48,7 @@ namespace City.Data
         {
             get
             {
-                return new IntPtr((void*)_pCGeomNetCls);
+                return new IntPtr(_pCGeomNetCls);
             }
         }
 
@@ -70,7 +69,7 @@ namespace City.Data
 
         public virtual unsafe IntPtr DetachHandle()
         {
-            IntPtr result = new IntPtr((void*)_pCGeomNetCls);
+            IntPtr result = new IntPtr(_pCGeomNetCls);
             _pCGeomNetCls = null;
             _needFree = false;
             return result;

@@ -92,7 +92,7 @@ namespace City.Data
             LINSTYLE_INFOstruct* info = this._linInfo;
             this._linInfo = (LINSTYLE_INFOstruct*) Module1.@new((uint) sizeof(LINSTYLE_INFOstruct));
             this._needFree = true;
-            return new IntPtr((void*) info);
+            return new IntPtr(info);
         }
 
         /// <summary>
@@ -103,9 +103,7 @@ namespace City.Data
         {
             get
             {
-                IntPtr ptr;
-                IntPtr ptr2 = new IntPtr((void*) this._linInfo);
-                ptr = ptr2;
+                IntPtr ptr = new IntPtr(this._linInfo);
                 return ptr;
             }
         }
@@ -114,8 +112,7 @@ namespace City.Data
         {
             get
             {
-                SymbolType lineStyle = SymbolType.LineStyle;
-                return lineStyle;
+                return SymbolType.LineStyle;
             }
         }
 
@@ -180,7 +177,7 @@ namespace City.Data
             get
             {
                 LineEndsFlagOption option;
-                option = new LineEndsFlagOption(new IntPtr((void*) this._linInfo));
+                option = new LineEndsFlagOption(new IntPtr(this._linInfo));
                 return option;
             }
         }
@@ -321,8 +318,7 @@ namespace City.Data
                 {
                     flag = false;
                 }
-                bool flag1 = flag;
-                return flag1;
+                return flag;
             }
             [param: MarshalAs(UnmanagedType.U1)]
             set
@@ -388,10 +384,10 @@ namespace City.Data
         /// </summary>
         public virtual Bitmap ToBitmap(Size size)
         {
-            Bitmap symbol = null;
-            symbol = new Bitmap(size.Width, size.Height, PixelFormat.Format32bppArgb);
-            this.ToBitmap(symbol);
-            return symbol;
+            Bitmap bitmap = null;
+            bitmap = new Bitmap(size.Width, size.Height, PixelFormat.Format32bppArgb);
+            this.ToBitmap(bitmap);
+            return bitmap;
         }
 
         /// <summary>
@@ -480,9 +476,7 @@ namespace City.Data
             {
                 get
                 {
-                    IntPtr ptr;
-                    IntPtr ptr2 = new IntPtr((void*) this._pLIN_PAD);
-                    ptr = ptr2;
+                    IntPtr ptr = new IntPtr(this._pLIN_PAD);
                     return ptr;
                 }
             }

@@ -119,11 +119,11 @@ namespace City.Data
         {
             if (arrCharacter == null)
                 return false;
-            Character arrChar = Character.Null;
+            Character combined = Character.Null;
             int i = 0;
             for (i = 0; i < arrCharacter.Length; i++)
-                arrChar = arrChar | arrCharacter[i];
-            return SetCaracter(cls, arrChar);
+                combined = combined | arrCharacter[i];
+            return SetCaracter(cls, combined);
         }
         public unsafe bool SetCaracter(SpaceClass cls, Character character)
         {
@@ -178,8 +178,8 @@ namespace City.Data
         {
             IntPtr handel = cls.ObjectClsHandle;
             CSFeatureCls* pCls = (CSFeatureCls*)handel.ToPointer();
-            int num = Module1.CSFeatureCls_GetFieldCodeNum(pCls);
-            FieldCodeItem[] arrItem = new FieldCodeItem[num > 0 ? num : 0];
+            int count = Module1.CSFeatureCls_GetFieldCodeNum(pCls);
+            FieldCodeItem[] arrItem = new FieldCodeItem[count > 0 ? count : 0];
             for (int i = 0; i < arrItem.Length; i++)
             {
                 string code = null;

@@ -47,7 +47,7 @@ namespace City.Data
             CPoints* points = this._points;
             this._points = (CPoints*) Module1.@new((uint) sizeof(CPoints));
             this._needFree = true;
-            return new IntPtr((void*) points);
+            return new IntPtr(points);
         }
 
         /// <summary>
@@ -78,9 +78,9 @@ namespace City.Data
         /// </summary>
         public void AddRange(Point3D[] points)
         {
-            foreach (Point3D pointd in points)
+            foreach (Point3D point in points)
             {
-                this.Add(pointd);
+                this.Add(point);
             }
         }
 
@@ -97,24 +97,24 @@ namespace City.Data
         /// </summary>
         public virtual unsafe IEnumerator<Point3D> GetEnumerator()
         {
-            int num;
+            int i;
             List<Point3D> list = new List<Point3D>(CModule.cyz(this._points));
-            for (num = 0; num < CModule.cyz(this._points); num++)
+            for (i = 0; i < CModule.cyz(this._points); i++)
             {
-                list.Add(new Point3D(new IntPtr((byte*) CModule.cza(this._points) + (num * 0x18))));
+                list.Add(new Point3D(new IntPtr((byte*) CModule.cza(this._points) + (i * sizeof(D_3DOT)))));
             }
             return list.GetEnumerator();
         }
 
         public virtual unsafe IEnumerator GetObjectEnumerator()
         {
-            int num;
-            Point3D[] pointdArray = new Point3D[CModule.cyz(this._points)];
-            for (num = 0; num < CModule.cyz(this._points); num++)
+            int i;
+            Point3D[] pointArray = new Point3D[CModule.cyz(this._points)];
+            for (i = 0; i < CModule.cyz(this._points); i++)
             {
-                pointdArray[num] = new Point3D(new IntPtr((byte*) CModule.cza(this._points) + (num * 0x18)));
+                pointArray[i] = new Point3D(new IntPtr((byte*) CModule.cza(this._points) + (i * sizeof(D_3DOT))));
             }
-            return pointdArray.GetEnumerator();
+            return pointArray.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
@@ -172,7 +172,7 @@ namespace City.Data
         {
             get
             {
-                return new IntPtr((void*) this._points);
+                return new IntPtr(this._points);
             }
         }
 
@@ -184,7 +184,7 @@ namespace City.Data
         {
             get
             {
-                return new Point3D(new IntPtr((byte*) CModule.cza(this._points) + (i * 0x18)));
+                return new Point3D(new IntPtr((byte*) CModule.cza(this._points) + (i * sizeof(D_3DOT))));
             }
         }
 

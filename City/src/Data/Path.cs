@@ -210,24 +210,22 @@ namespace City.Data {
 		}
 		
 		public virtual System.Collections.Generic.IEnumerator<ISegment> GetEnumerator() {
-			IEnumerator<ISegment> tempVar = this._segments.GetEnumerator();
-			return tempVar;
+			return this._segments.GetEnumerator();
 		}
 		
 		/// <summary>
 		/// Non-generic enumerator used by the explicit IEnumerable implementation.
 		/// </summary>
 		public virtual System.Collections.IEnumerator GetEnumerator2() {
-			IEnumerator tempVar = this.GetEnumerator();
-			return tempVar;
+			return this.GetEnumerator();
 		}
 		
 		IEnumerator IEnumerable.GetEnumerator() {
 			return this.GetEnumerator2();
 		}
 		
-		protected virtual void Dispose([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)] bool a) {
-			if (a) {
+		protected virtual void Dispose([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing) {
+			if (disposing) {
 				this.Destroy();
 			}
 			else {

@@ -59,13 +59,11 @@ namespace City.Data {
 		/// enumerating throws.
 		/// </summary>
 		public virtual System.Collections.Generic.IEnumerator<Path> GetEnumerator() {
-			IEnumerator<Path> tempVar = this._paths.GetEnumerator();
-			return tempVar;
+			return this._paths.GetEnumerator();
 		}
 		
 		public virtual System.Collections.IEnumerator GetObjectEnumerator() {
-			IEnumerator tempVar = this.GetEnumerator();
-			return tempVar;
+			return this.GetEnumerator();
 		}
 		
 		IEnumerator IEnumerable.GetEnumerator() {
@@ -88,8 +86,8 @@ namespace City.Data {
 		/// <summary>
 		/// Nothing is released here; disposing the collection does not dispose the paths it holds.
 		/// </summary>
-		protected virtual void Dispose([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)] bool a) {
-			if (a) {
+		protected virtual void Dispose([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing) {
+			if (disposing) {
 				this.Destroy();
 			}
 			else {

@@ -19,7 +19,7 @@ namespace City.Data
         {
             get
             {
-                return new IntPtr((void*)_pCGeomNetCls);
+                return new IntPtr(_pCGeomNetCls);
             }
         }
 
@@ -38,7 +38,7 @@ namespace City.Data
         public unsafe void Initalize(CGeomNetCls* pCGeomNetCls)
         {
             if (_pCGeomNetCls != null && _pCGeomNetCls != pCGeomNetCls)
-                Module1.CSFreeXClsPtr(_pCGeomNetCls, 22);
+                Module1.CSFreeXClsPtr(_pCGeomNetCls, (int)SpaceType.GeometryNetCls);
             _pCGeomNetCls = pCGeomNetCls;
             if (pCGeomNetCls == null)
             {
@@ -63,7 +63,7 @@ namespace City.Data
         protected virtual unsafe void Dispose(bool disposing)
         {
             if (_pCGeomNetCls != null)
-                Module1.CSFreeXClsPtr(_pCGeomNetCls, 22);
+                Module1.CSFreeXClsPtr(_pCGeomNetCls, (int)SpaceType.GeometryNetCls);
             _pCGeomNetCls = null;
         }
         public void Dispose()

@@ -21,17 +21,17 @@ namespace City.Data
 
                 ClassCollection._dicDatabase = new Dictionary<string, ClassCollection>();
 
-            PipeTemplate tmpTopographicMap = null;
+            PipeTemplate tmpPipeTemplate = null;
             ClassCollection tmpClassCollection = null;
             ClassCollection._dicDatabase.TryGetValue(url, out tmpClassCollection);
-            tmpTopographicMap = (PipeTemplate)tmpClassCollection;
-            if (tmpTopographicMap == null)
+            tmpPipeTemplate = (PipeTemplate)tmpClassCollection;
+            if (tmpPipeTemplate == null)
             {
-                tmpTopographicMap = new PipeTemplate();
-                tmpTopographicMap.Initalize(url);
-                ClassCollection._dicDatabase.Add(url, tmpTopographicMap);
+                tmpPipeTemplate = new PipeTemplate();
+                tmpPipeTemplate.Initalize(url);
+                ClassCollection._dicDatabase.Add(url, tmpPipeTemplate);
             }
-            return tmpTopographicMap;
+            return tmpPipeTemplate;
         }
         #endregion
 
@@ -116,8 +116,7 @@ namespace City.Data
             /// </summary>
             public Device AddDevice(Device dev)
         {
-            Device newDevice = this.NewDevice(dev.Name, dev.GeomType, dev.GetFields());
-            return newDevice;
+            return this.NewDevice(dev.Name, dev.GeomType, dev.GetFields());
         }
     }
 }

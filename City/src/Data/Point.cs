@@ -62,7 +62,7 @@ namespace City.Data
             CPoints* points = this._points;
             this._points = NewPoints();
             this._needFree = true;
-            return new IntPtr((void*) points);
+            return new IntPtr(points);
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace City.Data
         {
             get
             {
-                return new IntPtr((void*) this._points);
+                return new IntPtr(this._points);
             }
         }
 
@@ -175,14 +175,12 @@ namespace City.Data
             get
             {
                 this.SafeValidate();
-                double num = *((double*) CModule.cza(this._points));
-                return num;
+                return *((double*) CModule.cza(this._points));
             }
             set
             {
                 this.SafeValidate();
-                double num = value;
-                *((double*) CModule.cza(this._points)) = num;
+                *((double*) CModule.cza(this._points)) = value;
             }
         }
 
@@ -191,14 +189,12 @@ namespace City.Data
             get
             {
                 this.SafeValidate();
-                double num = *((double*) ((byte*) CModule.cza(this._points) + 8));
-                return num;
+                return *((double*) ((byte*) CModule.cza(this._points) + 8));
             }
             set
             {
                 this.SafeValidate();
-                double num = value;
-                *((double*) ((byte*) CModule.cza(this._points) + 8)) = num;
+                *((double*) ((byte*) CModule.cza(this._points) + 8)) = value;
             }
         }
 
@@ -207,14 +203,12 @@ namespace City.Data
             get
             {
                 this.SafeValidate();
-                double num = *((double*) ((byte*) CModule.cza(this._points) + 0x10));
-                return num;
+                return *((double*) ((byte*) CModule.cza(this._points) + 0x10));
             }
             set
             {
                 this.SafeValidate();
-                double num = value;
-                *((double*) ((byte*) CModule.cza(this._points) + 0x10)) = num;
+                *((double*) ((byte*) CModule.cza(this._points) + 0x10)) = value;
             }
         }
 

@@ -15,7 +15,7 @@ namespace City.Data
         public Point2D(Point2D point)
         {
             // Allocates its own copy, so later edits to the source point do not show here.
-            _dot = (D_DOT*)Module1.@new(16U);
+            _dot = (D_DOT*)Module1.@new((uint)sizeof(D_DOT));
             _needFree = true;
             _dot->dX = point.X;
             _dot->dY = point.Y;
@@ -23,7 +23,7 @@ namespace City.Data
 
         public Point2D(double x, double y)
         {
-            _dot = (D_DOT*)Module1.@new(16U);
+            _dot = (D_DOT*)Module1.@new((uint)sizeof(D_DOT));
             _needFree = true;
             _dot->dX = x;
             _dot->dY = y;
@@ -38,9 +38,9 @@ namespace City.Data
 
         public Point2D()
         {
-            _dot = (D_DOT*)Module1.@new(16U);
+            _dot = (D_DOT*)Module1.@new((uint)sizeof(D_DOT));
             _needFree = true;
-            Module1.memset(_dot, 0, 16U);
+            Module1.memset(_dot, 0, (uint)sizeof(D_DOT));
         }
 
         public virtual void AttachHandle(IntPtr pD_DOT)
@@ -59,23 +59,18 @@ namespace City.Data
         /// </summary>
         public virtual IntPtr DetachHandle()
         {
-            IntPtr result1;
             D_DOT* pdot = _dot;
-            _dot = (D_DOT*)Module1.@new(16U);
+            _dot = (D_DOT*)Module1.@new((uint)sizeof(D_DOT));
             _needFree = true;
-            Module1.memset(_dot, 0, 16U);
-            IntPtr result2;
-            result1 = result2 = new IntPtr(pdot);
-            return result1;
+            Module1.memset(_dot, 0, (uint)sizeof(D_DOT));
+            return new IntPtr(pdot);
         }
 
         public virtual IntPtr Handle
         {
             get
             {
-                IntPtr result;
-                result = new IntPtr(_dot);
-                return result;
+                return new IntPtr(_dot);
             }
         }
 
@@ -85,7 +80,7 @@ namespace City.Data
             // A null operand equals only another null.
             if ((object)a == null || (object)b == null)
                 return (object)a == (object)b;
-            return Math.Abs(a.X - b.X) < 4.94065645841247E-324 && Math.Abs(a.Y - b.Y) < 4.94065645841247E-324;
+            return Math.Abs(a.X - b.X) < double.Epsilon && Math.Abs(a.Y - b.Y) < double.Epsilon;
         }
 
         public static bool operator !=(Point2D a, Point2D b)
@@ -97,8 +92,7 @@ namespace City.Data
         {
             get
             {
-                double result = _dot->dX;
-                return result;
+                return _dot->dX;
             }
 
             set
@@ -111,8 +105,7 @@ namespace City.Data
         {
             get
             {
-                double result = _dot->dY;
-                return result;
+                return _dot->dY;
             }
 
             set

@@ -49,9 +49,7 @@ namespace City.Data
         {
             get
             {
-                IntPtr result;
-                result = new IntPtr(_pCVarLine);
-                return result;
+                return new IntPtr(_pCVarLine);
             }
         }
 
@@ -59,8 +57,7 @@ namespace City.Data
         {
             get
             {
-                int result = Module1.cxa(_pCVarLine);
-                return result;
+                return Module1.cxa(_pCVarLine);
             }
         }
 
@@ -68,8 +65,7 @@ namespace City.Data
         {
             get
             {
-                bool result = false;
-                return result;
+                return false;
             }
         }
 
@@ -92,7 +88,7 @@ namespace City.Data
             D_DOT* dotPtr = (D_DOT*)Module1.cxb(_pCVarLine);
             int i;
             for (i = 0; i < Module1.cxa(_pCVarLine); i++)
-                if (Math.Abs(dotPtr[i].dX - item.X) < 4.94065645841247E-324 && Math.Abs(dotPtr[i].dY - item.Y) < 4.94065645841247E-324)
+                if (Math.Abs(dotPtr[i].dX - item.X) < double.Epsilon && Math.Abs(dotPtr[i].dY - item.Y) < double.Epsilon)
                     return true;
             return false;
         }
@@ -110,28 +106,26 @@ namespace City.Data
 
         public virtual bool Remove(Point2D item)
         {
-            bool result6;
+            bool result;
             int index = IndexOf(item);
             if (index < 0)
-                result6 = false;
+                result = false;
             else
             {
                 RemoveAt(index);
-                result6 = true;
+                result = true;
             }
-            return result6;
+            return result;
         }
 
         public virtual IEnumerator<Point2D> GetEnumerator()
         {
-            IEnumerator<Point2D> result = new Point2DCollectionEnumerator(Handle);
-            return result;
+            return new Point2DCollectionEnumerator(Handle);
         }
 
         public virtual System.Collections.IEnumerator GetObjectEnumerator()
         {
-            System.Collections.IEnumerator result = GetEnumerator();
-            return result;
+            return GetEnumerator();
         }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
@@ -145,14 +139,10 @@ namespace City.Data
             {
                 if (index < 0 || index > Count - 1)
                     throw (new Exception("out of array"));
-                Point2D result4;
                 D_DOT* dotPtr = (D_DOT*)Module1.cxb(_pCVarLine);
-                Point2D result3;
                 // The wrapper points into the line's buffer. The buffer can move after Insert,
                 // RemoveAt or Add, which would leave the wrapper pointing at stale memory.
-                result3 = new Point2D(new IntPtr(dotPtr + index));
-                result4 = result3;
-                return result4;
+                return new Point2D(new IntPtr(dotPtr + index));
             }
 
             set
@@ -167,17 +157,14 @@ namespace City.Data
 
         public virtual int IndexOf(Point2D item)
         {
-            int result;
             int i;
             D_DOT* dotPtr = (D_DOT*)Module1.cxb(_pCVarLine);
             for (i = 0; i < Module1.cxa(_pCVarLine); i++)
-                if (Math.Abs(dotPtr[i].dX - item.X) < 4.94065645841247E-324 && Math.Abs(dotPtr[i].dY - item.Y) < 4.94065645841247E-324)
+                if (Math.Abs(dotPtr[i].dX - item.X) < double.Epsilon && Math.Abs(dotPtr[i].dY - item.Y) < double.Epsilon)
                 {
-                    result = i;
-                    return result;
+                    return i;
                 }
-            result = -1;
-            return result;
+            return -1;
         }
 
         public virtual void Insert(int index, Point2D item)
@@ -198,16 +185,16 @@ namespace City.Data
             {
                 if (i == index)
                 {
-                    Module1.memcpy(pTemp + j, item._dot, 16U);
+                    Module1.memcpy(pTemp + j, item._dot, (uint)sizeof(D_DOT));
                     j++;
                 }
-                Module1.memcpy(pTemp + j, pdot + i, 16U);
+                Module1.memcpy(pTemp + j, pdot + i, (uint)sizeof(D_DOT));
                 j++;
             }
             // When index equals the count, or is outside the range, no slot was filled inside the
             // loop. In that case item is appended at the end.
             if (j == iCount)
-                Module1.memcpy(pTemp + j, item._dot, 16U);
+                Module1.memcpy(pTemp + j, item._dot, (uint)sizeof(D_DOT));
             // The whole point array is replaced with the rebuilt buffer, and then the temporary
             // buffer is released.
             Module1.cwz(_pCVarLine, pTemp, iCount + 1, 2, 0);
@@ -232,7 +219,7 @@ namespace City.Data
                 if (i == index)
                     continue;
                 else
-                    Module1.memcpy(pTemp + j, pdot + i, 16U);
+                    Module1.memcpy(pTemp + j, pdot + i, (uint)sizeof(D_DOT));
                 j++;
             }
             Module1.cwz(_pCVarLine, pTemp, iCount - 1, 2, 0);
@@ -241,10 +228,9 @@ namespace City.Data
 
         public virtual void AddRange(Point2D[] points)
         {
-            Point2D[] componentArray = points;
-            for (int i = 0; i < componentArray.Length; i++)
+            for (int i = 0; i < points.Length; i++)
             {
-                Point2D pt = componentArray[i];
+                Point2D pt = points[i];
                 Module1.ctr(_pCVarLine, pt.Handle.ToPointer(), 1, 2, 0);
             }
         }
@@ -318,8 +304,7 @@ namespace City.Data
             {
                 get
                 {
-                    Object result = Current;
-                    return result;
+                    return Current;
                 }
             }
 
@@ -327,28 +312,24 @@ namespace City.Data
             {
                 get
                 {
-                    Point2D result4;
                     D_DOT* dotPtr = (D_DOT*)Module1.cxb(_pCVarLine);
-                    Point2D result3;
                     // The point borrows the native record at _index. It is only valid after
                     // MoveNext has returned true.
-                    result3 = new Point2D(new IntPtr(dotPtr + _index));
-                    result4 = result3;
-                    return result4;
+                    return new Point2D(new IntPtr(dotPtr + _index));
                 }
             }
 
             public virtual bool MoveNext()
             {
-                bool result1;
+                bool result;
                 if (_index < Module1.cxa(_pCVarLine) - 1)
                 {
                     _index = _index + 1;
-                    result1 = true;
+                    result = true;
                 }
                 else
-                    result1 = false;
-                return result1;
+                    result = false;
+                return result;
             }
 
             public virtual void Reset()

@@ -14,7 +14,7 @@ namespace City.Data
 
         public Point3D(double x, double y, double z)
         {
-            _dot = (D_3DOT*)Module1.@new(24U);
+            _dot = (D_3DOT*)Module1.@new((uint)sizeof(D_3DOT));
             _needFree = true;
             _dot->dX = x;
             _dot->dY = y;
@@ -30,9 +30,9 @@ namespace City.Data
 
         public Point3D()
         {
-            _dot = (D_3DOT*)Module1.@new(24U);
+            _dot = (D_3DOT*)Module1.@new((uint)sizeof(D_3DOT));
             _needFree = true;
-            Module1.memset(_dot, 0, 24U);
+            Module1.memset(_dot, 0, (uint)sizeof(D_3DOT));
         }
 
         public virtual void AttachHandle(IntPtr pD_3DOT)
@@ -51,23 +51,18 @@ namespace City.Data
         /// </summary>
         public virtual IntPtr DetachHandle()
         {
-            IntPtr result1;
             D_3DOT* pdot = _dot;
-            _dot = (D_3DOT*)Module1.@new(24U);
+            _dot = (D_3DOT*)Module1.@new((uint)sizeof(D_3DOT));
             _needFree = true;
-            Module1.memset(_dot, 0, 24U);
-            IntPtr result2;
-            result1 = result2 = new IntPtr(pdot);
-            return result1;
+            Module1.memset(_dot, 0, (uint)sizeof(D_3DOT));
+            return new IntPtr(pdot);
         }
 
         public virtual IntPtr Handle
         {
             get
             {
-                IntPtr result;
-                result = new IntPtr(_dot);
-                return result;
+                return new IntPtr(_dot);
             }
         }
 
@@ -81,8 +76,7 @@ namespace City.Data
             result = new Point2D();
             result.X = p3.X;
             result.Y = p3.Y;
-            Point2D result1 = result;
-            return result1;
+            return result;
         }
 
         public static bool operator ==(Point3D a, Point3D b)
@@ -91,7 +85,7 @@ namespace City.Data
             // smallest positive double. A null operand equals only another null.
             if ((object)a == null || (object)b == null)
                 return (object)a == (object)b;
-            return Math.Abs(a.X - b.X) < 4.94065645841247E-324 && Math.Abs(a.Y - b.Y) < 4.94065645841247E-324 && Math.Abs(a.Z - b.Z) < 4.94065645841247E-324;
+            return Math.Abs(a.X - b.X) < double.Epsilon && Math.Abs(a.Y - b.Y) < double.Epsilon && Math.Abs(a.Z - b.Z) < double.Epsilon;
         }
 
         public static bool operator !=(Point3D a, Point3D b)
@@ -103,8 +97,7 @@ namespace City.Data
         {
             get
             {
-                double result = _dot->dX;
-                return result;
+                return _dot->dX;
             }
 
             set
@@ -117,8 +110,7 @@ namespace City.Data
         {
             get
             {
-                double result = _dot->dY;
-                return result;
+                return _dot->dY;
             }
 
             set
@@ -131,8 +123,7 @@ namespace City.Data
         {
             get
             {
-                double result = _dot->dZ;
-                return result;
+                return _dot->dZ;
             }
 
             set

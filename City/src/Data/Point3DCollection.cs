@@ -48,9 +48,7 @@ namespace City.Data
         {
             get
             {
-                IntPtr result;
-                result = new IntPtr(_pCVarLine);
-                return result;
+                return new IntPtr(_pCVarLine);
             }
         }
 
@@ -58,8 +56,7 @@ namespace City.Data
         {
             get
             {
-                int result = Module1.cxa(_pCVarLine);
-                return result;
+                return Module1.cxa(_pCVarLine);
             }
         }
 
@@ -67,8 +64,7 @@ namespace City.Data
         {
             get
             {
-                bool result = false;
-                return result;
+                return false;
             }
         }
 
@@ -93,7 +89,7 @@ namespace City.Data
             {
                 // The tolerance is the smallest positive double, so this is exact equality on X, Y
                 // and Z.
-                if (Math.Abs(pdot[i].dX - item.X) < 4.94065645841247E-324 && Math.Abs(pdot[i].dY - item.Y) < 4.94065645841247E-324 && Math.Abs(pdot[i].dZ - item.Z) < 4.94065645841247E-324)
+                if (Math.Abs(pdot[i].dX - item.X) < double.Epsilon && Math.Abs(pdot[i].dY - item.Y) < double.Epsilon && Math.Abs(pdot[i].dZ - item.Z) < double.Epsilon)
                     return true;
             }
             return false;
@@ -110,28 +106,26 @@ namespace City.Data
 
         public virtual bool Remove(Point3D item)
         {
-            bool result6;
+            bool result;
             int index = IndexOf(item);
             if (index < 0)
-                result6 = false;
+                result = false;
             else
             {
                 RemoveAt(index);
-                result6 = true;
+                result = true;
             }
-            return result6;
+            return result;
         }
 
         public virtual IEnumerator<Point3D> GetEnumerator()
         {
-            IEnumerator<Point3D> result8 = new Point3DCollectionEnumerator(Handle);
-            return result8;
+            return new Point3DCollectionEnumerator(Handle);
         }
 
         public virtual System.Collections.IEnumerator GetObjectEnumerator()
         {
-            System.Collections.IEnumerator result9 = GetEnumerator();
-            return result9;
+            return GetEnumerator();
         }
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
@@ -145,15 +139,13 @@ namespace City.Data
             {
                 if (index < 0 || index > Count - 1)
                     throw (new Exception("out of array"));
-                Point3D result12;
                 D_3DOT* pdot = (D_3DOT*)Module1.cxb(_pCVarLine);
-                Point3D result13;
+                Point3D result;
                 // This first allocates an owned zeroed block. AttachHandle frees that block and
                 // then borrows the line's record.
-                result13 = new Point3D();
-                result13.AttachHandle(new IntPtr(pdot + index));
-                result12 = result13;
-                return result12;
+                result = new Point3D();
+                result.AttachHandle(new IntPtr(pdot + index));
+                return result;
             }
 
             set
@@ -169,19 +161,16 @@ namespace City.Data
 
         public virtual int IndexOf(Point3D item)
         {
-            int result;
             int i;
             D_3DOT* pdot = (D_3DOT*)Module1.cxb(_pCVarLine);
             for (i = 0; i < Module1.cxa(_pCVarLine); i++)
             {
-                if (Math.Abs(pdot[i].dX - item.X) < 4.94065645841247E-324 && Math.Abs(pdot[i].dY - item.Y) < 4.94065645841247E-324 && Math.Abs(pdot[i].dZ - item.Z) < 4.94065645841247E-324)
+                if (Math.Abs(pdot[i].dX - item.X) < double.Epsilon && Math.Abs(pdot[i].dY - item.Y) < double.Epsilon && Math.Abs(pdot[i].dZ - item.Z) < double.Epsilon)
                 {
-                    result = i;
-                    return result;
+                    return i;
                 }
             }
-            result = -1;
-            return result;
+            return -1;
         }
 
         public virtual void Insert(int index, Point3D item)
@@ -202,15 +191,15 @@ namespace City.Data
             {
                 if (i == index)
                 {
-                    Module1.memcpy(pTemp + j, item._dot, 24U);
+                    Module1.memcpy(pTemp + j, item._dot, (uint)sizeof(D_3DOT));
                     j++;
                 }
-                Module1.memcpy(pTemp + j, pdot + i, 24U);
+                Module1.memcpy(pTemp + j, pdot + i, (uint)sizeof(D_3DOT));
                 j++;
             }
             // An index equal to the count, or out of range, appends item at the end.
             if (j == iCount)
-                Module1.memcpy(pTemp + j, item._dot, 24U);
+                Module1.memcpy(pTemp + j, item._dot, (uint)sizeof(D_3DOT));
             Module1.cwz(_pCVarLine, pTemp, iCount + 1, 3, 0);
             Module1.crm(pTemp);
         }
@@ -233,7 +222,7 @@ namespace City.Data
                 if (i == index)
                     continue;
                 else
-                    Module1.memcpy(pTemp + j, pdot + i, 24U);
+                    Module1.memcpy(pTemp + j, pdot + i, (uint)sizeof(D_3DOT));
                 j++;
             }
             Module1.cwz(_pCVarLine, pTemp, iCount - 1, 3, 0);
@@ -242,11 +231,10 @@ namespace City.Data
 
         public virtual void AddRange(Point3D[] points)
         {
-            Point3D[] componentArray = points;
-            for (int i = 0; i < componentArray.Length; i++)
+            for (int i = 0; i < points.Length; i++)
             {
-                Point3D dP = componentArray[i];
-                Module1.ctr(_pCVarLine, dP.Handle.ToPointer(), 1, 3, 0);
+                Point3D point = points[i];
+                Module1.ctr(_pCVarLine, point.Handle.ToPointer(), 1, 3, 0);
             }
         }
 
@@ -320,8 +308,7 @@ namespace City.Data
             {
                 get
                 {
-                    Object result = Current;
-                    return result;
+                    return Current;
                 }
             }
 
@@ -329,29 +316,27 @@ namespace City.Data
             {
                 get
                 {
-                    Point3D result4;
                     D_3DOT* pdot = (D_3DOT*)Module1.cxb(_pCVarLine);
-                    Point3D result5;
-                    result5 = new Point3D();
+                    Point3D result;
+                    result = new Point3D();
                     // The owned block from the constructor is freed here. The returned point then
                     // borrows the record at _index.
-                    result5.AttachHandle(new IntPtr(pdot + _index));
-                    result4 = result5;
-                    return result4;
+                    result.AttachHandle(new IntPtr(pdot + _index));
+                    return result;
                 }
             }
 
             public virtual bool MoveNext()
             {
-                bool result1;
+                bool result;
                 if (_index < Module1.cxa(_pCVarLine) - 1)
                 {
                     _index = _index + 1;
-                    result1 = true;
+                    result = true;
                 }
                 else
-                    result1 = false;
-                return result1;
+                    result = false;
+                return result;
             }
 
             public virtual void Reset()

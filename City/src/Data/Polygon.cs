@@ -30,16 +30,16 @@ namespace City.Data
             CPolygon* polygon;
             int vertexIndex;
             Point2DCollection points = null;
-            Polygon polygon2 = null;
+            Polygon result = null;
             int dotIndex;
             int offset = 0;
             Point2D location = null;
-            polygon2 = new Polygon();
+            result = new Polygon();
             polygon = polygonk9._polygon;
             for (index = 0; index < CModule.czf(polygon); index++)
             {
                 points = new Point2DCollection();
-                for (vertexIndex = 0; vertexIndex < ((int*) CModule.cze(polygon))[index]; vertexIndex++)
+                for (vertexIndex = 0; vertexIndex < CModule.cze(polygon)[index]; vertexIndex++)
                 {
                     // The rings lie back to back, so ring index starts after the vertices of the
                     // rings before it.
@@ -47,10 +47,10 @@ namespace City.Data
                     location = new Point2D(((double*) CModule.czd(polygon))[dotIndex * 2], ((double*) CModule.czd(polygon))[(dotIndex * 2) + 1]);
                     points.Add(location);
                 }
-                polygon2.Rings.Add(new Ring(points));
-                offset += ((int*) CModule.cze(polygon))[index];
+                result.Rings.Add(new Ring(points));
+                offset += CModule.cze(polygon)[index];
             }
-            return polygon2;
+            return result;
         }
 
         /// <summary>
@@ -67,15 +67,15 @@ namespace City.Data
             List<VarLine> lines;
             IEnumerator<Ring> ringEnumerator;
             D_DOT* dots;
-            PolygonK9 polygonk = null;
+            PolygonK9 polygonK9 = null;
             IEnumerator<Point2D> vertexEnumerator = null;
             Point2D current = null;
             VarLine line = null;
             Ring ring = null;
-            polygonk = new PolygonK9();
+            polygonK9 = new PolygonK9();
             ringCount = this._rings.Count;
             // This holds one int per ring, so 4 × ringCount bytes.
-            vertexCounts = (int*) CModule.csz((uint) (4 * ringCount));
+            vertexCounts = (int*) CModule.csz((uint) (sizeof(int) * ringCount));
             ringIndex = 0;
             vertexTotal = 0;
             lines = new List<VarLine>();
@@ -102,7 +102,7 @@ namespace City.Data
             }
             // Each vertex is 16 bytes (two doubles), copied in ring order so the counts line up
             // with the runs of coordinates.
-            dots = (D_DOT*) CModule.csz((uint) (0x10 * vertexTotal));
+            dots = (D_DOT*) CModule.csz((uint) (sizeof(D_DOT) * vertexTotal));
             index = 0;
             foreach (VarLine ringLine in lines)
             {
@@ -112,7 +112,7 @@ namespace City.Data
                     while (vertexEnumerator.MoveNext())
                     {
                         current = vertexEnumerator.Current;
-                        CModule.memcpy((byte*) dots + (index * 16), (void*) current._dot, 0x10u);
+                        CModule.memcpy((byte*) dots + (index * sizeof(D_DOT)), current._dot, (uint) sizeof(D_DOT));
                         index++;
                     }
                 }
@@ -127,10 +127,10 @@ namespace City.Data
             }
             // czg has to consume both buffers before they are freed right after; if it threw, the
             // buffers would stay allocated.
-            CModule.czg(polygonk._polygon, dots, vertexCounts, ringCount);
-            CModule.crm((void*) dots);
-            CModule.crm((void*) vertexCounts);
-            return polygonk;
+            CModule.czg(polygonK9._polygon, dots, vertexCounts, ringCount);
+            CModule.crm(dots);
+            CModule.crm(vertexCounts);
+            return polygonK9;
         }
 
         ~Polygon()
@@ -239,17 +239,17 @@ namespace City.Data
             get
             {
                 IEnumerator<Ring> enumerator;
-                Envelope envelope2 = null;
+                Envelope envelope = null;
                 enumerator = null;
                 Ring ring = null;
-                envelope2 = new Envelope();
+                envelope = new Envelope();
                 try
                 {
                     enumerator = this.Rings.GetEnumerator();
                     while (enumerator.MoveNext())
                     {
                         ring = enumerator.Current;
-                        envelope2.Union(ring.Envelope);
+                        envelope.Union(ring.Envelope);
                     }
                 }
                 finally
@@ -260,7 +260,7 @@ namespace City.Data
                         disposable.Dispose();
                     }
                 }
-                return envelope2;
+                return envelope;
             }
         }
 

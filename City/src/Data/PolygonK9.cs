@@ -83,8 +83,7 @@ namespace City.Data
     {
         get
         {
-            var num = PolygonK9_GetCount(_polygon);
-            return num;
+            return PolygonK9_GetCount(_polygon);
         }
     }
 
@@ -96,31 +95,31 @@ namespace City.Data
     {
         get
         {
-            int i2;
-            Point2D[] point2DArray = null;
+            int k;
+            Point2D[] points = null;
             // Only the upper bound is checked; a negative index is not rejected here.
             if (i >= Count)
             {
                 throw new Exception("Index Out Of Range");
             }
             // Group sizes are 4-byte ints, one per group, in order.
-            int pointCount = *(int*)((byte*)PolygonK9_GetGroups(_polygon) + i * 4);
+            int pointCount = *(int*)((byte*)PolygonK9_GetGroups(_polygon) + i * sizeof(int));
             int dmGroupStartIndex = 0;
             // Start of group i is the sum of earlier group sizes, e.g. sizes {3,5,4} give group 2
             // a start of 8.
             for (var j = 0; j < i; j++)
             {
-                dmGroupStartIndex += *(int*)((byte*)PolygonK9_GetGroups(_polygon) + j * 4);
+                dmGroupStartIndex += *(int*)((byte*)PolygonK9_GetGroups(_polygon) + j * sizeof(int));
             }
-            point2DArray = new Point2D[pointCount];
-            for (i2 = 0; i2 < pointCount; i2++)
+            points = new Point2D[pointCount];
+            for (k = 0; k < pointCount; k++)
             {
                 // Each native point takes 16 bytes, so point k of a group starting at s sits at
                 // byte (s + k) * 16.
-                IntPtr p = new IntPtr((byte*)PolygonK9_GetPoints(_polygon) + ((dmGroupStartIndex * 16) + (i2 * 0x10)));
-                point2DArray[i2] = new Point2D(p);
+                IntPtr p = new IntPtr((byte*)PolygonK9_GetPoints(_polygon) + ((dmGroupStartIndex * sizeof(D_DOT)) + (k * sizeof(D_DOT))));
+                points[k] = new Point2D(p);
             }
-            return point2DArray;
+            return points;
         }
     }
 
@@ -128,10 +127,7 @@ namespace City.Data
     {
       get
       {
-        IntPtr ptr;
-        IntPtr ptr2 = new IntPtr(_polygon);
-        ptr = ptr2;
-          return ptr;
+        return new IntPtr(_polygon);
       }
     }
 
@@ -139,8 +135,7 @@ namespace City.Data
     {
         get
         {
-            Dimension dimension = Dimension.M2Dimension;
-            return dimension;
+            return Dimension.M2Dimension;
         }
     }
 
@@ -148,8 +143,7 @@ namespace City.Data
     {
         get
         {
-            GeometryType type = GeometryType.PolygonK9;
-            return type;
+            return GeometryType.PolygonK9;
         }
     }
 
@@ -168,8 +162,7 @@ namespace City.Data
             {
                 flag = true;
             }
-            bool flag2 = flag;
-            return flag2;
+            return flag;
         }
     }
       /// <summary>

@@ -27,7 +27,7 @@ namespace City.Data {
 				// A part with n dots yields n - 1 lines, each joining dot j to dot j + 1; a part
 				// with zero or one dot yields an empty path.
 				for (
-; (j < (((int*)(NativeMethods.LY_getDotNumPtr(pPolyLine)))[i] - 1)); 
+; (j < (NativeMethods.LY_getDotNumPtr(pPolyLine)[i] - 1)); 
 				) {
 					Line line = null;
 					line = new Line();
@@ -36,24 +36,24 @@ namespace City.Data {
 						// The parts lie back to back, so part i starts after the dots of the parts
 						// before it. Example: parts of 3 and 4 dots put part 1 dot 2 at 3 + 2 = 5.
 						int index = (offset + j);
-						NativeMethods.memcpy(line.FromPoint._dot, (pDot + index), 16);
+						NativeMethods.memcpy(line.FromPoint._dot, (pDot + index), (uint)sizeof(D_DOT));
 						NativeMethods.memcpy(line.ToPoint._dot, ((pDot + index) 
-									+ 1), 16);
+									+ 1), (uint)sizeof(D_DOT));
 					}
 					else {
 						D_3DOT* pDot = ((D_3DOT*)(NativeMethods.LY_getDotPtr(pPolyLine)));
 						int index = (offset + j);
 						// Only 16 bytes are copied per point, which is two doubles, so a third
 						// coordinate is never carried into the managed point.
-						NativeMethods.memcpy(line.FromPoint._dot, (pDot + index), 16);
+						NativeMethods.memcpy(line.FromPoint._dot, (pDot + index), (uint)sizeof(D_DOT));
 						NativeMethods.memcpy(line.ToPoint._dot, ((pDot + index) 
-									+ 1), 16);
+									+ 1), (uint)sizeof(D_DOT));
 					}
 					path.Add(line);
 					j = (j + 1);
 				}
 				_pathsptr.Add(path);
-				offset = (offset + ((int*)(NativeMethods.LY_getDotNumPtr(pPolyLine)))[i]);
+				offset = (offset + NativeMethods.LY_getDotNumPtr(pPolyLine)[i]);
 				i = (i + 1);
 			}
 		}
@@ -121,8 +121,8 @@ namespace City.Data {
 			this._pathsptr.Clear();
 		}
 		
-		protected virtual void Dispose([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)] bool a) {
-			if (a) {
+		protected virtual void Dispose([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing) {
+			if (disposing) {
 				this.Destroy();
 			}
 			else {

@@ -8,7 +8,7 @@ namespace City.Data {
 	public class Ring : Path, IRing {
 		
 		public Ring(Point2DCollection points) {
-			bool disposed = false;
+			bool constructed = false;
 			try {
 				int i = 0;
 				for (
@@ -22,10 +22,10 @@ namespace City.Data {
 					i = (i + 1);
 				}
 				this.Close();
-				disposed = true;
+				constructed = true;
 			}
 			finally {
-				if ((disposed == false)) {
+				if ((constructed == false)) {
 					base.Dispose(true);
 				}
 			}
@@ -48,8 +48,8 @@ namespace City.Data {
 			}
 		}
 		
-		protected override void Dispose([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)] bool a) {
-			if (a) {
+		protected override void Dispose([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing) {
+			if (disposing) {
 				try {
 					this.Destroy();
 				}

@@ -58,13 +58,11 @@ namespace City.Data {
 		/// Enumerates the underlying list, so changing the collection during enumeration throws.
 		/// </summary>
 		public virtual System.Collections.Generic.IEnumerator<Ring> GetEnumerator() {
-			IEnumerator<Ring> tempVar = this._rings.GetEnumerator();
-			return tempVar;
+			return this._rings.GetEnumerator();
 		}
 		
 		public virtual System.Collections.IEnumerator GetObjectEnumerator() {
-			IEnumerator tempVar = this.GetEnumerator();
-			return tempVar;
+			return this.GetEnumerator();
 		}
 		
 		IEnumerator IEnumerable.GetEnumerator() {
@@ -86,8 +84,8 @@ namespace City.Data {
 		/// <summary>
 		/// Nothing is released here; contained rings are not disposed.
 		/// </summary>
-		protected virtual void Dispose([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)] bool a) {
-			if (a) {
+		protected virtual void Dispose([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing) {
+			if (disposing) {
 				this.Destroy();
 			}
 			else {

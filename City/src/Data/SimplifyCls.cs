@@ -51,23 +51,23 @@ namespace City.Data
         /// Copies the delegate to a local first so a handler removed on another thread between the
         /// null check and the call cannot cause a null invocation.
         /// </summary>
-        protected void raise_AppendLogEvent(object value0, AppendLogEventArgs value1)
+        protected void raise_AppendLogEvent(object sender, AppendLogEventArgs e)
         {
             AppendLogEventHandler handler = AppendLogEvent;
             if (handler != null)
             {
-                handler(value0, value1);
+                handler(sender, e);
             }
         }
 
         public event StepEventHandler StepEvent;
 
-        protected void raise_StepEvent(object value0, StepEventArgs value1)
+        protected void raise_StepEvent(object sender, StepEventArgs e)
         {
             StepEventHandler handler = StepEvent;
             if (handler != null)
             {
-                handler(value0, value1);
+                handler(sender, e);
             }
         }
 

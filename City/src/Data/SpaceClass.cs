@@ -65,9 +65,7 @@ namespace City.Data
 				{
 						get
 						{
-								IntPtr result;
-								IntPtr result1 = new IntPtr(NativeMethods.cup(_clsptr));
-								result = result1;
+								IntPtr result = new IntPtr(NativeMethods.cup(_clsptr));
 								return result;
 						}
 				}
@@ -248,8 +246,7 @@ namespace City.Data
 								Envelope result = null;
 								result = new Envelope();
 								NativeMethods.dbj(_clsptr, result._rc);
-								Envelope result1 = result;
-								return result1;
+								return result;
 						}
 				}
 
@@ -259,12 +256,12 @@ namespace City.Data
 						[return: MarshalAs(UnmanagedType.U1)]
 						get
 						{
-								Boolean result, result1;
+								Boolean result;
 								// A null native pointer reads as closed, so this property never
 								// calls into native code without a class.
 								if (this._clsptr == null)
 								{
-										result1 = false;
+										result = false;
 								}
 								else
 								{
@@ -276,9 +273,8 @@ namespace City.Data
 										{
 												result = false;
 										}
-										result1 = result;
 								}
-								return result1;
+								return result;
 						}
 				}
 
@@ -354,8 +350,7 @@ namespace City.Data
 						{
 								result = false;
 						}
-						Boolean result1 = result;
-						return result1;
+						return result;
 				}
 
 
@@ -380,19 +375,18 @@ namespace City.Data
 						// collection would show no fields.
 						NativeMethods.cyo(_clsptr, result._stru);
 						result.CacheItems();
-						FieldCollection result1 = result;
-						return result1;
+						return result;
 				}
 
 				[return: MarshalAs(UnmanagedType.U1)]
 				public virtual unsafe Boolean UpdateFields(FieldCollection fieldHeads)
 				{
-						Boolean result, result1;
+						Boolean result;
 						IntPtr temp = fieldHeads.Handle;
-						CATT_STRU* temp1 = (CATT_STRU*)(temp.ToPointer());
+						CATT_STRU* stru = (CATT_STRU*)(temp.ToPointer());
 						// Only a positive return counts as success. Zero and negative values both
 						// give false.
-						if (NativeMethods.dbp(_clsptr, temp1) > 0)
+						if (NativeMethods.dbp(_clsptr, stru) > 0)
 						{
 								result = true;
 						}
@@ -400,8 +394,7 @@ namespace City.Data
 						{
 								result = false;
 						}
-						result1 = result;
-						return result1;
+						return result;
 				}
 
 
@@ -437,7 +430,7 @@ namespace City.Data
 				public virtual unsafe Boolean CreateSpaceIndex(SpaceIndexType indexType)
 				{
 						Boolean result;
-						ConnectType tempType;
+						ConnectType connectType;
 						GDBServer gDBServer;
 						GDataBase gdbTemp = null;
 						gDBServer = null;
@@ -459,15 +452,15 @@ namespace City.Data
 										result = false;
 										return result;
 								}
-								tempType = gDBServer.Type;
+								connectType = gDBServer.Type;
 								// Passing -1 asks dax for a count, and that count is compared
 								// below against fixed limits to choose the index kind. It is read
 								// before the type check, so it is fetched even for class types
 								// that never use it.
-								int temp = NativeMethods.dax(_clsptr, -1);
+								int count = NativeMethods.dax(_clsptr, -1);
 								if (this.Type == SpaceType.SFeatureCls)
 								{
-										if (tempType == ConnectType.Access)
+										if (connectType == ConnectType.Access)
 										{
 												if (NativeMethods.daw(_clsptr, (Int16)SpaceIndexType.RTree) != 0)
 												{
@@ -480,13 +473,13 @@ namespace City.Data
 														return result;
 												}
 										}
-										else if (tempType == ConnectType.SQLServer)
+										else if (connectType == ConnectType.SQLServer)
 										{
 												// On SQL Server, a count above 20,000,000 gets a
 												// Frame index and anything else gets UnionRect. For
 												// example, 25,000,000 gives Frame and 20,000,000
 												// gives UnionRect.
-												if (temp > 20000000)
+												if (count > 20000000)
 												{
 														if (NativeMethods.daw(_clsptr, (Int16)SpaceIndexType.Frame) != 0)
 														{
@@ -513,12 +506,12 @@ namespace City.Data
 														}
 												}
 										}
-										else if (tempType == ConnectType.Oracle)
+										else if (connectType == ConnectType.Oracle)
 										{
 												// Oracle's limit is ten times lower than SQL
 												// Server's. For example, 3,000,000 gives Frame here
 												// but UnionRect on SQL Server.
-												if (temp > 2000000)
+												if (count > 2000000)
 												{
 														if (NativeMethods.daw(_clsptr, (Int16)SpaceIndexType.Frame) != 0)
 														{
@@ -556,7 +549,7 @@ namespace City.Data
 								}
 								else if (this.Type == SpaceType.AnnotationCls)
 								{
-										if (tempType == ConnectType.Access)
+										if (connectType == ConnectType.Access)
 										{
 												if (NativeMethods.daw(_clsptr, (Int16)SpaceIndexType.RTree) != 0)
 												{
@@ -620,8 +613,7 @@ namespace City.Data
 						{
 								result = false;
 						}
-						Boolean result1 = result;
-						return result1;
+						return result;
 				}
 
 				[return: MarshalAs(UnmanagedType.U1)]
@@ -636,15 +628,14 @@ namespace City.Data
 						{
 								result = false;
 						}
-						Boolean result1 = result;
-						return result1;
+						return result;
 				}
 
 				[return: MarshalAs(UnmanagedType.U1)]
 				public virtual unsafe Boolean HasSpaceIndex(SpaceIndexType indexType)
 				{
 						Boolean result;
-						ConnectType tempType;
+						ConnectType connectType;
 						GDBServer gDBServer;
 						GDataBase gdbTemp = null;
 						gDBServer = null;
@@ -666,11 +657,11 @@ namespace City.Data
 										}
 										else
 										{
-												tempType = gDBServer.Type;
-												int temp = NativeMethods.dax(_clsptr, -1);
+												connectType = gDBServer.Type;
+												int count = NativeMethods.dax(_clsptr, -1);
 												if (this.Type == SpaceType.SFeatureCls)
 												{
-														if (tempType == ConnectType.Access)
+														if (connectType == ConnectType.Access)
 														{
 																if (NativeMethods.dat(_clsptr, (Int16)SpaceIndexType.RTree) != 0)
 																{
@@ -681,9 +672,9 @@ namespace City.Data
 																		result = false;
 																}
 														}
-														else if (tempType == ConnectType.SQLServer)
+														else if (connectType == ConnectType.SQLServer)
 														{
-																if (temp > 20000000)
+																if (count > 20000000)
 																{
 																		if (NativeMethods.dat(_clsptr, (Int16)SpaceIndexType.Frame) != 0)
 																		{
@@ -706,9 +697,9 @@ namespace City.Data
 																		}
 																}
 														}
-														else if (tempType == ConnectType.Oracle)
+														else if (connectType == ConnectType.Oracle)
 														{
-																if (temp > 2000000)
+																if (count > 2000000)
 																{
 																		if (NativeMethods.dat(_clsptr, (Int16)SpaceIndexType.Frame) != 0)
 																		{
@@ -738,7 +729,7 @@ namespace City.Data
 												}
 												else if (this.Type == SpaceType.AnnotationCls)
 												{
-														if (tempType == ConnectType.Access)
+														if (connectType == ConnectType.Access)
 														{
 																if (NativeMethods.dat(_clsptr, (Int16)SpaceIndexType.RTree) != 0)
 																{
@@ -818,14 +809,14 @@ namespace City.Data
 						{
 								String[] nameSplit = null;
 								String result;
-								Regex regex1 = null;
+								Regex regex = null;
 								nameSplit = null;
 								// Splits on a parenthesised run of digits, such as "(12)", and
 								// keeps the text before the first one. For example, "roads(2)"
 								// gives "roads". Split always returns at least one element, so the
 								// else branch covers only a null result.
-								regex1 = new Regex("\\(\\d*\\)");
-								nameSplit = regex1.Split(Name);
+								regex = new Regex("\\(\\d*\\)");
+								nameSplit = regex.Split(Name);
 								if ((nameSplit != null) && (nameSplit.Length > 0))
 								{
 										result = nameSplit[0];
@@ -912,8 +903,7 @@ namespace City.Data
                 {
                     result = false;
                 }
-                Boolean result1 = result;
-                return result1;
+                return result;
             }
         }
 
@@ -1044,8 +1034,7 @@ namespace City.Data
             {
                 result = false;
             }
-            Boolean result1 = result;
-            return result1;
+            return result;
         }
 
         /// <summary>
@@ -1063,15 +1052,14 @@ namespace City.Data
             Record result = null;
             result = new Record();
             result.SetFields(this.GetFields());
-            Record result1 = result;
-            return result1;
+            return result;
         }
 
         public virtual long AddFeature(IFeature feature)
         {
-            GeometryFeature tempFea = null;
+            GeometryFeature geometryFeature = null;
             long result;
-            AnnotationFeature tempAntF = null;
+            AnnotationFeature annotationFeature = null;
             // Result codes: -2 means there is no shape and -3 means an unsupported geometry or
             // feature type. Other codes come from the Add* method that was called.
             if (feature.Shape == null)
@@ -1081,70 +1069,70 @@ namespace City.Data
             }
             if (feature.FeatureType == FeatureType.Geometry)
             {
-                tempFea = (GeometryFeature)feature;
+                geometryFeature = (GeometryFeature)feature;
                 switch (feature.Shape.GeometryType)
                 {
                     case GeometryType.Point:
                         {
-                            result = this.AddPoint((Point)tempFea.Shape, tempFea.Record, (PointSymbol)tempFea.Symbol);
+                            result = this.AddPoint((Point)geometryFeature.Shape, geometryFeature.Record, (PointSymbol)geometryFeature.Symbol);
                             return result;
                         }
                     case GeometryType.Multipoint:
                         {
-                            result = this.AddMultipoint((Multipoint)tempFea.Shape, tempFea.Record, (PointSymbol)tempFea.Symbol);
+                            result = this.AddMultipoint((Multipoint)geometryFeature.Shape, geometryFeature.Record, (PointSymbol)geometryFeature.Symbol);
                             return result;
                         }
                     case GeometryType.Envelope:
                         {
-                            result = this.AddEnvelope((Envelope)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            result = this.AddEnvelope((Envelope)geometryFeature.Shape, geometryFeature.Record, (LineSymbol)geometryFeature.Symbol);
                             return result;
                         }
                     case GeometryType.VarLine:
                         {
-                            result = this.AddVarLine((VarLine)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            result = this.AddVarLine((VarLine)geometryFeature.Shape, geometryFeature.Record, (LineSymbol)geometryFeature.Symbol);
                             return result;
                         }
                     case GeometryType.CircularArc:
                         {
-                            result = this.AddCircularArc((CircularArc)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            result = this.AddCircularArc((CircularArc)geometryFeature.Shape, geometryFeature.Record, (LineSymbol)geometryFeature.Symbol);
                             return result;
                         }
                     case GeometryType.EllipticArc:
                         {
-                            result = this.AddEllipticArc((EllipticArc)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            result = this.AddEllipticArc((EllipticArc)geometryFeature.Shape, geometryFeature.Record, (LineSymbol)geometryFeature.Symbol);
                             return result;
                         }
                     case GeometryType.Spline:
                         {
-                            result = this.AddSpline((Spline)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            result = this.AddSpline((Spline)geometryFeature.Shape, geometryFeature.Record, (LineSymbol)geometryFeature.Symbol);
                             return result;
                         }
                     case GeometryType.Polyline:
                         {
                             // A polyline is stored as one feature per path, so there is no single
                             // id to return. The fixed -4 marks that case.
-                            this.AddPolyline((Polyline)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            this.AddPolyline((Polyline)geometryFeature.Shape, geometryFeature.Record, (LineSymbol)geometryFeature.Symbol);
                             result = -4L;
                             return result;
                         }
                     case GeometryType.Polygon:
                         {
-                            result = this.AddPolygon((Polygon)tempFea.Shape, tempFea.Record, (PolygonSymbol)tempFea.Symbol);
+                            result = this.AddPolygon((Polygon)geometryFeature.Shape, geometryFeature.Record, (PolygonSymbol)geometryFeature.Symbol);
                             return result;
                         }
                     case GeometryType.BezierCurve:
                         {
-                            result = this.AddBezierCurve((BezierCurve)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            result = this.AddBezierCurve((BezierCurve)geometryFeature.Shape, geometryFeature.Record, (LineSymbol)geometryFeature.Symbol);
                             return result;
                         }
                     case GeometryType.Line:
                         {
-                            result = this.AddLine((Line)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            result = this.AddLine((Line)geometryFeature.Shape, geometryFeature.Record, (LineSymbol)geometryFeature.Symbol);
                             return result;
                         }
                     case GeometryType.Path:
                         {
-                            result = this.AddPath((Path)tempFea.Shape, tempFea.Record, (LineSymbol)tempFea.Symbol);
+                            result = this.AddPath((Path)geometryFeature.Shape, geometryFeature.Record, (LineSymbol)geometryFeature.Symbol);
                             return result;
                         }
                     default:
@@ -1156,10 +1144,10 @@ namespace City.Data
             }
             else if (feature.FeatureType == FeatureType.Annotation)
             {
-                tempAntF = (AnnotationFeature)(feature);
+                annotationFeature = (AnnotationFeature)(feature);
                 // Annotation features are always added as text annotations at a point, so the
                 // shape must be a Point or the cast throws.
-                result = this.AddTextAnnotation((Point)tempAntF.Shape, tempAntF.Record, tempAntF.Annotation, tempAntF.LinkedFeatureID);
+                result = this.AddTextAnnotation((Point)annotationFeature.Shape, annotationFeature.Record, annotationFeature.Annotation, annotationFeature.LinkedFeatureID);
             }
             else
             {
@@ -1205,8 +1193,7 @@ namespace City.Data
             {
                 result = false;
             }
-            Boolean result1 = result;
-            return result1;
+            return result;
         }
 
         /// <summary>
@@ -1515,7 +1502,7 @@ namespace City.Data
                 rcd = new Record();
             }
             Boolean result;
-            if (NativeMethods.daz(_clsptr, (Int64)oid, rcd._rcd, onlyValue ? 1 : 0) != 0)
+            if (NativeMethods.daz(_clsptr, oid, rcd._rcd, onlyValue ? 1 : 0) != 0)
             {
                 result = true;
             }
@@ -1523,8 +1510,7 @@ namespace City.Data
             {
                 result = false;
             }
-            Boolean result1 = result;
-            return result1;
+            return result;
         }
 
         /// <summary>
@@ -1538,7 +1524,7 @@ namespace City.Data
                 rcd = new Record();
             }
             Boolean result;
-            if (NativeMethods.daz(_clsptr, (Int64)oid, rcd._rcd, 0) != 0)
+            if (NativeMethods.daz(_clsptr, oid, rcd._rcd, 0) != 0)
             {
                 result = true;
             }
@@ -1546,8 +1532,7 @@ namespace City.Data
             {
                 result = false;
             }
-            Boolean result1 = result;
-            return result1;
+            return result;
         }
 
         /// <summary>

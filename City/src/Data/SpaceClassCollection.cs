@@ -22,21 +22,21 @@ namespace City.Data
         {
             get
             {
-                IEnumerator<SpaceClass> sub = null;
+                IEnumerator<SpaceClass> enumerator = null;
                 SpaceClass cur = null;
-                sub = this.GetEnumerator();
+                enumerator = this.GetEnumerator();
                 try
                 {
-                    while (sub.MoveNext())
+                    while (enumerator.MoveNext())
                     {
-                        cur = sub.Current;
+                        cur = enumerator.Current;
                         if (cur.Name.Equals(name))
                          return cur; 
                     }
                 }
                 finally
                 {
-                    sub.Dispose();
+                    enumerator.Dispose();
                 }
                 return null;
             }

@@ -34,10 +34,10 @@ namespace City.Data
         {
             if (_needFree && _pCGarnebexSymbol != null)
             {
-                CGarnebexSymbol *pp0 = _pCGarnebexSymbol;
-                if (pp0 != null)
+                CGarnebexSymbol *symbol = _pCGarnebexSymbol;
+                if (symbol != null)
                 {
-                    Module1.coa(pp0, 1);
+                    Module1.coa(symbol, 1);
                 }
                 _pCGarnebexSymbol = null;
             }
@@ -69,10 +69,10 @@ namespace City.Data
         public virtual void AttachHandle(IntPtr pCGarnebexSymbol)
         {
             if (_needFree && _pCGarnebexSymbol != null) {
-                CGarnebexSymbol *pp0 = _pCGarnebexSymbol;
-                if (pp0 != null)
+                CGarnebexSymbol *symbol = _pCGarnebexSymbol;
+                if (symbol != null)
                 {
-                    Module1.coa(pp0, 1);
+                    Module1.coa(symbol, 1);
                 }
             }
             _pCGarnebexSymbol = (CGarnebexSymbol*)pCGarnebexSymbol.ToPointer();

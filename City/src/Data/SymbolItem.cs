@@ -37,10 +37,10 @@ namespace City.Data
         {
             if (_needFree && _pCGarnebexSymbolItem != null)
             {
-                CGarnebexSymbolItem *pp0 = _pCGarnebexSymbolItem;
-                if (pp0 != null)
+                CGarnebexSymbolItem *item = _pCGarnebexSymbolItem;
+                if (item != null)
                 {
-                    Module1.cnz(pp0, 1);
+                    Module1.cnz(item, 1);
                 }
                 _pCGarnebexSymbolItem = null;
             }
@@ -77,10 +77,10 @@ namespace City.Data
         {
             if (_needFree && _pCGarnebexSymbolItem != null)
             {
-                CGarnebexSymbolItem *pp0 = _pCGarnebexSymbolItem;
-                if (pp0 != null)
+                CGarnebexSymbolItem *item = _pCGarnebexSymbolItem;
+                if (item != null)
                 {
-                    Module1.cnz(pp0, 1);
+                    Module1.cnz(item, 1);
                 }
             }
             _pCGarnebexSymbolItem = (CGarnebexSymbolItem*)pCGarnebexSymbolItem.ToPointer();
@@ -206,9 +206,7 @@ namespace City.Data
                 VarLine varLine = null;
                 CircularArc arc = null;
                 EllipticArc ellipticArc = null;
-                VarLine varLineList = null;              
                 Spline spline = null;
-                VarLine varLineSpline = null;
                 Envelope env = null;
                 VarLine envVarLine = null;
                 Polygon polygon = null;

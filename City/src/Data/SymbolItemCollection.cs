@@ -100,8 +100,7 @@ namespace City.Data
         {
             get
             {
-                bool isReadOnly = false;
-                return isReadOnly;
+                return false;
             }
         }
 
@@ -139,14 +138,13 @@ namespace City.Data
 
         public virtual bool Remove(SymbolItem value)
         {
-            bool ret = true;
             int i = IndexOf(value);
             if (i < 0)
             {
                 return false;
             }
             RemoveAt(i);
-            return ret;
+            return true;
         }
 
         #endregion
@@ -155,8 +153,7 @@ namespace City.Data
 
         public virtual IEnumerator<SymbolItem> GetEnumerator()
         {
-            IEnumerator<SymbolItem> master = new SymbolItemCollectionEnumerator(this);
-            return master;
+            return new SymbolItemCollectionEnumerator(this);
         }
         #endregion
 

@@ -335,13 +335,10 @@ namespace City.Data
         {
             get
             {
-                IntPtr r;
-
                 // Exposes the raw pointer without transferring ownership; the handle stays valid
                 // only as long as this wrapper has not freed it.
                 IntPtr p = new IntPtr(_pCGarnebexSymbolLib);
-                r = p;
-                return r;
+                return p;
             }
         }
 

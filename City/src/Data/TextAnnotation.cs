@@ -53,8 +53,7 @@ namespace City.Data
             {
                 // Copies the native string into a managed string. Later native changes do not
                 // update it.
-                string result = new string(Module1.cre(_pCAnnDat));
-                return result;
+                return new string(Module1.cre(_pCAnnDat));
             }
 
             set
@@ -72,8 +71,7 @@ namespace City.Data
         {
             get
             {
-                double result = _annStrInfo->fHeight;
-                return result;
+                return _annStrInfo->fHeight;
             }
 
             set
@@ -88,8 +86,7 @@ namespace City.Data
         {
             get
             {
-                double result = _annStrInfo->fWidth;
-                return result;
+                return _annStrInfo->fWidth;
             }
 
             set
@@ -102,8 +99,7 @@ namespace City.Data
         {
             get
             {
-                double result = _annStrInfo->fSpace;
-                return result;
+                return _annStrInfo->fSpace;
             }
 
             set
@@ -116,8 +112,7 @@ namespace City.Data
         {
             get
             {
-                double result = _annStrInfo->fCharacterAngle;
-                return result;
+                return _annStrInfo->fCharacterAngle;
             }
 
             set
@@ -130,8 +125,7 @@ namespace City.Data
         {
             get
             {
-                double result = _annStrInfo->fAngle;
-                return result;
+                return _annStrInfo->fAngle;
             }
 
             set
@@ -144,8 +138,7 @@ namespace City.Data
         {
             get
             {
-                int result = _annStrInfo->wCHFont;
-                return result;
+                return _annStrInfo->wCHFont;
             }
 
             set
@@ -160,8 +153,7 @@ namespace City.Data
         {
             get
             {
-                int result = _annStrInfo->wENFont;
-                return result;
+                return _annStrInfo->wENFont;
             }
 
             set
@@ -176,8 +168,7 @@ namespace City.Data
             {
                 // This is a raw cast, so a native value outside the enum reads back as an
                 // undefined CharacterShape.
-                CharacterShape result = (CharacterShape)_annStrInfo->cbCharacterShape;
-                return result;
+                return (CharacterShape)_annStrInfo->cbCharacterShape;
             }
 
             set
@@ -191,8 +182,7 @@ namespace City.Data
         {
             get
             {
-                Orientation result = (Orientation)_annStrInfo->cbOrientation;
-                return result;
+                return (Orientation)_annStrInfo->cbOrientation;
             }
 
             set
@@ -205,8 +195,7 @@ namespace City.Data
         {
             get
             {
-                int result = _annStrInfo->iColor;
-                return result;
+                return _annStrInfo->iColor;
             }
 
             set
@@ -219,8 +208,7 @@ namespace City.Data
         {
             get
             {
-                SymbolOverlayMode result = (SymbolOverlayMode)_annStrInfo->cbOverlayMode;
-                return result;
+                return (SymbolOverlayMode)_annStrInfo->cbOverlayMode;
             }
 
             set
@@ -258,8 +246,7 @@ namespace City.Data
         {
             get
             {
-                double result = _annStrInfo->fBackExpand;
-                return result;
+                return _annStrInfo->fBackExpand;
             }
 
             set
@@ -272,8 +259,7 @@ namespace City.Data
         {
             get
             {
-                int result = _annStrInfo->iBackColor;
-                return result;
+                return _annStrInfo->iBackColor;
             }
 
             set
@@ -286,8 +272,7 @@ namespace City.Data
         {
             get
             {
-                double result = _annStrInfo->fOffsetX;
-                return result;
+                return _annStrInfo->fOffsetX;
             }
 
             set
@@ -300,8 +285,7 @@ namespace City.Data
         {
             get
             {
-                double result = _annStrInfo->fOffsetY;
-                return result;
+                return _annStrInfo->fOffsetY;
             }
 
             set
@@ -314,9 +298,7 @@ namespace City.Data
         {
             get
             {
-                IntPtr result;
-                result = new IntPtr(_pCAnnDat);
-                return result;
+                return new IntPtr(_pCAnnDat);
             }
         }
         protected virtual void Dispose(bool disposing)

@@ -309,7 +309,7 @@ namespace City.Data
             /// </summary>
             public PAD()
             {
-                _pPNT_PAD = (PNT_PAD*)Module1.@new(15U);
+                _pPNT_PAD = (PNT_PAD*)Module1.@new((uint)sizeof(PNT_PAD));
             }
 
             ~PAD()
@@ -328,7 +328,7 @@ namespace City.Data
                 // flag.
                 if (_pPNT_PAD != null)
                 {
-                    Module1.delete((void*)_pPNT_PAD);
+                    Module1.delete(_pPNT_PAD);
                     _pPNT_PAD = null;
                 }
             }

@@ -218,8 +218,7 @@ namespace City.Data
             set
             {
                 // Stored as exactly 1 or 0; on read, any nonzero byte counts as true.
-                int num = (value) ? 1 : 0;
-                _regInfo->IsFullFill = (sbyte)num;
+                _regInfo->IsFullFill = (sbyte)((value) ? 1 : 0);
             }
         }
 
@@ -309,7 +308,7 @@ namespace City.Data
             /// </summary>
             public PAD()
             {
-                _pREG_PAD = (REG_PAD*)Module1.@new(12U);
+                _pREG_PAD = (REG_PAD*)Module1.@new((uint)sizeof(REG_PAD));
             }
 
             ~PAD()
@@ -327,7 +326,7 @@ namespace City.Data
                 // Frees whenever the pointer is set; there is no ownership flag.
                 if (_pREG_PAD != null)
                 {
-                    Module1.delete((void*)_pREG_PAD);
+                    Module1.delete(_pREG_PAD);
                     _pREG_PAD = null;
                 }
             }
