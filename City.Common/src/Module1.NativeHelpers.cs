@@ -199,12 +199,12 @@ internal partial class Module1
         {
             return 1;
         }
-        short result = 0;
+        short braceCount = 0;
         for (int i = 0; i < 128; i++)
         {
             if (((sbyte*)parser)[i] == 123)
             {
-                result = (short)((int)result + 1);
+                braceCount = (short)(braceCount + 1);
                 break;
             }
         }
@@ -212,11 +212,11 @@ internal partial class Module1
         {
             if (((sbyte*)parser)[j] == 125)
             {
-                result = (short)((int)result + 1);
+                braceCount = (short)(braceCount + 1);
                 break;
             }
         }
-        if ((int)result >= 2)
+        if (braceCount >= 2)
         {
             return 0;
         }
@@ -244,7 +244,7 @@ internal partial class Module1
         {
             if (((sbyte*)parser)[i] == 124)
             {
-                result = (short)((int)result + 1);
+                result = (short)(result + 1);
             }
         }
         return result;
