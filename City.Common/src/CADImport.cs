@@ -28,7 +28,7 @@ public partial class CADImport : System.IDisposable
 	{
 		if (clsHandle != 0 && freeCls)
 		{
-			Module1.CSFreeXClsPtr((void*)clsHandle, 30);
+			Module1.CSFreeXClsPtr((void*)clsHandle, (int)City.Data.SpaceType.SFeatureCls);
 		}
 	}
 
@@ -39,7 +39,7 @@ public partial class CADImport : System.IDisposable
 	{
 		if (clsHandle != 0 && freeCls)
 		{
-			Module1.CSFreeXClsPtr((void*)clsHandle, 4);
+			Module1.CSFreeXClsPtr((void*)clsHandle, (int)City.Data.SpaceType.ObjectCls);
 		}
 	}
 
@@ -50,7 +50,7 @@ public partial class CADImport : System.IDisposable
 	{
 		if (clsHandle != 0 && freeCls)
 		{
-			Module1.CSFreeXClsPtr((void*)clsHandle, 5);
+			Module1.CSFreeXClsPtr((void*)clsHandle, (int)City.Data.SpaceType.AnnotationCls);
 		}
 	}
 

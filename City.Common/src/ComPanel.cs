@@ -40,10 +40,7 @@ namespace City.Common
 		{
 			get
 			{
-				string str;
-
-				str = this.progId;
-				return str;
+				return this.progId;
 			}
 			// Each assignment reloads the panel, even when the value is unchanged.
 			set
@@ -75,10 +72,6 @@ namespace City.Common
 			this.ResumeLayout(false);
 		}
 
-		/// <summary>
-		/// Both branches call base.Dispose in a finally, so the base control is released even if
-		/// the native cleanup throws.
-		/// </summary>
 		/// <summary>
 		/// Drops the embedded view and, when a ProgID is set, embeds a new view of it sized to the
 		/// panel.
@@ -116,6 +109,10 @@ namespace City.Common
 			}
 		}
 
+		/// <summary>
+		/// Both branches call base.Dispose in a finally, so the base control is released even if
+		/// the native cleanup throws.
+		/// </summary>
 		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			if (!disposing)

@@ -22,14 +22,12 @@ public class CommonEdit
 		{
 			result = false;
 		}
-		bool result2 = result;
 		// dkz is skipped while no network handle is stored.
 		if (pNetHandle != 0)
 		{
-			void* ptr = (void*)pNetHandle;
-			Module1.dkz((CGeomNetCls*)ptr, (sbyte)mode);
+			Module1.dkz((CGeomNetCls*)pNetHandle, (sbyte)mode);
 		}
-		return result2;
+		return result;
 	}
 
 	/// <summary>
@@ -47,13 +45,11 @@ public class CommonEdit
 		{
 			result = false;
 		}
-		bool result2 = result;
 		if (pNetHandle != 0)
 		{
-			void* ptr = (void*)pNetHandle;
-			Module1.dkz((CGeomNetCls*)ptr, (sbyte)mode);
+			Module1.dkz((CGeomNetCls*)pNetHandle, (sbyte)mode);
 		}
-		return result2;
+		return result;
 	}
 
 	/// <summary>
@@ -62,9 +58,7 @@ public class CommonEdit
 	/// </summary>
 	public unsafe static nint GetNetPtr(nint handleSFCls)
 	{
-		CGeomNetCls* ptr = Module1.dkv((CSFeatureCls*)handleSFCls);
-		nint result = (nint)ptr;
-		return result;
+		return (nint)Module1.dkv((CSFeatureCls*)handleSFCls);
 	}
 
 	/// <summary>
@@ -76,9 +70,7 @@ public class CommonEdit
 		bool result;
 		if (handleCls != 0 && handleRecord != 0)
 		{
-			void* ptr = (void*)handleCls;
-			void* ptr2 = (void*)handleRecord;
-			if (Module1.EHUpdateCharacters((CSFeatureCls*)ptr, nObjID, (CRecord*)ptr2, (uint)UpdateCharacter) == 0)
+			if (Module1.EHUpdateCharacters((CSFeatureCls*)handleCls, nObjID, (CRecord*)handleRecord, (uint)UpdateCharacter) == 0)
 			{
 				result = false;
 			}
@@ -102,8 +94,7 @@ public class CommonEdit
 		bool result;
 		if (handleCls != 0 && nObjID >= 1)
 		{
-			void* ptr = (void*)handleCls;
-			if (Module1.EHUpdateCharacters((CSFeatureCls*)ptr, nObjID, (uint)UpdateCharacter) == 0)
+			if (Module1.EHUpdateCharacters((CSFeatureCls*)handleCls, nObjID, (uint)UpdateCharacter) == 0)
 			{
 				result = false;
 			}
@@ -127,8 +118,7 @@ public class CommonEdit
 		bool result;
 		if (handleNetCls != 0)
 		{
-			void* ptr = (void*)handleNetCls;
-			if (Module1.EHUpdateCharacters((CGeomNetCls*)ptr, 1) == 0)
+			if (Module1.EHUpdateCharacters((CGeomNetCls*)handleNetCls, 1) == 0)
 			{
 				result = false;
 			}
@@ -160,8 +150,7 @@ public class CommonEdit
 
 	public unsafe static string GetFlagFieldName()
 	{
-		string result = new string(Module1.dku());
-		return result;
+		return new string(Module1.dku());
 	}
 
 	/// <summary>
@@ -169,15 +158,12 @@ public class CommonEdit
 	/// </summary>
 	public static long BeginBatchWriteDatas(nint clsHandle)
 	{
-		long result = BeginBatchWriteDatas(clsHandle, 1000);
-		return result;
+		return BeginBatchWriteDatas(clsHandle, 1000);
 	}
 
 	public unsafe static long BeginBatchWriteDatas(nint clsHandle, short intervalBatchNum)
 	{
-		void* ptr = (void*)clsHandle;
-		long result = Module1.dkt((CObjectSpace*)ptr, intervalBatchNum);
-		return result;
+		return Module1.dkt((CObjectSpace*)clsHandle, intervalBatchNum);
 	}
 
 	/// <summary>
@@ -204,17 +190,11 @@ public class CommonEdit
 	/// </summary>
 	public unsafe static long AppendReg(long batHandle, nint geoHandle, nint rcdHandle, nint infoHandle)
 	{
-		void* ptr = (void*)geoHandle;
-		void* ptr2 = (void*)rcdHandle;
-		void* ptr3 = (void*)infoHandle;
-		long result = Module1.dkp((int)batHandle, (CGeomBase*)ptr, (CRecord*)ptr2, (PATTERN_INFOstruct*)ptr3);
-		return result;
+		return Module1.dkp((int)batHandle, (CGeomBase*)geoHandle, (CRecord*)rcdHandle, (PATTERN_INFOstruct*)infoHandle);
 	}
 
 	public unsafe static long AppendAtt(long batHandle, nint rcdHandle)
 	{
-		void* ptr = (void*)rcdHandle;
-		long result = Module1.dkn((int)batHandle, (CRecord*)ptr);
-		return result;
+		return Module1.dkn((int)batHandle, (CRecord*)rcdHandle);
 	}
 }

@@ -136,16 +136,16 @@ namespace City.Common
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
 			{
-				int num;
+				int singleSelect;
 				if (value)
 				{
-					num = 0;
+					singleSelect = 0;
 				}
 				else
 				{
-					num = 1;
+					singleSelect = 1;
 				}
-				Module1.GridCtrl_SetSingleSelect((CGUIPGridCtrl*)this.m_pDataGrid, num);
+				Module1.GridCtrl_SetSingleSelect((CGUIPGridCtrl*)this.m_pDataGrid, singleSelect);
 			}
 		}
 

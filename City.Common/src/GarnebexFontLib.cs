@@ -95,8 +95,8 @@ namespace City.Common
         /// </summary>
         protected virtual void Dispose(bool disposing)
         {
-            // The disposing flag is inverted before it reaches DisposeFinalize, whose body is not
-            // part of this type's shown members.
+            // The disposing flag is inverted before it reaches DisposeFinalize, which releases the
+            // library the same way whichever value it gets.
             if (disposing)
             {
                 DisposeFinalize(false);

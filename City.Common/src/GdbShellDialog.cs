@@ -57,10 +57,7 @@ namespace City.Common
 
 		public unsafe int Open()
 		{
-			int num;
-
-			num = Module1.GdbShellDlg_Open(this.handle);
-			return num;
+			return Module1.GdbShellDlg_Open(this.handle);
 		}
 
 		public unsafe bool MultiSelect
@@ -68,10 +65,7 @@ namespace City.Common
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool flag;
-
-				flag = this.multiselect;
-				return flag;
+				return this.multiselect;
 			}
 			// The cached flag changes only when the native call returns a positive result, so
 			// after a failure the getter still reports the previous value.

@@ -187,9 +187,7 @@ namespace City.Common
 		{
 			get
 			{
-				nint intPtr;
-				intPtr= new IntPtr(this.m_pIGisDocument);
-				return intPtr;
+				return new IntPtr(this.m_pIGisDocument);
 			}
 		}
 

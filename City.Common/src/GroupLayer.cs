@@ -64,8 +64,7 @@ namespace City.Common
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool result = true;
-                return result;
+                return true;
             }
         }
         
@@ -92,8 +91,7 @@ namespace City.Common
                 {
                     this.m_leaves = new GroupLayerLeaves(this);
                 }
-                GroupLayerLeaves result = this.m_leaves;
-                return result;
+                return this.m_leaves;
             }
         }
         
@@ -105,8 +103,7 @@ namespace City.Common
         {
             get
             {
-                global::IGroupLayer* result = this.m_pIGroupLayer;
-                return result;
+                return this.m_pIGroupLayer;
             }
         }
         
@@ -127,8 +124,7 @@ namespace City.Common
         [System.Runtime.CompilerServices.SpecialName()]
         protected void raise_LayerAdded(GroupLayer parent, MapLayer layer)
         {
-            GroupLayer.EventLayerAdded handler = null;
-            handler = this.m_layerAdded;
+            GroupLayer.EventLayerAdded handler = this.m_layerAdded;
             if ((handler != null))
             {
                 handler(parent, layer);
@@ -152,8 +148,7 @@ namespace City.Common
         [System.Runtime.CompilerServices.SpecialName()]
         protected void raise_LayerRemoved(GroupLayer parent, MapLayer layer)
         {
-            GroupLayer.EventLayerRemoved handler = null;
-            handler = this.m_layerRemoved;
+            GroupLayer.EventLayerRemoved handler = this.m_layerRemoved;
             if ((handler != null))
             {
                 handler(parent, layer);
@@ -164,8 +159,7 @@ namespace City.Common
         {
             get
             {
-                int result = this.m_layers.Count;
-                return result;
+                return this.m_layers.Count;
             }
         }
         
@@ -177,15 +171,13 @@ namespace City.Common
         {
             get
             {
-                GroupLayer result = this.EnsureGroup(name);
-                return result;
+                return this.EnsureGroup(name);
             }
             // Replaces the first child group with this name, or appends when none exists.
             // Assigning a layer whose name differs is allowed.
             set
             {
-                GroupLayer group = null;
-                group = this.FindGroup(name);
+                GroupLayer group = this.FindGroup(name);
                 if ((group == null))
                 {
                     this.Add(value);
@@ -202,15 +194,13 @@ namespace City.Common
         {
             get
             {
-                MapLayer result = this.m_layers[i];
-                return result;
+                return this.m_layers[i];
             }
             // Like RemoveAt and Add, the outgoing layer is detached and the incoming one gets this
             // group as its Parent.
             set
             {
-                MapLayer old = null;
-                old = this.m_layers[i];
+                MapLayer old = this.m_layers[i];
                 this.UnregisterLayerEvents(old);
                 old.m_parent = null;
                 this.m_layers[i] = value;
@@ -229,19 +219,16 @@ namespace City.Common
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool result = false;
-                return result;
+                return false;
             }
         }
         
         public GroupLayer AddGroup(string name)
         {
-            GroupLayer group = null;
-            group = new GroupLayer();
+            GroupLayer group = new GroupLayer();
             group.Name = name;
             this.Add(group);
-            GroupLayer result = group;
-            return result;
+            return group;
         }
         
         public GroupLayer FindGroup(string name)
@@ -272,8 +259,7 @@ namespace City.Common
         
         public GroupLayer EnsureGroup(string name)
         {
-            GroupLayer group = null;
-            group = this.FindGroup(name);
+            GroupLayer group = this.FindGroup(name);
             GroupLayer result;
             if ((group != null))
             {
@@ -319,21 +305,18 @@ namespace City.Common
         
         public virtual int IndexOf(MapLayer layer)
         {
-            int result = this.m_layers.IndexOf(layer);
-            return result;
+            return this.m_layers.IndexOf(layer);
         }
         
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public virtual bool Contains(MapLayer layer)
         {
-            bool result = this.m_layers.Contains(layer);
-            return result;
+            return this.m_layers.Contains(layer);
         }
         
         public virtual void RemoveAt(int index)
         {
-            MapLayer layer = null;
-            layer = this.m_layers[index];
+            MapLayer layer = this.m_layers[index];
             // The parent is detached and the events unhooked before removal, so handlers running
             // during LayerRemoved no longer see this group as the parent.
             this.UnregisterLayerEvents(layer);
@@ -387,8 +370,7 @@ namespace City.Common
         
         public virtual System.Collections.IEnumerator GetObjectEnumerator()
         {
-            System.Collections.IEnumerator result = ((System.Collections.IEnumerator)(this.m_layers.GetEnumerator()));
-            return result;
+            return (System.Collections.IEnumerator)(this.m_layers.GetEnumerator());
         }
         
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
@@ -398,14 +380,12 @@ namespace City.Common
         
         public virtual System.Collections.Generic.IEnumerator<MapLayer> GetEnumerator()
         {
-            System.Collections.Generic.IEnumerator<MapLayer> result = ((System.Collections.Generic.IEnumerator<MapLayer>)(this.m_layers.GetEnumerator()));
-            return result;
+            return (System.Collections.Generic.IEnumerator<MapLayer>)(this.m_layers.GetEnumerator());
         }
         
         public override string ToString()
         {
-            string result = ("Group: " + this.Name);
-            return result;
+            return "Group: " + this.Name;
         }
         
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -442,15 +422,13 @@ namespace City.Common
             {
                 same = 0;
             }
-            bool result = (same != 0);
-            return result;
+            return same != 0;
         }
         
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public static bool operator ==(GroupLayer left, GroupLayer right)
         {
-            bool result = object.Equals(left, right);
-            return result;
+            return object.Equals(left, right);
         }
         
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -465,8 +443,7 @@ namespace City.Common
             {
                 different = 0;
             }
-            bool result = (different != 0);
-            return result;
+            return different != 0;
         }
         
         /// <summary>

@@ -26,14 +26,12 @@ namespace City.Common
         {
             // Each call returns a fresh depth-first walker, so separate enumerations do not share
             // position.
-            System.Collections.Generic.IEnumerator<MapLayer> result = new GroupLeafLayerEnumerator(this.m_group);
-            return result;
+            return new GroupLeafLayerEnumerator(this.m_group);
         }
         
         public virtual System.Collections.IEnumerator GetObjectEnumerator()
         {
-            System.Collections.IEnumerator result = new GroupLeafLayerEnumerator(this.m_group);
-            return result;
+            return new GroupLeafLayerEnumerator(this.m_group);
         }
         
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()

@@ -34,8 +34,7 @@ namespace City.Common
         {
             get
             {
-                MapLayer result = this.m_current;
-                return result;
+                return this.m_current;
             }
         }
         
@@ -43,8 +42,7 @@ namespace City.Common
         {
             get
             {
-                object result = this.m_current;
-                return result;
+                return this.m_current;
             }
         }
         

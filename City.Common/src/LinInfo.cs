@@ -47,24 +47,23 @@ public class LinInfo : SymbolInfo, System.IDisposable
 	/// </summary>
 	public static unsafe LinInfo FromHandle(nint ptr)
 	{
-		LinInfo linInfo = null;
-		LINSTYLE_INFOstruct* ptr2 = (LINSTYLE_INFOstruct*)ptr;
-		linInfo = new LinInfo();
-		linInfo.libID = (*(short*)ptr2);
-		linInfo.linstyID = ((int*)((byte*)ptr2 + 2))[0];
-		linInfo.ovprnt = ((byte*)ptr2)[6];
-		linInfo.outpenw[0] = ((float*)((byte*)ptr2 + 7))[0];
-		linInfo.outpenw[1] = ((float*)((byte*)ptr2 + 11))[0];
-		linInfo.outpenw[2] = ((float*)((byte*)ptr2 + 15))[0];
-		linInfo.outclr[0] = ((int*)((byte*)ptr2 + 19))[0];
-		linInfo.outclr[1] = ((int*)((byte*)ptr2 + 23))[0];
-		linInfo.outclr[2] = ((int*)((byte*)ptr2 + 27))[0];
-		linInfo.headtype = ((byte*)ptr2)[31];
-		linInfo.jointype = ((byte*)ptr2)[32];
-		linInfo.adjustflg = ((byte*)ptr2)[33];
-		linInfo.makemethod = ((byte*)ptr2)[34];
-		linInfo.xscale = ((float*)((byte*)ptr2 + 35))[0];
-		linInfo.yscale = ((float*)((byte*)ptr2 + 39))[0];
+		LINSTYLE_INFOstruct* nativeInfo = (LINSTYLE_INFOstruct*)ptr;
+		LinInfo linInfo = new LinInfo();
+		linInfo.libID = (*(short*)nativeInfo);
+		linInfo.linstyID = ((int*)((byte*)nativeInfo + 2))[0];
+		linInfo.ovprnt = ((byte*)nativeInfo)[6];
+		linInfo.outpenw[0] = ((float*)((byte*)nativeInfo + 7))[0];
+		linInfo.outpenw[1] = ((float*)((byte*)nativeInfo + 11))[0];
+		linInfo.outpenw[2] = ((float*)((byte*)nativeInfo + 15))[0];
+		linInfo.outclr[0] = ((int*)((byte*)nativeInfo + 19))[0];
+		linInfo.outclr[1] = ((int*)((byte*)nativeInfo + 23))[0];
+		linInfo.outclr[2] = ((int*)((byte*)nativeInfo + 27))[0];
+		linInfo.headtype = ((byte*)nativeInfo)[31];
+		linInfo.jointype = ((byte*)nativeInfo)[32];
+		linInfo.adjustflg = ((byte*)nativeInfo)[33];
+		linInfo.makemethod = ((byte*)nativeInfo)[34];
+		linInfo.xscale = ((float*)((byte*)nativeInfo + 35))[0];
+		linInfo.yscale = ((float*)((byte*)nativeInfo + 39))[0];
 		return linInfo;
 	}
 
@@ -74,7 +73,7 @@ public class LinInfo : SymbolInfo, System.IDisposable
 	/// </summary>
 	public override unsafe nint ToHandle()
 	{
-		*(short*)(void*)handle = libID;
+		*(short*)handle = libID;
 		*(int*)((byte*)handle + 2) = linstyID;
 		*((byte*)handle + 6) = ovprnt;
 		*(float*)((byte*)handle + 7) = outpenw[0];
@@ -89,8 +88,7 @@ public class LinInfo : SymbolInfo, System.IDisposable
 		*((byte*)handle + 34) = makemethod;
 		*(float*)((byte*)handle + 35) = xscale;
 		*(float*)((byte*)handle + 39) = yscale;
-		nint result = (nint)handle;
-		return result;
+		return (nint)handle;
 	}
 
 	/// <summary>

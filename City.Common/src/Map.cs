@@ -35,15 +35,13 @@ namespace City.Common
             {
                 global::RectEnvelope envelope;
                 global::Module1.GetMapBound(this.m_pIMap, &envelope);
-                RectangleD result = RectangleD.FromEnvelope(&envelope);
-                return result;
+                return RectangleD.FromEnvelope(&envelope);
             }
         }
         
         public override string ToString()
         {
-            string result = ("Map: " + this.Name);
-            return result;
+            return "Map: " + this.Name;
         }
         
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -100,8 +98,7 @@ namespace City.Common
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public static bool operator ==(Map left, Map right)
         {
-            bool result = object.Equals(left, right);
-            return result;
+            return object.Equals(left, right);
         }
         
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -116,16 +113,14 @@ namespace City.Common
             {
                 different = 0;
             }
-            bool result = (different != 0);
-            return result;
+            return different != 0;
         }
         
         public unsafe global::IMap* Handle
         {
             get
             {
-                global::IMap* result = this.m_pIMap;
-                return result;
+                return this.m_pIMap;
             }
         }
         
@@ -134,8 +129,7 @@ namespace City.Common
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool result = true;
-                return result;
+                return true;
             }
         }
         

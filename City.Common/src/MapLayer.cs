@@ -79,8 +79,7 @@ namespace City.Common
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool result = false;
-                return result;
+                return false;
             }
         }
         
@@ -89,8 +88,7 @@ namespace City.Common
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool result = false;
-                return result;
+                return false;
             }
         }
         
@@ -98,8 +96,7 @@ namespace City.Common
         {
             get
             {
-                global::IMapLayer* result = this.m_pIMapLayer;
-                return result;
+                return this.m_pIMapLayer;
             }
         }
         
@@ -220,8 +217,7 @@ namespace City.Common
                 {
                     this.m_xClsHandle = new System.IntPtr(global::Module1.GetLayerXCls(this.m_pIMapLayer));
                 }
-                System.IntPtr result = this.m_xClsHandle;
-                return result;
+                return this.m_xClsHandle;
             }
         }
         
@@ -271,8 +267,7 @@ namespace City.Common
                 {
                     this.m_minScale = global::Module1.GetLayerMinScale(this.m_pIMapLayer);
                 }
-                double result = this.m_minScale;
-                return result;
+                return this.m_minScale;
             }
             set
             {
@@ -293,8 +288,7 @@ namespace City.Common
                 {
                     this.m_maxScale = global::Module1.GetLayerMaxScale(this.m_pIMapLayer);
                 }
-                double result = this.m_maxScale;
-                return result;
+                return this.m_maxScale;
             }
             set
             {
@@ -315,8 +309,7 @@ namespace City.Common
                 {
                     this.m_symbolScale = global::Module1.GetLayerSymbolScale(this.m_pIMapLayer);
                 }
-                double result = this.m_symbolScale;
-                return result;
+                return this.m_symbolScale;
             }
             set
             {
@@ -338,8 +331,7 @@ namespace City.Common
                 {
                     this.m_dynamicLabel = (global::Module1.GetLayerDynamicLabel(this.m_pIMapLayer) != 0);
                 }
-                bool result = this.m_dynamicLabel;
-                return result;
+                return this.m_dynamicLabel;
             }
             [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             set
@@ -365,8 +357,7 @@ namespace City.Common
                 {
                     this.m_dynamicLabelInfo = new DynamicLabelInfo(global::Module1.GetLayerLabelInfo(this.m_pIMapLayer));
                 }
-                DynamicLabelInfo result = this.m_dynamicLabelInfo;
-                return result;
+                return this.m_dynamicLabelInfo;
             }
         }
         
@@ -428,8 +419,7 @@ namespace City.Common
                 {
                     visible = false;
                 }
-                bool result = visible;
-                return result;
+                return visible;
             }
         }
         
@@ -449,8 +439,7 @@ namespace City.Common
                 {
                     editable = false;
                 }
-                bool result = editable;
-                return result;
+                return editable;
             }
         }
         
@@ -470,8 +459,7 @@ namespace City.Common
                 {
                     active = false;
                 }
-                bool result = active;
-                return result;
+                return active;
             }
         }
         
@@ -479,15 +467,13 @@ namespace City.Common
         {
             get
             {
-                GroupLayer result = this.m_parent;
-                return result;
+                return this.m_parent;
             }
         }
         
         public override string ToString()
         {
-            string result = ("Layer: " + this.Name);
-            return result;
+            return "Layer: " + this.Name;
         }
         
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -524,8 +510,7 @@ namespace City.Common
             {
                 same = 0;
             }
-            bool result = (same != 0);
-            return result;
+            return same != 0;
         }
         
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -533,8 +518,7 @@ namespace City.Common
         {
             // object.Equals handles the null cases before the virtual Equals runs, so == with a
             // null side never throws.
-            bool result = object.Equals(left, right);
-            return result;
+            return object.Equals(left, right);
         }
         
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -549,8 +533,7 @@ namespace City.Common
             {
                 different = 0;
             }
-            bool result = (different != 0);
-            return result;
+            return different != 0;
         }
         
         public event MapLayer.EventChanged Changed
@@ -572,10 +555,9 @@ namespace City.Common
         [System.Runtime.CompilerServices.SpecialName()]
         protected void raise_Changed(MapLayer layer)
         {
-            MapLayer.EventChanged handler = null;
             // Copying the delegate to a local first keeps a handler that unsubscribes on another
             // thread from nulling the field between the check and the call.
-            handler = this.m_changed;
+            MapLayer.EventChanged handler = this.m_changed;
             if ((handler != null))
             {
                 handler(layer);
@@ -599,8 +581,7 @@ namespace City.Common
         [System.Runtime.CompilerServices.SpecialName()]
         protected unsafe void raise_HandleChanged(MapLayer layer, global::IMapLayer* orig)
         {
-            MapLayer.EventHandleChanged handler = null;
-            handler = this.m_handleChanged;
+            MapLayer.EventHandleChanged handler = this.m_handleChanged;
             if ((handler != null))
             {
                 handler(layer, orig);
@@ -624,8 +605,7 @@ namespace City.Common
         [System.Runtime.CompilerServices.SpecialName()]
         protected void raise_NameChanged(MapLayer layer, string orig)
         {
-            MapLayer.EventNameChanged handler = null;
-            handler = this.m_nameChanged;
+            MapLayer.EventNameChanged handler = this.m_nameChanged;
             if ((handler != null))
             {
                 handler(layer, orig);
@@ -649,8 +629,7 @@ namespace City.Common
         [System.Runtime.CompilerServices.SpecialName()]
         protected void raise_UrlChanged(MapLayer layer, string orig)
         {
-            MapLayer.EventUrlChanged handler = null;
-            handler = this.m_urlChanged;
+            MapLayer.EventUrlChanged handler = this.m_urlChanged;
             if ((handler != null))
             {
                 handler(layer, orig);
@@ -674,8 +653,7 @@ namespace City.Common
         [System.Runtime.CompilerServices.SpecialName()]
         protected void raise_StateChanged(MapLayer layer, MapLayerState orig)
         {
-            MapLayer.EventStateChanged handler = null;
-            handler = this.m_stateChanged;
+            MapLayer.EventStateChanged handler = this.m_stateChanged;
             if ((handler != null))
             {
                 handler(layer, orig);

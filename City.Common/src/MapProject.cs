@@ -84,10 +84,7 @@ namespace City.Common
 		{
 			get
 			{
-				int num;
-
-				num = Module1.CXGetItemCount(m_garnebexData);
-				return num;
+				return Module1.CXGetItemCount(m_garnebexData);
 			}
 		}
 

@@ -133,10 +133,7 @@ namespace City.Common
 		{
 			get
 			{
-				Map map;
-
-				map = this.m_map;
-				return map;
+				return this.m_map;
 			}
 		}
 

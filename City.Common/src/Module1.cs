@@ -38,7 +38,7 @@ internal partial class Module1
 	{
 		// Stays false until the counter increment in the finally block has completed, so dhx runs
 		// only when that increment happened.
-		bool flag = false;
+		bool counterIncremented = false;
 		System.Runtime.CompilerServices.RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
@@ -52,7 +52,7 @@ internal partial class Module1
 			finally
 			{
 				System.Threading.Interlocked.Increment(ref cea);
-				flag = true;
+				counterIncremented = true;
 			}
 			// Any exception from here on is caught below and reported as a load failure.
 			dhs(languageSupport);
@@ -60,7 +60,7 @@ internal partial class Module1
 		catch (System.Exception ex)
 		{
 			// Undo path only when the counter was actually incremented.
-			if (flag)
+			if (counterIncremented)
 			{
 				dhx(languageSupport, ex);
 			}
@@ -68,7 +68,7 @@ internal partial class Module1
 		}
 		catch
 		{
-			if (flag)
+			if (counterIncremented)
 			{
 				dhx(languageSupport, null);
 			}
@@ -135,8 +135,8 @@ internal partial class Module1
 	internal unsafe static string GetHandleText(NativeHandleSlot* slot)
 	{
 		nint val = new System.IntPtr(*(int*)slot);
-		System.Runtime.InteropServices.GCHandle val2 = (System.Runtime.InteropServices.GCHandle)val;
-		return (string)val2.Target;
+		System.Runtime.InteropServices.GCHandle handle = (System.Runtime.InteropServices.GCHandle)val;
+		return (string)handle.Target;
 	}
 
 	internal unsafe static void RegisterAtExit()
@@ -164,9 +164,8 @@ internal partial class Module1
 	[System.Diagnostics.DebuggerStepThrough]
 	internal unsafe static int _initatexit_m()
 	{
-		bool flag = true;
 		int result = 0;
-		if (EnsureAtExitReady() == flag)
+		if (EnsureAtExitReady())
 		{
 			// 128 bytes hold 32 function-pointer entries at 4 bytes each, which matches the
 			// capacity of 32 stored below. An empty list has its begin and end at the same
@@ -188,8 +187,7 @@ internal partial class Module1
 	[System.Diagnostics.DebuggerStepThrough]
 	internal unsafe static int _initatexit_app_domain()
 	{
-		bool flag = true;
-		if (EnsureAtExitReady() == flag)
+		if (EnsureAtExitReady())
 		{
 			System.IntPtr intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(128);
 			delegate*<void>* ptr = (delegate*<void>*)intPtr.ToPointer();
@@ -218,10 +216,10 @@ internal partial class Module1
 	[System.Diagnostics.DebuggerStepThrough]
 	internal unsafe static System.ValueType GetSlotValue(NativeObjectSlot* slot)
 	{
-		uint num = (uint)(*(int*)slot);
-		if (num != 0)
+		uint handleValue = (uint)(*(int*)slot);
+		if (handleValue != 0)
 		{
-			nint value = new System.IntPtr(num);
+			nint value = new System.IntPtr(handleValue);
 			return (System.ValueType)System.Runtime.InteropServices.GCHandle.FromIntPtr(value);
 		}
 		return null;

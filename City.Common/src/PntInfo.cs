@@ -53,24 +53,23 @@ public class PntInfo : SymbolInfo, System.IDisposable
 	/// </summary>
 	public static unsafe PntInfo FromHandle(nint ptr)
 	{
-		PntInfo pntInfo = null;
-		pntInfo = new PntInfo();
-		PNTSYMBOL_INFOstruct* ptr2 = (PNTSYMBOL_INFOstruct*)ptr;
-		pntInfo.libID = (*(short*)ptr2);
-		pntInfo.symID = ((int*)((byte*)ptr2 + 2))[0];
-		pntInfo.height = ((float*)((byte*)ptr2 + 6))[0];
-		pntInfo.width = ((float*)((byte*)ptr2 + 10))[0];
-		pntInfo.angle = ((float*)((byte*)ptr2 + 14))[0];
-		pntInfo.outpenw[0] = ((float*)((byte*)ptr2 + 18))[0];
-		pntInfo.outpenw[1] = ((float*)((byte*)ptr2 + 22))[0];
-		pntInfo.outpenw[2] = ((float*)((byte*)ptr2 + 26))[0];
-		pntInfo.outclr[0] = ((int*)((byte*)ptr2 + 30))[0];
-		pntInfo.outclr[1] = ((int*)((byte*)ptr2 + 34))[0];
-		pntInfo.outclr[2] = ((int*)((byte*)ptr2 + 38))[0];
-		pntInfo.ovprnt = ((byte*)ptr2)[42];
-		pntInfo.fillflg = ((byte*)ptr2)[43];
-		pntInfo.backexp = ((float*)((byte*)ptr2 + 44))[0];
-		pntInfo.backclr = ((int*)((byte*)ptr2 + 48))[0];
+		PntInfo pntInfo = new PntInfo();
+		PNTSYMBOL_INFOstruct* nativeInfo = (PNTSYMBOL_INFOstruct*)ptr;
+		pntInfo.libID = (*(short*)nativeInfo);
+		pntInfo.symID = ((int*)((byte*)nativeInfo + 2))[0];
+		pntInfo.height = ((float*)((byte*)nativeInfo + 6))[0];
+		pntInfo.width = ((float*)((byte*)nativeInfo + 10))[0];
+		pntInfo.angle = ((float*)((byte*)nativeInfo + 14))[0];
+		pntInfo.outpenw[0] = ((float*)((byte*)nativeInfo + 18))[0];
+		pntInfo.outpenw[1] = ((float*)((byte*)nativeInfo + 22))[0];
+		pntInfo.outpenw[2] = ((float*)((byte*)nativeInfo + 26))[0];
+		pntInfo.outclr[0] = ((int*)((byte*)nativeInfo + 30))[0];
+		pntInfo.outclr[1] = ((int*)((byte*)nativeInfo + 34))[0];
+		pntInfo.outclr[2] = ((int*)((byte*)nativeInfo + 38))[0];
+		pntInfo.ovprnt = ((byte*)nativeInfo)[42];
+		pntInfo.fillflg = ((byte*)nativeInfo)[43];
+		pntInfo.backexp = ((float*)((byte*)nativeInfo + 44))[0];
+		pntInfo.backclr = ((int*)((byte*)nativeInfo + 48))[0];
 		return pntInfo;
 	}
 
@@ -80,7 +79,7 @@ public class PntInfo : SymbolInfo, System.IDisposable
 	/// </summary>
 	public override unsafe nint ToHandle()
 	{
-		*(short*)(void*)handle = libID;
+		*(short*)handle = libID;
 		*(int*)((byte*)handle + 2) = symID;
 		*(float*)((byte*)handle + 6) = height;
 		*(float*)((byte*)handle + 10) = width;
@@ -95,8 +94,7 @@ public class PntInfo : SymbolInfo, System.IDisposable
 		*((byte*)handle + 43) = fillflg;
 		*(float*)((byte*)handle + 44) = backexp;
 		*(int*)((byte*)handle + 48) = backclr;
-		nint result = (nint)handle;
-		return result;
+		return (nint)handle;
 	}
 
 	/// <summary>

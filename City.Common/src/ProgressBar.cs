@@ -51,8 +51,7 @@ namespace City.Common
 		/// </summary>
 		public static unsafe void End([MarshalAs(UnmanagedType.U1)] bool closeimmdiately)
 		{
-			void* ptr = null;
-			Module1._CUIEndProgress((closeimmdiately ? 1 : 0), ptr);
+			Module1._CUIEndProgress((closeimmdiately ? 1 : 0), null);
 		}
 	}
 }

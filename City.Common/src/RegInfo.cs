@@ -46,21 +46,20 @@ public class RegInfo : SymbolInfo, System.IDisposable
 	/// </summary>
 	public static unsafe RegInfo FromHandle(nint ptr)
 	{
-		RegInfo regInfo = null;
-		PATTERN_INFOstruct* ptr2 = (PATTERN_INFOstruct*)ptr;
-		regInfo = new RegInfo();
-		regInfo.libID = (*(short*)ptr2);
-		regInfo.patID = ((int*)((byte*)ptr2 + 2))[0];
-		regInfo.ovprnt = ((byte*)ptr2)[6];
-		regInfo.fillmode = ((short*)((byte*)ptr2 + 7))[0];
-		regInfo.fillclr = ((int*)((byte*)ptr2 + 9))[0];
-		regInfo.endclr = ((int*)((byte*)ptr2 + 13))[0];
-		regInfo.pathei = ((float*)((byte*)ptr2 + 17))[0];
-		regInfo.patwid = ((float*)((byte*)ptr2 + 21))[0];
-		regInfo.ang = ((float*)((byte*)ptr2 + 25))[0];
-		regInfo.patclr = ((int*)((byte*)ptr2 + 29))[0];
-		regInfo.outpenw = ((float*)((byte*)ptr2 + 33))[0];
-		regInfo.fullpatflg = ((byte*)ptr2)[37];
+		PATTERN_INFOstruct* nativeInfo = (PATTERN_INFOstruct*)ptr;
+		RegInfo regInfo = new RegInfo();
+		regInfo.libID = (*(short*)nativeInfo);
+		regInfo.patID = ((int*)((byte*)nativeInfo + 2))[0];
+		regInfo.ovprnt = ((byte*)nativeInfo)[6];
+		regInfo.fillmode = ((short*)((byte*)nativeInfo + 7))[0];
+		regInfo.fillclr = ((int*)((byte*)nativeInfo + 9))[0];
+		regInfo.endclr = ((int*)((byte*)nativeInfo + 13))[0];
+		regInfo.pathei = ((float*)((byte*)nativeInfo + 17))[0];
+		regInfo.patwid = ((float*)((byte*)nativeInfo + 21))[0];
+		regInfo.ang = ((float*)((byte*)nativeInfo + 25))[0];
+		regInfo.patclr = ((int*)((byte*)nativeInfo + 29))[0];
+		regInfo.outpenw = ((float*)((byte*)nativeInfo + 33))[0];
+		regInfo.fullpatflg = ((byte*)nativeInfo)[37];
 		return regInfo;
 	}
 
@@ -70,7 +69,7 @@ public class RegInfo : SymbolInfo, System.IDisposable
 	/// </summary>
 	public override unsafe nint ToHandle()
 	{
-		*(short*)(void*)handle = libID;
+		*(short*)handle = libID;
 		*(int*)((byte*)handle + 2) = patID;
 		*((byte*)handle + 6) = ovprnt;
 		*(short*)((byte*)handle + 7) = fillmode;
@@ -82,8 +81,7 @@ public class RegInfo : SymbolInfo, System.IDisposable
 		*(int*)((byte*)handle + 29) = patclr;
 		*(float*)((byte*)handle + 33) = outpenw;
 		*((byte*)handle + 37) = fullpatflg;
-		nint result = (nint)handle;
-		return result;
+		return (nint)handle;
 	}
 
 	/// <summary>

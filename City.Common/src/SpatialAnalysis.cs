@@ -28,14 +28,14 @@ namespace City.Common
 			}
 		}
 
-		protected static void raise_AppendLog(object value0, AppendLogEventArgs value1)
+		protected static void raise_AppendLog(object sender, AppendLogEventArgs e)
 		{
 			// A local copy is taken so a handler removed on another thread between the null check
 			// and the call cannot cause a null invocation.
 			AppendLogEventHandler appendLogEvent = AppendLogEvent;
 			if (appendLogEvent != null)
 			{
-				appendLogEvent(value0, value1);
+				appendLogEvent(sender, e);
 			}
 		}
 
@@ -55,12 +55,12 @@ namespace City.Common
 			}
 		}
 
-		protected static void raise_Step(object value0, StepEventArgs value1)
+		protected static void raise_Step(object sender, StepEventArgs e)
 		{
 			StepEventHandler stepEvent = StepEvent;
 			if (stepEvent != null)
 			{
-				stepEvent(value0, value1);
+				stepEvent(sender, e);
 			}
 		}
 

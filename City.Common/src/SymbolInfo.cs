@@ -21,7 +21,6 @@ public class SymbolInfo
 	/// </summary>
 	public virtual nint ToHandle()
 	{
-		nint result = 0;
-		return result;
+		return 0;
 	}
 }

@@ -4,15 +4,12 @@ public partial class Utilties
 {
 	public unsafe static int CSGetXClsIDByPtr(nint pXCls)
 	{
-		void* cls = (void*)pXCls;
-		int result = Module1.CSGetXClsIDByPtr(cls);
-		return result;
+		return Module1.CSGetXClsIDByPtr((void*)pXCls);
 	}
 
 	public static int AllocAfxManagedState()
 	{
-		int result = Module1._uiAllocAfxManagedState();
-		return result;
+		return Module1._uiAllocAfxManagedState();
 	}
 
 	public static void FreeAfxManagedState(int state)
@@ -25,8 +22,7 @@ public partial class Utilties
 	/// </summary>
 	public unsafe static int UIShowColorPicker(int initColor)
 	{
-		int result = Module1._uiShowColorPicker(initColor, 0, 0, 0);
-		return result;
+		return Module1._uiShowColorPicker(initColor, 0, 0, 0);
 	}
 
 	/// <summary>
@@ -34,8 +30,7 @@ public partial class Utilties
 	/// </summary>
 	public unsafe static int GetColorNoByCOLORREF(int r, int g, int b)
 	{
-		int result = Module1.ColorNoFromRGB(r, g, b);
-		return result;
+		return Module1.ColorNoFromRGB(r, g, b);
 	}
 
 	/// <summary>
@@ -58,17 +53,17 @@ public partial class Utilties
 	/// </summary>
 	private unsafe static void DrawPointSymbol(nint hdc, City.Data.PointSymbol pntSymbol, System.Drawing.Rectangle rect)
 	{
-		Module1._uiDrawSymbol(hdc, pntSymbol.Handle.ToPointer(), 1, rect.Left, rect.Top, rect.Width, rect.Height);
+		Module1._uiDrawSymbol(hdc, pntSymbol.Handle.ToPointer(), (int)SymbolType.Point, rect.Left, rect.Top, rect.Width, rect.Height);
 	}
 
 	private unsafe static void DrawLineSymbol(nint hdc, City.Data.LineSymbol linSymbol, System.Drawing.Rectangle rect)
 	{
-		Module1._uiDrawSymbol(hdc, linSymbol.Handle.ToPointer(), 2, rect.Left, rect.Top, rect.Width, rect.Height);
+		Module1._uiDrawSymbol(hdc, linSymbol.Handle.ToPointer(), (int)SymbolType.Line, rect.Left, rect.Top, rect.Width, rect.Height);
 	}
 
 	private unsafe static void DrawRegionSymbol(nint hdc, City.Data.PolygonSymbol regSymbol, System.Drawing.Rectangle rect)
 	{
-		Module1._uiDrawSymbol(hdc, regSymbol.Handle.ToPointer(), 3, rect.Left, rect.Top, rect.Width, rect.Height);
+		Module1._uiDrawSymbol(hdc, regSymbol.Handle.ToPointer(), (int)SymbolType.Region, rect.Left, rect.Top, rect.Width, rect.Height);
 	}
 
 	/// <summary>
@@ -76,8 +71,7 @@ public partial class Utilties
 	/// </summary>
 	public static int GetColorNoByColor(System.Drawing.Color color)
 	{
-		int result = GetColorNoByCOLORREF(color.R, color.G, color.B);
-		return result;
+		return GetColorNoByCOLORREF(color.R, color.G, color.B);
 	}
 
 	/// <summary>
@@ -100,18 +94,15 @@ public partial class Utilties
 	{
 		System.Drawing.Graphics graphics = null;
 		System.Drawing.Bitmap bitmap = null;
-		graphics = null;
 		if (pntSymbol != null)
 		{
 			bitmap = new System.Drawing.Bitmap(size.Width, size.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 			graphics = System.Drawing.Graphics.FromImage(bitmap);
 			System.IntPtr hdc = graphics.GetHdc();
-			// The HDC is passed to the native side as an nint.
-			nint hmem = hdc;
 			System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, size.Width, size.Height);
-			DrawPointSymbol(hmem, pntSymbol, rect);
+			DrawPointSymbol(hdc, pntSymbol, rect);
 			// Runs before ReleaseHdc, while the HDC is still valid.
-			Module1._uiFreeKerdrv(hmem);
+			Module1._uiFreeKerdrv(hdc);
 			graphics.ReleaseHdc();
 			if (graphics != null)
 			{
@@ -132,16 +123,14 @@ public partial class Utilties
 	{
 		System.Drawing.Graphics graphics = null;
 		System.Drawing.Bitmap bitmap = null;
-		graphics = null;
 		if (linSymbol != null)
 		{
 			bitmap = new System.Drawing.Bitmap(size.Width, size.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 			graphics = System.Drawing.Graphics.FromImage(bitmap);
 			System.IntPtr hdc = graphics.GetHdc();
-			nint hmem = hdc;
 			System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, size.Width, size.Height);
-			DrawLineSymbol(hmem, linSymbol, rect);
-			Module1._uiFreeKerdrv(hmem);
+			DrawLineSymbol(hdc, linSymbol, rect);
+			Module1._uiFreeKerdrv(hdc);
 			graphics.ReleaseHdc();
 			if (graphics != null)
 			{
@@ -162,16 +151,14 @@ public partial class Utilties
 	{
 		System.Drawing.Graphics graphics = null;
 		System.Drawing.Bitmap bitmap = null;
-		graphics = null;
 		if (regSymbol != null)
 		{
 			bitmap = new System.Drawing.Bitmap(size.Width, size.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 			graphics = System.Drawing.Graphics.FromImage(bitmap);
 			System.IntPtr hdc = graphics.GetHdc();
-			nint hmem = hdc;
 			System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, size.Width, size.Height);
-			DrawRegionSymbol(hmem, regSymbol, rect);
-			Module1._uiFreeKerdrv(hmem);
+			DrawRegionSymbol(hdc, regSymbol, rect);
+			Module1._uiFreeKerdrv(hdc);
 			graphics.ReleaseHdc();
 			if (graphics != null)
 			{
@@ -227,10 +214,8 @@ public partial class Utilties
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	public unsafe static bool FreeXClsByUrl(nint handleCls, int nXClsType)
 	{
-		void* cls = (void*)handleCls;
-		int type = nXClsType;
 		bool result;
-		if (Module1.CSFreeXClsPtr(cls, type) != 0)
+		if (Module1.CSFreeXClsPtr((void*)handleCls, nXClsType) != 0)
 		{
 			result = true;
 		}
