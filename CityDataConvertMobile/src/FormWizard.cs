@@ -486,7 +486,7 @@ namespace City.Data.Convert.Mobile
                     // IncludeFields is kept as names joined by ", ", matching the checked combo
                     // box text. Empty entries are dropped, so an empty string gives an empty list.
                     List<string> selectedFields = new List<string>(mapLayerItem.IncludeFields.Split(new string[] { ", " }, StringSplitOptions.RemoveEmptyEntries));
-                    bool allSelectedIsVisible = false;
+                    bool anyVisibleFieldUnselected = false;
                     // If any visible field is missing from the selection, the list itself is
                     // shown. Otherwise "(所有字段)" is shown. Hidden fields are ignored in both cases.
                     foreach (Field f in xcls.GetFields())
@@ -495,11 +495,11 @@ namespace City.Data.Convert.Mobile
                             continue;
                         if (selectedFields.IndexOf(f.Name) < 0)
                         {
-                            allSelectedIsVisible = true;
+                            anyVisibleFieldUnselected = true;
                             break;
                         }
                     }
-                    if (allSelectedIsVisible)
+                    if (anyVisibleFieldUnselected)
                         e.Value = mapLayerItem.IncludeFields;
                     else
                         e.Value = "(所有字段)";
@@ -688,8 +688,7 @@ namespace City.Data.Convert.Mobile
             while (true)
             {
                 long ms = sw.ElapsedMilliseconds;
-                double orgr = ms * 1.0 / resizeInterval;
-                double r = orgr;
+                double r = ms * 1.0 / resizeInterval;
                 if (r >= 1.0)
                     r = 1.0;
                 double incW, incH;
@@ -718,8 +717,7 @@ namespace City.Data.Convert.Mobile
             while (true)
             {
                 long ms = sw.ElapsedMilliseconds;
-                double orgr = ms * 1.0 / resizeInterval;
-                double r = orgr;
+                double r = ms * 1.0 / resizeInterval;
                 if (r >= 1.0)
                     r = 1.0;
                 double incW, incH;

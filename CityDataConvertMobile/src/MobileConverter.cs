@@ -74,11 +74,11 @@ namespace City.Data.Convert.Mobile
 				// Each attribute row is weighted three times a vector so the attribute phase
 				// counts for more of the bar. Example: 100 vectors done of 400 and 50 rows done of
 				// 100 gives (100+150)/(400+300) = 0.357.
-				long c = currentVectorCount + currentAttributeCount * 3;
-				long d = totalVectorCount + totalAttributeCount * 3;
+				long weightedDone = currentVectorCount + currentAttributeCount * 3;
+				long weightedTotal = totalVectorCount + totalAttributeCount * 3;
 				// Both totals start at 1 and are reset to 0 during preparation, so this guard
 				// returns 0 instead of dividing by zero while nothing is counted yet.
-				if (c >= 1 && d >= 1) return Math.Min(c * 1.0 / d, 1.0);
+				if (weightedDone >= 1 && weightedTotal >= 1) return Math.Min(weightedDone * 1.0 / weightedTotal, 1.0);
 
 				return 0.0;
 			}
