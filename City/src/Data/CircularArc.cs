@@ -38,7 +38,7 @@ namespace City.Data
 
         public virtual void ReverseOrientation()
         {
-            this._reverse = !this._reverse ? true : false;
+            this._reverse = !this._reverse;
         }
 
         /// <summary>

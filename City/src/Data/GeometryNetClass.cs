@@ -101,23 +101,23 @@ namespace City.Data
         /// <summary>
         /// Native call results are treated as true when nonzero and false when zero.
         /// </summary>
-        public unsafe bool HasOpend { get { return Module1.cxi(_pCGeomNetCls) != 0 ? true : false; } }
+        public unsafe bool HasOpend { get { return Module1.cxi(_pCGeomNetCls) != 0; } }
         public unsafe bool Open(GDataBase database,int id)
         {
-            return Module1.cxm(_pCGeomNetCls, database._pCGDataBase, id, 1) != 0 ? true : false;
+            return Module1.cxm(_pCGeomNetCls, database._pCGDataBase, id, 1) != 0;
         }
         public unsafe bool Close()
         {
-            return Module1.cxl(_pCGeomNetCls) != 0 ? true : false;
+            return Module1.cxl(_pCGeomNetCls) != 0;
         }
 
         public unsafe bool AddSpaceClass(int clsId)
         {
-            return Module1.cxk(_pCGeomNetCls, clsId, 0) != 0 ? true : false;
+            return Module1.cxk(_pCGeomNetCls, clsId, 0) != 0;
         }
         public unsafe bool RemoveSpaceClass(int clsId)
         {
-            return Module1.cxj(_pCGeomNetCls, clsId) != 0 ? true : false;
+            return Module1.cxj(_pCGeomNetCls, clsId) != 0;
         }
         public unsafe string Name { get { return Module1.CGeomNetCls_GetName(_pCGeomNetCls); } }
         public unsafe int ClassCount { get { return Module1.CGeomNetCls_GetClassCount(_pCGeomNetCls); } }

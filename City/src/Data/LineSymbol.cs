@@ -103,8 +103,7 @@ namespace City.Data
         {
             get
             {
-                IntPtr ptr = new IntPtr(this._linInfo);
-                return ptr;
+                return new IntPtr(this._linInfo);
             }
         }
 
@@ -120,8 +119,7 @@ namespace City.Data
         {
             get
             {
-                LineSymbol symbol = new LineSymbol();
-                return symbol;
+                return new LineSymbol();
             }
         }
 
@@ -476,8 +474,7 @@ namespace City.Data
             {
                 get
                 {
-                    IntPtr ptr = new IntPtr(this._pLIN_PAD);
-                    return ptr;
+                    return new IntPtr(this._pLIN_PAD);
                 }
             }
 

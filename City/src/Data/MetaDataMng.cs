@@ -108,7 +108,7 @@ namespace City.Data
         public unsafe bool AddCharacter(SpaceClass cls, Character character)
         {
             IntPtr handel = cls.ObjectClsHandle;
-            return Module1.CMAttachProp((CSFeatureCls*)handel.ToPointer(), (int)character) > 0 ? true : false;
+            return Module1.CMAttachProp((CSFeatureCls*)handel.ToPointer(), (int)character) > 0;
         }
 
         /// <summary>
@@ -128,7 +128,7 @@ namespace City.Data
         public unsafe bool SetCaracter(SpaceClass cls, Character character)
         {
             IntPtr handel = cls.ObjectClsHandle;
-            return Module1.CMSetProp((CSFeatureCls*)handel.ToPointer(), (int)character) > 0 ? true : false;
+            return Module1.CMSetProp((CSFeatureCls*)handel.ToPointer(), (int)character) > 0;
         }
         #endregion
         #region  code 定义
@@ -187,8 +187,8 @@ namespace City.Data
                 arrItem[i] = new FieldCodeItem(Module1.CSFeatureCls_GetFieldCode(pCls, i, out code, out type, out unique, out auto));
                 arrItem[i]._code = code;
                 arrItem[i]._type = (FieldCodeType)type;
-                arrItem[i]._unique = unique != 0 ? true : false;
-                arrItem[i]._auto = auto != 0 ? true : false;
+                arrItem[i]._unique = unique != 0;
+                arrItem[i]._auto = auto != 0;
             }
             return arrItem;
         }

@@ -48,16 +48,14 @@ namespace City.Data
 				}
 				public virtual unsafe IntPtr DetachHandle()
 				{
-						IntPtr result = new IntPtr(NativeMethods.dbr(this._clsptr));
-						return result;
+						return new IntPtr(NativeMethods.dbr(this._clsptr));
 				}
 
 				public virtual unsafe IntPtr Handle
 				{
 						get
 						{
-								IntPtr result = new IntPtr(_clsptr);
-								return result;
+								return new IntPtr(_clsptr);
 						}
 				}
 
@@ -65,8 +63,7 @@ namespace City.Data
 				{
 						get
 						{
-								IntPtr result = new IntPtr(NativeMethods.cup(_clsptr));
-								return result;
+								return new IntPtr(NativeMethods.cup(_clsptr));
 						}
 				}
 
@@ -74,8 +71,7 @@ namespace City.Data
 				{
 						get
 						{
-								SpaceType result = (SpaceType)(NativeMethods.dap(this._clsptr));
-								return result;
+								return (SpaceType)(NativeMethods.dap(this._clsptr));
 						}
 				}
 
@@ -356,14 +352,12 @@ namespace City.Data
 
 				public virtual FeatureCursor Search(IQueryFilter filter)
 				{
-						FeatureCursor result = new FeatureCursor(this, filter);
-						return result;
+						return new FeatureCursor(this, filter);
 				}
 
 				public virtual SelectionSet Select(IQueryFilter filter)
 				{
-						SelectionSet result = new SelectionSet(this, filter);
-						return result;
+						return new SelectionSet(this, filter);
 				}
 
 				public virtual unsafe FieldCollection GetFields()
@@ -402,8 +396,7 @@ namespace City.Data
 				{
 						get
 						{
-								ClassGeomType result = (ClassGeomType)NativeMethods.daq(_clsptr);
-								return result;
+								return (ClassGeomType)NativeMethods.daq(_clsptr);
 						}
 				}
 
@@ -416,8 +409,7 @@ namespace City.Data
 				{
 						get
 						{
-								string result = SymbolLibGuid;
-								return result;
+								return SymbolLibGuid;
 						}
 						set
 						{
@@ -909,8 +901,7 @@ namespace City.Data
 
         public override string ToString()
         {
-            string result = Name;
-            return result;
+            return Name;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
@@ -959,14 +950,12 @@ namespace City.Data
             {
                 return false;
             }
-            Boolean result = this.Equals((SpaceClass)obj);
-            return result;
+            return this.Equals((SpaceClass)obj);
         }
 
         public override int GetHashCode()
         {
-            Int32 result = Url.GetHashCode();
-            return result;
+            return Url.GetHashCode();
         }
 
 
@@ -992,8 +981,7 @@ namespace City.Data
             {
                 throw new ArgumentException("object is not a City::Data::SpaceClass");
             }
-            int result = this.CompareTo((SpaceClass)obj);
-            return result;
+            return this.CompareTo((SpaceClass)obj);
         }
 
         public int AddRange(IDataReader reader)
@@ -1205,8 +1193,7 @@ namespace City.Data
             {
                 throw new Exception("must be SpaceType.SFeatureCls");
             }
-            GeometryFeature result = new GeometryFeature(this, oid);
-            return result;
+            return new GeometryFeature(this, oid);
         }
 
         /// <summary>
@@ -1218,8 +1205,7 @@ namespace City.Data
             {
                 throw new Exception("must be SpaceType.AnnotationCls");
             }
-            AnnotationFeature result = new AnnotationFeature(this, oid);
-            return result;
+            return new AnnotationFeature(this, oid);
         }
 
         /// <summary>
@@ -1231,8 +1217,7 @@ namespace City.Data
             {
                 symbol = PointSymbol.Default;
             }
-            long result = NativeMethods.dah(_clsptr, (CGeomBase*)point.Handle.ToPointer(), rcd == null ? null : rcd._rcd, symbol._pntInfo, 0);
-            return result;
+            return NativeMethods.dah(_clsptr, (CGeomBase*)point.Handle.ToPointer(), rcd == null ? null : rcd._rcd, symbol._pntInfo, 0);
         }
 
         /// <summary>
@@ -1244,8 +1229,7 @@ namespace City.Data
             {
                 symbol = PointSymbol.Default;
             }
-            long result = NativeMethods.dah(_clsptr, (CGeomBase*)multipoint.Handle.ToPointer(), rcd == null ? null : rcd._rcd, symbol._pntInfo, 0);
-            return result;
+            return NativeMethods.dah(_clsptr, (CGeomBase*)multipoint.Handle.ToPointer(), rcd == null ? null : rcd._rcd, symbol._pntInfo, 0);
         }
 
         /// <summary>
@@ -1257,8 +1241,7 @@ namespace City.Data
             {
                 symbol = LineSymbol.Default;
             }
-            long result = NativeMethods.daf(_clsptr, (CGeomBase*)varline._varLine, rcd == null ? null : rcd._rcd, symbol._linInfo, 0);
-            return result;
+            return NativeMethods.daf(_clsptr, (CGeomBase*)varline._varLine, rcd == null ? null : rcd._rcd, symbol._linInfo, 0);
         }
 
         /// <summary>
@@ -1270,8 +1253,7 @@ namespace City.Data
             {
                 symbol = PolygonSymbol.Default;
             }
-            long result = NativeMethods.CGarnebexDataCls_AddPolygon(_clsptr, polygon.ToPolygonK9()._polygon, rcd == null ? null : rcd._rcd, symbol._regInfo);
-            return result;
+            return NativeMethods.CGarnebexDataCls_AddPolygon(_clsptr, polygon.ToPolygonK9()._polygon, rcd == null ? null : rcd._rcd, symbol._regInfo);
         }
 
         /// <summary>
@@ -1370,8 +1352,7 @@ namespace City.Data
             Point point = new Point();
             point.X = position.X;
             point.Y = position.Y;
-            long result = AddTextAnnotation(point, rcd, annotation, linkedFID);
-            return result;
+            return AddTextAnnotation(point, rcd, annotation, linkedFID);
         }
 
         /// <summary>
@@ -1379,8 +1360,7 @@ namespace City.Data
         /// </summary>
         public virtual unsafe long AddTextAnnotation(Point position, Record rcd, TextAnnotation annotation, long linkedFID)
         {
-            long result = NativeMethods.CGarnebexDataCls_AddAnnotation(_clsptr, (CGeomBase*)position.Handle.ToPointer(), rcd == null ? null : rcd._rcd, annotation._pCAnnDat, linkedFID);
-            return result;
+            return NativeMethods.CGarnebexDataCls_AddAnnotation(_clsptr, (CGeomBase*)position.Handle.ToPointer(), rcd == null ? null : rcd._rcd, annotation._pCAnnDat, linkedFID);
         }
 
         /// <summary>
@@ -1388,8 +1368,7 @@ namespace City.Data
         /// </summary>
         public long AddLine(Line line, Record rcd, LineSymbol symbol)
         {
-            long result = AddVarLine(line.ToVarLine(), rcd, symbol);
-            return result;
+            return AddVarLine(line.ToVarLine(), rcd, symbol);
         }
 
         /// <summary>
@@ -1431,8 +1410,7 @@ namespace City.Data
         /// </summary>
         public long AddEnvelope(Envelope envelope, Record rcd, LineSymbol symbol)
         {
-            long result = AddVarLine(envelope.ToVarLine(), rcd, symbol);
-            return result;
+            return AddVarLine(envelope.ToVarLine(), rcd, symbol);
         }
 
         /// <summary>
@@ -1472,8 +1450,7 @@ namespace City.Data
         /// </summary>
         public long AddPath(Path path, Record rcd, LineSymbol symbol)
         {
-            long result = AddVarLine(path.ToVarLine(), rcd, symbol);
-            return result;
+            return AddVarLine(path.ToVarLine(), rcd, symbol);
         }
 
         /// <summary>

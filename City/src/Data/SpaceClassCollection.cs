@@ -70,7 +70,7 @@ namespace City.Data
         /// </summary>
         public virtual bool Contains(SpaceClass value)
         {
-            return this.IndexOf(value) > -1 ? true : false;
+            return this.IndexOf(value) > -1;
         }
 
         public virtual void CopyTo(SpaceClass[] arr, int index)

@@ -94,8 +94,7 @@ namespace City.Data
         {
             get
             {
-                IntPtr intPtr = new IntPtr(_pCGarnebexSymbol);
-                return intPtr;
+                return new IntPtr(_pCGarnebexSymbol);
             }
         }
 
@@ -106,8 +105,7 @@ namespace City.Data
         {
             get
             {
-                Int32 id = Module1.dez(_pCGarnebexSymbol);
-                return id;
+                return Module1.dez(_pCGarnebexSymbol);
             }
         }
 
@@ -116,15 +114,14 @@ namespace City.Data
         {
             get
             {
-                SymbolType type = (SymbolType)Module1.dey(_pCGarnebexSymbol);
-                return type;
+                return (SymbolType)Module1.dey(_pCGarnebexSymbol);
             }
         }
 
         //是否已被删除
         public bool IsErased
         {
-            get { bool erased = ((Module1.dex(_pCGarnebexSymbol) != 0) ? true : false); return erased; }
+            get { return Module1.dex(_pCGarnebexSymbol) != 0; }
         }
 
         //辅助线ID
@@ -171,22 +168,19 @@ namespace City.Data
         //追加符号图形
         public bool AppendItem(SymbolItem item)
         {
-            bool ret = ((Module1.der(_pCGarnebexSymbol, item._pCGarnebexSymbolItem) != 0) ? true : false);
-            return ret;
+            return Module1.der(_pCGarnebexSymbol, item._pCGarnebexSymbolItem) != 0;
         }
 
         //更新符号图形
         public bool UpdateItem(Int32 index, SymbolItem item)
         {
-            bool ret = ((Module1.deq(_pCGarnebexSymbol, (Int16)index, item._pCGarnebexSymbolItem) != 0) ? true : false);
-            return ret;
+            return Module1.deq(_pCGarnebexSymbol, (Int16)index, item._pCGarnebexSymbolItem) != 0;
         }
 
         //删除符号图形
         public bool DeleteItem(Int32 index)
         {
-            bool ret = ((Module1.dep(_pCGarnebexSymbol, (Int16)index) != 0) ? true : false);
-            return ret;
+            return Module1.dep(_pCGarnebexSymbol, (Int16)index) != 0;
         }
 
         /// <summary>

@@ -102,8 +102,7 @@ namespace City.Data
         {
             get
             {
-                IntPtr intPtr = new IntPtr(_pCGarnebexSymbolItem);
-                return intPtr;
+                return new IntPtr(_pCGarnebexSymbolItem);
             }
         }
 
@@ -315,9 +314,8 @@ namespace City.Data
         {
             get
             {
-                ITextAnnotation annotation = new TextAnnotation(
+                return new TextAnnotation(
                     (IntPtr)((byte*)_pCGarnebexSymbolItem + 208));
-                return annotation;
             }
             // Only the concrete TextAnnotation type can be copied into the native record; a null
             // value throws a NullReferenceException.

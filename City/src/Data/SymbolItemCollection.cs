@@ -52,8 +52,7 @@ namespace City.Data
         {
             get
             {
-                SymbolItem item = pSymbol.GetItem(i);
-                return item;
+                return pSymbol.GetItem(i);
             }
             set
             {
@@ -64,8 +63,7 @@ namespace City.Data
 
         public virtual int IndexOf(SymbolItem value)
         {
-            int result = pSymbol.IndexOf(value);
-            return result;
+            return pSymbol.IndexOf(value);
         }
 
         /// <summary>
@@ -91,8 +89,7 @@ namespace City.Data
         {
             get
             {
-                int count = pSymbol.ItemNum;
-                return count;
+                return pSymbol.ItemNum;
             }
         }
 
@@ -116,8 +113,7 @@ namespace City.Data
 
         public virtual bool Contains(SymbolItem value)
         {
-            bool ret = IndexOf(value) >= 0 ? true : false;
-            return ret;
+            return IndexOf(value) >= 0;
         }
 
         /// <summary>
@@ -161,8 +157,7 @@ namespace City.Data
 
         public virtual System.Collections.IEnumerator GetEnumerator2()
         {
-            System.Collections.IEnumerator ie = GetEnumerator();
-            return ie;
+            return GetEnumerator();
 
         }
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()

@@ -56,8 +56,7 @@ namespace City.Data
             {
                 // Before the first MoveNext the index is -1, and that value is passed on to
                 // GetItem unchanged.
-                SymbolItem item = pSymbol.GetItem(currentIndex);
-                return item;
+                return pSymbol.GetItem(currentIndex);
             }
         }
 
@@ -69,8 +68,7 @@ namespace City.Data
         {
             get
             {
-                object current = Current;
-                return current;
+                return Current;
             }
         }
 

@@ -190,15 +190,13 @@ namespace City.Data
             {
                 // Each read builds a new collection over the whole library; the Unknown type
                 // stands for no type filter.
-                SymbolCollection symbolCollection = new SymbolCollection(this);
-                return symbolCollection;
+                return new SymbolCollection(this);
             }
         }
         //子集
         public SymbolCollection GetSymbols(SymbolType type)
         {
-            SymbolCollection symbolCollection = new SymbolCollection(this, type);
-            return symbolCollection;
+            return new SymbolCollection(this, type);
         }
 
 
@@ -337,8 +335,7 @@ namespace City.Data
             {
                 // Exposes the raw pointer without transferring ownership; the handle stays valid
                 // only as long as this wrapper has not freed it.
-                IntPtr p = new IntPtr(_pCGarnebexSymbolLib);
-                return p;
+                return new IntPtr(_pCGarnebexSymbolLib);
             }
         }
 
