@@ -200,11 +200,10 @@ namespace City.Common
 				else 
 				{
 					tmp->mNWidth = value;
-					IntPtr pointer = new IntPtr(tmp);
 					// Hands the edited record back through the TextInfo setter, which is the
 					// write-back step for this value. Every setter in this class ends with the
 					// same step for its record.
-					TextInfo = pointer;
+					TextInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -232,8 +231,7 @@ namespace City.Common
 				else 
 				{
 					tmp->mNLength = value;
-					IntPtr pointer = new IntPtr(tmp);
-					TextInfo = pointer;
+					TextInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -258,8 +256,7 @@ namespace City.Common
 				else 
 				{
 					tmp->mNSpace = value;
-					IntPtr pointer = new IntPtr(tmp);
-					TextInfo = pointer;
+					TextInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -284,8 +281,7 @@ namespace City.Common
 				else 
 				{
 					tmp->mNFontang = value;
-					IntPtr pointer = new IntPtr(tmp);
-					TextInfo = pointer;
+					TextInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -310,8 +306,7 @@ namespace City.Common
 				else 
 				{
 					tmp->mNStrang = value;
-					IntPtr pointer = new IntPtr(tmp);
-					TextInfo = pointer;
+					TextInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -336,8 +331,7 @@ namespace City.Common
 				else 
 				{
 					tmp->mNBackexp = value;
-					IntPtr pointer = new IntPtr(tmp);
-					TextInfo = pointer;
+					TextInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -362,8 +356,7 @@ namespace City.Common
 				else 
 				{
 					tmp->mShortZt = value;
-					IntPtr pointer = new IntPtr(tmp);
-					TextInfo = pointer;
+					TextInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -388,8 +381,7 @@ namespace City.Common
 				else 
 				{
 					tmp->mNIclr = value;
-					IntPtr pointer = new IntPtr(tmp);
-					TextInfo = pointer;
+					TextInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -414,8 +406,7 @@ namespace City.Common
 				else 
 				{
 					tmp->mNBackclr = value;
-					IntPtr pointer = new IntPtr(tmp);
-					TextInfo = pointer;
+					TextInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -442,8 +433,7 @@ namespace City.Common
 					// The value is narrowed to sbyte, so only -128 to 127 keep their value. For
 					// example, 200 is stored as -56 and reads back as -56.
 					tmp->mCIfnx = (sbyte)value;
-					IntPtr pointer = new IntPtr(tmp);
-					TextInfo = pointer;
+					TextInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -469,8 +459,7 @@ namespace City.Common
 				{
 					// Narrowed to sbyte like ItalicFlag, so values outside -128 to 127 wrap.
 					tmp->mCHvpl = (sbyte)value;
-					IntPtr pointer = new IntPtr(tmp);
-					TextInfo = pointer;
+					TextInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -496,8 +485,7 @@ namespace City.Common
 				{
 					// Narrowed to sbyte, so values outside -128 to 127 wrap.
 					tmp->mCAllow = (sbyte)value;
-					IntPtr pointer = new IntPtr(tmp);
-					TextInfo = pointer;
+					TextInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -523,8 +511,7 @@ namespace City.Common
 				{
 					// Narrowed to sbyte, so values outside -128 to 127 wrap.
 					tmp->mCFill = (sbyte)value;
-					IntPtr pointer = new IntPtr(tmp);
-					TextInfo = pointer;
+					TextInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -551,8 +538,7 @@ namespace City.Common
 					// Stored as 1 or 0 so the native side sees a one-byte flag. U1 marshalling
 					// above keeps the bool at one byte across the boundary.
 					if (value){tmp->mBTryLabelOutside = 1;} else {tmp->mBTryLabelOutside = 0;}
-					IntPtr pointer = new IntPtr(tmp);
-					RegLabelInfo = pointer;
+					RegLabelInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -577,8 +563,7 @@ namespace City.Common
 				else 
 				{
 					if (value){tmp->mBLimitRegion = 1;} else {tmp->mBLimitRegion = 0;}
-					IntPtr pointer = new IntPtr(tmp);
-					RegLabelInfo = pointer;
+					RegLabelInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -606,8 +591,7 @@ namespace City.Common
 				else 
 				{
 					tmp->mNKeepRegion = value;
-					IntPtr pointer = new IntPtr(tmp);
-					RegLabelInfo = pointer;
+					RegLabelInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -637,8 +621,7 @@ namespace City.Common
 					// negatives, and the getter turns them back into 128 to 255. Values above 255
 					// lose their high bits.
 					tmp->mCSection = (sbyte)value;
-					IntPtr pointer = new IntPtr(tmp);
-					RegLabelInfo = pointer;
+					RegLabelInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -663,8 +646,7 @@ namespace City.Common
 				else 
 				{
 					tmp->mDOffset = value;
-					IntPtr pointer = new IntPtr(tmp);
-					LinLabelInfo = pointer;
+					LinLabelInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -689,8 +671,7 @@ namespace City.Common
 				else 
 				{
 					tmp->mCRestrict = value;
-					IntPtr pointer = new IntPtr(tmp);
-					LinLabelInfo = pointer;
+					LinLabelInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -715,8 +696,7 @@ namespace City.Common
 				else 
 				{
 					tmp->mCSpread = value;
-					IntPtr pointer = new IntPtr(tmp);
-					LinLabelInfo = pointer;
+					LinLabelInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -741,8 +721,7 @@ namespace City.Common
 				else 
 				{
 					tmp->mCRepeat = value;
-					IntPtr pointer = new IntPtr(tmp);
-					LinLabelInfo = pointer;
+					LinLabelInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -767,8 +746,7 @@ namespace City.Common
 				else 
 				{
 					tmp->mDInterval = value;
-					IntPtr pointer = new IntPtr(tmp);
-					LinLabelInfo = pointer;
+					LinLabelInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -796,8 +774,7 @@ namespace City.Common
 				else 
 				{
 					tmp->mDLength = value;
-					IntPtr pointer = new IntPtr(tmp);
-					PntLabelInfo = pointer;
+					PntLabelInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -810,7 +787,7 @@ namespace City.Common
 
 				PNT_LABEL_INFO *tmp = (PNT_LABEL_INFO *)PntLabelInfo.ToPointer();
 				if (tmp == null) {pntLabelAvoidPoint = false;}
-				else {pntLabelAvoidPoint = (tmp->mBAvoidPoint == 0)? false:true;}
+				else {pntLabelAvoidPoint = tmp->mBAvoidPoint != 0;}
 
 				return pntLabelAvoidPoint;
 			}
@@ -822,8 +799,7 @@ namespace City.Common
 				else 
 				{
 					tmp->mBAvoidPoint = value ? (byte)1 : (byte)0;
-					IntPtr pointer = new IntPtr(tmp);
-					PntLabelInfo = pointer;
+					PntLabelInfo = new IntPtr(tmp);
 				}
 			}
 		}
@@ -836,7 +812,7 @@ namespace City.Common
 
 				PNT_LABEL_INFO *tmp = (PNT_LABEL_INFO *)PntLabelInfo.ToPointer();
 				if (tmp == null) {pntLabelFollowPoint = false;}
-				else {pntLabelFollowPoint = (tmp->mBFollowPoint == 0)? false:true;}
+				else {pntLabelFollowPoint = tmp->mBFollowPoint != 0;}
 
 				return pntLabelFollowPoint;
 			}
@@ -848,8 +824,7 @@ namespace City.Common
 				else 
 				{
 					tmp->mBFollowPoint = value ? (byte)1 : (byte)0;
-					IntPtr pointer = new IntPtr(tmp);
-					PntLabelInfo = pointer;
+					PntLabelInfo = new IntPtr(tmp);
 				}
 			}
 		}
