@@ -88,9 +88,8 @@ namespace City.Data {
 				}
 			}
 			finally {
-				IDisposable disposable = enumerator;
-				if ((disposable != null)) {
-					disposable.Dispose();
+				if (enumerator != null) {
+					enumerator.Dispose();
 				}
 			}
 			this._segments.Reverse();
@@ -113,9 +112,8 @@ namespace City.Data {
 				}
 			}
 			finally {
-				IDisposable disposable = enumerator;
-				if ((disposable != null)) {
-					disposable.Dispose();
+				if (enumerator != null) {
+					enumerator.Dispose();
 				}
 			}
 			return varline;
@@ -144,9 +142,8 @@ namespace City.Data {
 					}
 				}
 				finally {
-					IDisposable disposable = enumerator;
-					if ((disposable != null)) {
-						disposable.Dispose();
+					if (enumerator != null) {
+						enumerator.Dispose();
 					}
 				}
 				return envelope;

@@ -249,9 +249,8 @@ namespace City.Data
             }
             finally
             {
-                IDisposable disposable = enumerator;
-                if (disposable != null)
-                    disposable.Dispose();
+                if (enumerator != null)
+                    enumerator.Dispose();
             }
         }
         protected virtual void Dispose(bool disposing)

@@ -94,10 +94,9 @@ namespace City.Data
             }
             finally
             {
-                IDisposable disposable = ringEnumerator;
-                if (disposable != null)
+                if (ringEnumerator != null)
                 {
-                    disposable.Dispose();
+                    ringEnumerator.Dispose();
                 }
             }
             // Each vertex is 16 bytes (two doubles), copied in ring order so the counts line up
@@ -118,10 +117,9 @@ namespace City.Data
                 }
                 finally
                 {
-                    IDisposable disposable2 = vertexEnumerator;
-                    if (disposable2 != null)
+                    if (vertexEnumerator != null)
                     {
-                        disposable2.Dispose();
+                        vertexEnumerator.Dispose();
                     }
                 }
             }
@@ -254,10 +252,9 @@ namespace City.Data
                 }
                 finally
                 {
-                    IDisposable disposable = enumerator;
-                    if (disposable != null)
+                    if (enumerator != null)
                     {
-                        disposable.Dispose();
+                        enumerator.Dispose();
                     }
                 }
                 return envelope;

@@ -95,9 +95,8 @@ namespace City.Data {
 					}
 				}
 				finally {
-					IDisposable disposable = enumerator;
-					if ((disposable != null)) {
-						disposable.Dispose();
+					if (enumerator != null) {
+						enumerator.Dispose();
 					}
 				}
 				return envelope;

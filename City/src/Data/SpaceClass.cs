@@ -310,8 +310,7 @@ namespace City.Data
 				public virtual unsafe Boolean Open(GDataBase gdb, int clsID)
 				{
 						Boolean result;
-						IntPtr temp = gdb.Handle;
-						if (NativeMethods.dao(_clsptr, (CGDataBase*)temp.ToPointer(), clsID, 1) == 0)
+						if (NativeMethods.dao(_clsptr, (CGDataBase*)gdb.Handle.ToPointer(), clsID, 1) == 0)
 						{
 								result = false;
 						}
@@ -376,8 +375,7 @@ namespace City.Data
 				public virtual unsafe Boolean UpdateFields(FieldCollection fieldHeads)
 				{
 						Boolean result;
-						IntPtr temp = fieldHeads.Handle;
-						CATT_STRU* stru = (CATT_STRU*)(temp.ToPointer());
+						CATT_STRU* stru = (CATT_STRU*)fieldHeads.Handle.ToPointer();
 						// Only a positive return counts as success. Zero and negative values both
 						// give false.
 						if (NativeMethods.dbp(_clsptr, stru) > 0)
@@ -1523,9 +1521,8 @@ namespace City.Data
             if (_queueBuffer != null)
             {
                 NativeMethods.cft(_queueBuffer);
-                var temp = _queueBuffer;
-                if (temp != null)
-                    NativeMethods.cge(temp, 1);
+                if (_queueBuffer != null)
+                    NativeMethods.cge(_queueBuffer, 1);
                 // After this, OnAsyncWrite must not run again until a new queue has been set up,
                 // because it dereferences _queueBuffer without checking it for null.
                 _queueBuffer = null;
@@ -1568,11 +1565,10 @@ namespace City.Data
                             // reads the record's contents. Resetting before the write would store
                             // an empty record.
                             ResetBufferRecord(&pntTemp->rcd);
-                            var temp2 = pntTemp;
                             // Each dequeued buffer is released right after it is written, so
                             // memory use stays flat however long the queue is.
-                            if (temp2 != null)
-                                NativeMethods.cgg(temp2, 1);
+                            if (pntTemp != null)
+                                NativeMethods.cgg(pntTemp, 1);
                             pntTemp = null;
                         }
                         while (true);
@@ -1590,9 +1586,8 @@ namespace City.Data
                             // Same ordering as the point branch: daf has to finish reading the
                             // record before its words are cleared.
                             ResetBufferRecord(&linTemp->rcd);
-                            LIN_BUFFER* temp = linTemp;
-                            if (temp != null)
-                                NativeMethods.cgi(temp, 1);
+                            if (linTemp != null)
+                                NativeMethods.cgi(linTemp, 1);
                             linTemp = null;
                         }
                         while (true);
