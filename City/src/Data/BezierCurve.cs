@@ -104,18 +104,9 @@ namespace City.Data
         [return: MarshalAs(UnmanagedType.U1)]
         get
         {
-            bool flag;
             // Compares the two endpoints with Point2D's == operator; whether that is value or
             // reference equality depends on Point2D.
-            if (_ctrlPntsPtr[0] == _ctrlPntsPtr[3])
-            {
-                flag = true;
-            }
-            else
-            {
-                flag = false;
-            }
-            return flag;
+            return _ctrlPntsPtr[0] == _ctrlPntsPtr[3];
         }
     }
     /// <summary>

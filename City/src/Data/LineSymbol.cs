@@ -307,16 +307,7 @@ namespace City.Data
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                bool flag;
-                if ((*((sbyte*) ((byte*) this._linInfo + 0x21)) & 1) != 0)
-                {
-                    flag = true;
-                }
-                else
-                {
-                    flag = false;
-                }
-                return flag;
+                return (*((sbyte*) ((byte*) this._linInfo + 0x21)) & 1) != 0;
             }
             [param: MarshalAs(UnmanagedType.U1)]
             set
@@ -483,17 +474,8 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
                     // Any nonzero byte is treated as set, not only 1.
-                    if (*((sbyte*) this._pLIN_PAD) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) this._pLIN_PAD) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -507,16 +489,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 1)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 1)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -530,16 +503,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 2)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 2)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -556,16 +520,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 7)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 7)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -582,16 +537,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 8)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 8)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -609,16 +555,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 4)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 4)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -635,16 +572,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 5)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 5)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -658,16 +586,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 3)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 3)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -681,16 +600,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 4)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 4)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -704,16 +614,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 5)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 5)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -727,16 +628,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 6)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 6)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -750,16 +642,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 7)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 7)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -773,16 +656,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 8)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 8)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -796,16 +670,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 9)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 9)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -819,16 +684,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 10)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 10)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -842,16 +698,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 11)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 11)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -864,17 +711,8 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
                     // Reads byte 11, which is the same byte LineType reports.
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 11)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 11)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -888,16 +726,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 12)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 12)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -911,16 +740,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 13)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 13)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set
@@ -934,16 +754,7 @@ namespace City.Data
                 [return: MarshalAs(UnmanagedType.U1)]
                 get
                 {
-                    bool flag;
-                    if (*((sbyte*) ((byte*) this._pLIN_PAD + 14)) != 0)
-                    {
-                        flag = true;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    return flag;
+                    return *((sbyte*) ((byte*) this._pLIN_PAD + 14)) != 0;
                 }
                 [param: MarshalAs(UnmanagedType.U1)]
                 set

@@ -221,13 +221,8 @@ namespace City.Data
         {
             get
             {
-                bool result;
                 // Any nonzero byte counts as true. The setter writes only 1 or 0.
-                if (_annStrInfo->cbFillBackground != 0)
-                    result = true;
-                else
-                    result = false;
-                return result;
+                return _annStrInfo->cbFillBackground != 0;
             }
 
             set
