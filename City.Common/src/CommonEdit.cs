@@ -136,16 +136,7 @@ public class CommonEdit
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	public unsafe static bool NetPushTopoInfoByGUIDToFCls(nint pGeoNet)
 	{
-		bool result;
-		if (Module1.dkm(pGeoNet) > 0)
-		{
-			result = true;
-		}
-		else
-		{
-			result = false;
-		}
-		return result;
+		return Module1.dkm(pGeoNet) > 0;
 	}
 
 	public unsafe static string GetFlagFieldName()
@@ -172,16 +163,7 @@ public class CommonEdit
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	public static bool EndBatchWriteDatas(long batHandle)
 	{
-		bool result;
-		if (Module1.dks((int)batHandle) != 0)
-		{
-			result = true;
-		}
-		else
-		{
-			result = false;
-		}
-		return result;
+		return Module1.dks((int)batHandle) != 0;
 	}
 
 	/// <summary>

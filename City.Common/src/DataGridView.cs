@@ -27,16 +27,7 @@ namespace City.Common
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool flag;
-				if (Module1.DataGrid_IsHighLightAble(this.m_pDataGrid) != 0)
-				{
-					flag = true;
-				}
-				else
-				{
-					flag = false;
-				}
-				return flag;
+				return Module1.DataGrid_IsHighLightAble(this.m_pDataGrid) != 0;
 			}
 		}
 
@@ -46,16 +37,7 @@ namespace City.Common
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool flag;
-				if (Module1.DataGrid_IsAnythingHighLighted(this.m_pDataGrid) != 0)
-				{
-					flag = true;
-				}
-				else
-				{
-					flag = false;
-				}
-				return flag;
+				return Module1.DataGrid_IsAnythingHighLighted(this.m_pDataGrid) != 0;
 			}
 		}
 
@@ -66,16 +48,7 @@ namespace City.Common
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool flag;
-				if (Module1.DataGrid_GetLinkGraphAble(this.m_pDataGrid) != 0)
-				{
-					flag = true;
-				}
-				else
-				{
-					flag = false;
-				}
-				return flag;
+				return Module1.DataGrid_GetLinkGraphAble(this.m_pDataGrid) != 0;
 			}
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
@@ -91,18 +64,9 @@ namespace City.Common
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool flag;
 				// The data grid pointer is cast to the base grid type because the read-only,
 				// selection, marker and header-drag settings go through the shared grid functions.
-				if (Module1.GridCtrl_GetReadOnly((CGUIPGridCtrl*)this.m_pDataGrid) != 0)
-				{
-					flag = true;
-				}
-				else
-				{
-					flag = false;
-				}
-				return flag;
+				return Module1.GridCtrl_GetReadOnly((CGUIPGridCtrl*)this.m_pDataGrid) != 0;
 			}
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
@@ -160,16 +124,7 @@ namespace City.Common
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool flag;
-				if (Module1.GridCtrl_GetWholeRowSelect((CGUIPGridCtrl*)this.m_pDataGrid) != 0)
-				{
-					flag = true;
-				}
-				else
-				{
-					flag = false;
-				}
-				return flag;
+				return Module1.GridCtrl_GetWholeRowSelect((CGUIPGridCtrl*)this.m_pDataGrid) != 0;
 			}
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
@@ -185,16 +140,7 @@ namespace City.Common
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool flag;
-				if (Module1.GridCtrl_GetRowMarkerVisible((CGUIPGridCtrl*)this.m_pDataGrid) != 0)
-				{
-					flag = true;
-				}
-				else
-				{
-					flag = false;
-				}
-				return flag;
+				return Module1.GridCtrl_GetRowMarkerVisible((CGUIPGridCtrl*)this.m_pDataGrid) != 0;
 			}
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
@@ -214,16 +160,7 @@ namespace City.Common
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool flag;
-				if (Module1.GridCtrl_GetDragHeaderItemsEnabled((CGUIPGridCtrl*)this.m_pDataGrid) != 0)
-				{
-					flag = true;
-				}
-				else
-				{
-					flag = false;
-				}
-				return flag;
+				return Module1.GridCtrl_GetDragHeaderItemsEnabled((CGUIPGridCtrl*)this.m_pDataGrid) != 0;
 			}
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
@@ -262,31 +199,13 @@ namespace City.Common
 		[return: MarshalAs(UnmanagedType.U1)]
 		public unsafe bool Goto(int row)
 		{
-			bool flag;
-			if (Module1.DataGrid_Goto(this.m_pDataGrid, row) != 0)
-			{
-				flag = true;
-			}
-			else
-			{
-				flag = false;
-			}
-			return flag;
+			return Module1.DataGrid_Goto(this.m_pDataGrid, row) != 0;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public unsafe bool Cut()
 		{
-			bool flag;
-			if (Module1.DataGrid_Cut(this.m_pDataGrid) != 0)
-			{
-				flag = true;
-			}
-			else
-			{
-				flag = false;
-			}
-			return flag;
+			return Module1.DataGrid_Cut(this.m_pDataGrid) != 0;
 		}
 
 		/// <summary>
@@ -295,31 +214,13 @@ namespace City.Common
 		[return: MarshalAs(UnmanagedType.U1)]
 		public unsafe bool Copy([MarshalAs(UnmanagedType.U1)] bool withHeader)
 		{
-			bool flag;
-			if (Module1.DataGrid_Copy(this.m_pDataGrid, (withHeader ? 1 : 0)) != 0)
-			{
-				flag = true;
-			}
-			else
-			{
-				flag = false;
-			}
-			return flag;
+			return Module1.DataGrid_Copy(this.m_pDataGrid, (withHeader ? 1 : 0)) != 0;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public unsafe bool Paste()
 		{
-			bool flag;
-			if (Module1.DataGrid_Paste(this.m_pDataGrid) != 0)
-			{
-				flag = true;
-			}
-			else
-			{
-				flag = false;
-			}
-			return flag;
+			return Module1.DataGrid_Paste(this.m_pDataGrid) != 0;
 		}
 
 		private void InitializeComponent()

@@ -156,28 +156,14 @@ namespace City.Common
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool operator ==(GisDocument left, GisDocument right)
 		{
-			bool flag;
 			// object.Equals handles null on either side: two nulls are equal, one null is not.
-			if (object.Equals(left, right))
-			{
-				flag = true;
-			}
-			else
-				flag = false;
-			return flag;
+			return object.Equals(left, right);
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]
 		public static bool operator !=(GisDocument left, GisDocument right)
 		{
-			bool flag;
-			if (!(left == right))
-			{
-				flag = true;
-			}
-			else
-				flag = false;
-			return flag;
+			return !(left == right);
 		}
 
 		/// <summary>

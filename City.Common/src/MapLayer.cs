@@ -408,18 +408,9 @@ namespace City.Common
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool visible;
                 // Bit 0 of the engine state word means visible. Visible (1), Editable (7) and
                 // Active (15) all set it, so all three count as visible.
-                if ((EnumToLayerState(this.State) & 1U) != 0U)
-                {
-                    visible = true;
-                }
-                else
-                {
-                    visible = false;
-                }
-                return visible;
+                return (EnumToLayerState(this.State) & 1U) != 0U;
             }
         }
         
@@ -428,18 +419,9 @@ namespace City.Common
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool editable;
                 // All of bits 0 to 2 must be set, so Editable (7) and Active (15) qualify. Visible
                 // (1) and the raw value 3 do not.
-                if ((EnumToLayerState(this.State) & 7U) == 7U)
-                {
-                    editable = true;
-                }
-                else
-                {
-                    editable = false;
-                }
-                return editable;
+                return (EnumToLayerState(this.State) & 7U) == 7U;
             }
         }
         
@@ -448,18 +430,9 @@ namespace City.Common
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get
             {
-                bool active;
                 // Only the full value 15 (Active) passes. Unknown and Unvisible both map to 0 and
                 // fail.
-                if ((EnumToLayerState(this.State) & 15U) == 15U)
-                {
-                    active = true;
-                }
-                else
-                {
-                    active = false;
-                }
-                return active;
+                return (EnumToLayerState(this.State) & 15U) == 15U;
             }
         }
         

@@ -42,17 +42,7 @@ namespace City.Common
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool flag;
-
-				if (Module1.CXIsOpened(m_garnebexData) != 0)
-				{
-					flag = true;
-				}
-				else
-				{
-					flag = false;
-				}
-				return flag;
+				return Module1.CXIsOpened(m_garnebexData) != 0;
 			}
 		}
 
@@ -61,17 +51,7 @@ namespace City.Common
 			[return: MarshalAs(UnmanagedType.U1)]
 			get
 			{
-				bool flag;
-
-				if (Module1.CXIsDirty(m_garnebexData) != 0)
-				{
-					flag = true;
-				}
-				else
-				{
-					flag = false;
-				}
-				return flag;
+				return Module1.CXIsDirty(m_garnebexData) != 0;
 			}
 			[param: MarshalAs(UnmanagedType.U1)]
 			set
@@ -122,17 +102,7 @@ namespace City.Common
 		[return: MarshalAs(UnmanagedType.U1)]
 		public unsafe bool Save()
 		{
-			bool flag;
-
-			if (Module1.CXSaveProject(m_garnebexData) != 0)
-			{
-				flag = true;
-			}
-			else
-			{
-				flag = false;
-			}
-			return flag;
+			return Module1.CXSaveProject(m_garnebexData) != 0;
 		}
 
 		public unsafe void Close()

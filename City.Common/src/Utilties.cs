@@ -214,15 +214,6 @@ public partial class Utilties
 	[return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
 	public unsafe static bool FreeXClsByUrl(nint handleCls, int nXClsType)
 	{
-		bool result;
-		if (Module1.CSFreeXClsPtr((void*)handleCls, nXClsType) != 0)
-		{
-			result = true;
-		}
-		else
-		{
-			result = false;
-		}
-		return result;
+		return Module1.CSFreeXClsPtr((void*)handleCls, nXClsType) != 0;
 	}
 }
